@@ -1,0 +1,16 @@
+using JalsaVan.Helpers;
+using JalsaVan.Managers;
+using JalsaVan.Models.Entities;
+using JalsaVan.ViewModels.Enrollment;
+using Microsoft.Maui.Layouts;
+namespace JalsaVan.Views;
+public partial class GSTPremiunRatePage : ContentPage
+{
+	/// <summary>
+	/// BindingContext comes from Prism's AutowireViewModel in the XAML, not here.
+	/// </summary>
+	public GSTPremiunRatePage()
+	{
+		InitializeComponent();
+	}
+}
