@@ -42,65 +42,65 @@ public static class MauiProgram
                     // Each page is paired with its view model here, and Prism uses the page class
                     // name as the navigation key. Renaming a page class changes the string that
                     // NavigateAsync must use, such as "LoginPage" below.
-                    containerRegistry.RegisterForNavigation<HomePage, ViewModels.HomePageViewModel>();
-                    containerRegistry.RegisterForNavigation<ViewProfilePage, ViewModels.ViewProfilePageViewModel>();
-                    containerRegistry.RegisterForNavigation<ViewECardPage, ViewModels.ViewECardPageViewModel>();
-                    containerRegistry.RegisterForNavigation<ClaimIntimationPage, ViewModels.ClaimIntimationPageViewModel>();
-                    containerRegistry.RegisterForNavigation<HospitalSearchPage, ViewModels.HospitalSearchPageViewModel>();
-                    containerRegistry.RegisterForNavigation<TrackClaimPage, ViewModels.TrackClaimPageViewModel>();
-                    containerRegistry.RegisterForNavigation<ContactUsPage, ViewModels.ContactUsPageViewModel>();
-                    containerRegistry.RegisterForNavigation<BranchDetailsPage, ViewModels.BranchDetailsPageViewModel>();
-                    containerRegistry.RegisterForNavigation<EscalationMatrixPage, ViewModels.EscalationMatrixPageViewModel>();
-                    containerRegistry.RegisterForNavigation<HealthTipsPage, ViewModels.HealthTipsPageViewModel>();
-                    containerRegistry.RegisterForNavigation<WellnessPage, ViewModels.WellnessPageViewModel>();
-                    containerRegistry.RegisterForNavigation<ProfileDetailPage, ViewModels.ProfileDetailPageViewModel>();
-                    containerRegistry.RegisterForNavigation<ECardMemberPage, ViewModels.ECardMemberPageViewModel>();
-                    containerRegistry.RegisterForNavigation<HospitalDetailPage, ViewModels.HospitalDetailPageViewModel>();
-                    containerRegistry.RegisterForNavigation<TrackClaimOptionsPage, ViewModels.TrackClaimOptionsPageViewModel>();
-                    containerRegistry.RegisterForNavigation<TrackClaimCardDetailsPage, ViewModels.TrackClaimCardDetailsPageViewModel>();
-                    containerRegistry.RegisterForNavigation<TrackClaimCardStatusDetail, ViewModels.TrackClaimCardStatusDetailViewModel>();
-                    containerRegistry.RegisterForNavigation<BranchSearchedPage, ViewModels.BranchSearchedPageViewModel>();
+                    // not yet built: containerRegistry.RegisterForNavigation<HomePage, ViewModels.HomePageViewModel>();
+                    // not yet built: containerRegistry.RegisterForNavigation<ViewProfilePage, ViewModels.ViewProfilePageViewModel>();
+                    // not yet built: containerRegistry.RegisterForNavigation<ViewECardPage, ViewModels.ViewECardPageViewModel>();
+                    // not yet built: containerRegistry.RegisterForNavigation<ClaimIntimationPage, ViewModels.ClaimIntimationPageViewModel>();
+                    // not yet built: containerRegistry.RegisterForNavigation<HospitalSearchPage, ViewModels.HospitalSearchPageViewModel>();
+                    // not yet built: containerRegistry.RegisterForNavigation<TrackClaimPage, ViewModels.TrackClaimPageViewModel>();
+                    // not yet built: containerRegistry.RegisterForNavigation<ContactUsPage, ViewModels.ContactUsPageViewModel>();
+                    // not yet built: containerRegistry.RegisterForNavigation<BranchDetailsPage, ViewModels.BranchDetailsPageViewModel>();
+                    // not yet built: containerRegistry.RegisterForNavigation<EscalationMatrixPage, ViewModels.EscalationMatrixPageViewModel>();
+                    // not yet built: containerRegistry.RegisterForNavigation<HealthTipsPage, ViewModels.HealthTipsPageViewModel>();
+                    // not yet built: containerRegistry.RegisterForNavigation<WellnessPage, ViewModels.WellnessPageViewModel>();
+                    // not yet built: containerRegistry.RegisterForNavigation<ProfileDetailPage, ViewModels.ProfileDetailPageViewModel>();
+                    // not yet built: containerRegistry.RegisterForNavigation<ECardMemberPage, ViewModels.ECardMemberPageViewModel>();
+                    // not yet built: containerRegistry.RegisterForNavigation<HospitalDetailPage, ViewModels.HospitalDetailPageViewModel>();
+                    // not yet built: containerRegistry.RegisterForNavigation<TrackClaimOptionsPage, ViewModels.TrackClaimOptionsPageViewModel>();
+                    // not yet built: containerRegistry.RegisterForNavigation<TrackClaimCardDetailsPage, ViewModels.TrackClaimCardDetailsPageViewModel>();
+                    // not yet built: containerRegistry.RegisterForNavigation<TrackClaimCardStatusDetail, ViewModels.TrackClaimCardStatusDetailViewModel>();
+                    // not yet built: containerRegistry.RegisterForNavigation<BranchSearchedPage, ViewModels.BranchSearchedPageViewModel>();
                     // Popup pages are registered the same way as full pages so they can be opened
                     // by name through navigation.
-                    containerRegistry.RegisterForNavigation<UpdateAppVersionPopupPage, ViewModels.UpdateAppVersionPopupPageViewModel>();
-                    containerRegistry.RegisterForNavigation<ShowMessagePopupPage, ViewModels.ShowMessagePopupPageViewModel>();
-                    containerRegistry.RegisterForNavigation<FileUploadPage, ViewModels.FileUploadPageViewModel>();
-                    containerRegistry.RegisterForNavigation<FileUploadListPage, ViewModels.FileUploadListPageViewModel>();
-                    containerRegistry.RegisterForNavigation<DocumentCheckListPage, ViewModels.DocumentCheckListPageViewModel>();
-                    containerRegistry.RegisterForNavigation<ManageBillingListPage, ViewModels.ManageBillingListPageViewModel>();
-                    containerRegistry.RegisterForNavigation<AddBillingPage, ViewModels.AddBillingPageViewModel>();
-                    containerRegistry.RegisterForNavigation<DocumentListPage, ViewModels.DocumentListPageViewModel>();
-                    containerRegistry.RegisterForNavigation<IntimationSuccessPopupPage, ViewModels.IntimationSuccessPopupPageViewModel>();
-                    containerRegistry.RegisterForNavigation<SecondMedicPage, ViewModels.SecondMedicPageViewModel>();
-                    containerRegistry.RegisterForNavigation<AddDependentPage, ViewModels.AddDependentPageViewModel>();
-                    containerRegistry.RegisterForNavigation<ManageDependentPage, ViewModels.ManageDependentPageViewModel>();
-                    containerRegistry.RegisterForNavigation<NaturalDependentPage, ViewModels.NaturalDependentPageViewModel>();
-                    containerRegistry.RegisterForNavigation<ManageNaturalDependentPage, ViewModels.ManageNaturalDependentPageViewModel>();
-                    containerRegistry.RegisterForNavigation<AddParentDependentPage, ViewModels.AddParentDependentPageViewModel>();
-                    containerRegistry.RegisterForNavigation<ManageParentDependentPage, ViewModels.ManageParentDependentPageViewModel>();
-                    containerRegistry.RegisterForNavigation<TopUpPage, ViewModels.TopUpPageViewModel>();
-                    containerRegistry.RegisterForNavigation<GSTPremiunRatePage, ViewModels.GSTPremiunRatePageViewModel>();
-                    containerRegistry.RegisterForNavigation<ChangePasswordPage, ViewModels.ChangePasswordPageViewModel>();
-                    containerRegistry.RegisterForNavigation<ChangeEmailMobilePage, ViewModels.ChangeEmailMobilePageViewModel>();
-                    containerRegistry.RegisterForNavigation<DownloadFormPage, ViewModels.DownloadFormPageViewModel>();
-                    containerRegistry.RegisterForNavigation<FileNotePopupPage, ViewModels.FileNotePopupPageViewModel>();
-                    containerRegistry.RegisterForNavigation<PrePostClaimPage, ViewModels.PrePostClaimPageViewModel>();
-                    containerRegistry.RegisterForNavigation<NoteSuggestionPage, ViewModels.NoteSuggestionPageViewModel>();
-                    containerRegistry.RegisterForNavigation<PolicyListLoginPage, ViewModels.PolicyListLoginPageViewModel>();
-                    containerRegistry.RegisterForNavigation<SwitchAccountPage, ViewModels.SwitchAccountPageViewModel>();
-                    containerRegistry.RegisterForNavigation<FirstTimePasswordUpdatePopupPage, ViewModels.FirstTimePasswordUpdatePopupPageViewModel>();
-                    containerRegistry.RegisterForNavigation<ClaimVarificationPage, ViewModels.ClaimVarificationPageViewModel>();
-                    containerRegistry.RegisterForNavigation<IntimationDeclarationPopupPage, ViewModels.IntimationDeclarationPopupPageViewModel>();
+                    // not yet built: containerRegistry.RegisterForNavigation<UpdateAppVersionPopupPage, ViewModels.UpdateAppVersionPopupPageViewModel>();
+                    // not yet built: containerRegistry.RegisterForNavigation<ShowMessagePopupPage, ViewModels.ShowMessagePopupPageViewModel>();
+                    // not yet built: containerRegistry.RegisterForNavigation<FileUploadPage, ViewModels.FileUploadPageViewModel>();
+                    // not yet built: containerRegistry.RegisterForNavigation<FileUploadListPage, ViewModels.FileUploadListPageViewModel>();
+                    // not yet built: containerRegistry.RegisterForNavigation<DocumentCheckListPage, ViewModels.DocumentCheckListPageViewModel>();
+                    // not yet built: containerRegistry.RegisterForNavigation<ManageBillingListPage, ViewModels.ManageBillingListPageViewModel>();
+                    // not yet built: containerRegistry.RegisterForNavigation<AddBillingPage, ViewModels.AddBillingPageViewModel>();
+                    // not yet built: containerRegistry.RegisterForNavigation<DocumentListPage, ViewModels.DocumentListPageViewModel>();
+                    // not yet built: containerRegistry.RegisterForNavigation<IntimationSuccessPopupPage, ViewModels.IntimationSuccessPopupPageViewModel>();
+                    // not yet built: containerRegistry.RegisterForNavigation<SecondMedicPage, ViewModels.SecondMedicPageViewModel>();
+                    // not yet built: containerRegistry.RegisterForNavigation<AddDependentPage, ViewModels.AddDependentPageViewModel>();
+                    // not yet built: containerRegistry.RegisterForNavigation<ManageDependentPage, ViewModels.ManageDependentPageViewModel>();
+                    // not yet built: containerRegistry.RegisterForNavigation<NaturalDependentPage, ViewModels.NaturalDependentPageViewModel>();
+                    // not yet built: containerRegistry.RegisterForNavigation<ManageNaturalDependentPage, ViewModels.ManageNaturalDependentPageViewModel>();
+                    // not yet built: containerRegistry.RegisterForNavigation<AddParentDependentPage, ViewModels.AddParentDependentPageViewModel>();
+                    // not yet built: containerRegistry.RegisterForNavigation<ManageParentDependentPage, ViewModels.ManageParentDependentPageViewModel>();
+                    // not yet built: containerRegistry.RegisterForNavigation<TopUpPage, ViewModels.TopUpPageViewModel>();
+                    // not yet built: containerRegistry.RegisterForNavigation<GSTPremiunRatePage, ViewModels.GSTPremiunRatePageViewModel>();
+                    // not yet built: containerRegistry.RegisterForNavigation<ChangePasswordPage, ViewModels.ChangePasswordPageViewModel>();
+                    // not yet built: containerRegistry.RegisterForNavigation<ChangeEmailMobilePage, ViewModels.ChangeEmailMobilePageViewModel>();
+                    // not yet built: containerRegistry.RegisterForNavigation<DownloadFormPage, ViewModels.DownloadFormPageViewModel>();
+                    // not yet built: containerRegistry.RegisterForNavigation<FileNotePopupPage, ViewModels.FileNotePopupPageViewModel>();
+                    // not yet built: containerRegistry.RegisterForNavigation<PrePostClaimPage, ViewModels.PrePostClaimPageViewModel>();
+                    // not yet built: containerRegistry.RegisterForNavigation<NoteSuggestionPage, ViewModels.NoteSuggestionPageViewModel>();
+                    // not yet built: containerRegistry.RegisterForNavigation<PolicyListLoginPage, ViewModels.PolicyListLoginPageViewModel>();
+                    // not yet built: containerRegistry.RegisterForNavigation<SwitchAccountPage, ViewModels.SwitchAccountPageViewModel>();
+                    // not yet built: containerRegistry.RegisterForNavigation<FirstTimePasswordUpdatePopupPage, ViewModels.FirstTimePasswordUpdatePopupPageViewModel>();
+                    // not yet built: containerRegistry.RegisterForNavigation<ClaimVarificationPage, ViewModels.ClaimVarificationPageViewModel>();
+                    // not yet built: containerRegistry.RegisterForNavigation<IntimationDeclarationPopupPage, ViewModels.IntimationDeclarationPopupPageViewModel>();
                     // The argument order is page first, view model second, matching the other
                     // registrations.
-                    containerRegistry.RegisterForNavigation<BankNameSearchPage,ViewModels.BankNameSearchPageViewModel >();
-                    containerRegistry.RegisterForNavigation<IFSCSearchPage,ViewModels.IFSCSearchPageViewModel >();
-                    containerRegistry.RegisterForNavigation<NotificationsPage, ViewModels.NotificationsPageViewModel>();
-                    containerRegistry.RegisterForNavigation<ClaimHistoryPage, ViewModels.ClaimHistoryPageViewModel>();
-                    containerRegistry.RegisterForNavigation<PolicybenefitPage, ViewModels.PolicybenefitPageViewModel>();
+                    // not yet built: containerRegistry.RegisterForNavigation<BankNameSearchPage,ViewModels.BankNameSearchPageViewModel >();
+                    // not yet built: containerRegistry.RegisterForNavigation<IFSCSearchPage,ViewModels.IFSCSearchPageViewModel >();
+                    // not yet built: containerRegistry.RegisterForNavigation<NotificationsPage, ViewModels.NotificationsPageViewModel>();
+                    // not yet built: containerRegistry.RegisterForNavigation<ClaimHistoryPage, ViewModels.ClaimHistoryPageViewModel>();
+                    // not yet built: containerRegistry.RegisterForNavigation<PolicybenefitPage, ViewModels.PolicybenefitPageViewModel>();
                     // The view model name differs in casing from the page name. Registration pairs
                     // them by type, not by matching names.
-                    containerRegistry.RegisterForNavigation<SystemDownTimeScheduledPopupPage, ViewModels.SystemDowntimescheduledPopupPageViewModel>();
+                    // not yet built: containerRegistry.RegisterForNavigation<SystemDownTimeScheduledPopupPage, ViewModels.SystemDowntimescheduledPopupPageViewModel>();
                 })
                 .OnInitialized(p =>
                 {
