@@ -37,6 +37,18 @@ public sealed class AppSession : IDisposable
 
     public List<string> Toasts => Phone.Screen.Toasts;
 
+    /// <summary>What the app handed to the browser, launcher, mail or dialer.</summary>
+    public List<string> Opened => Phone.Screen.Opened;
+
+    /// <summary>Logs in on the login screen, reading the captcha off the screen.</summary>
+    public void LogIn(string userName, string password)
+    {
+        Phone.Type("User Name", userName);
+        Phone.Type("Password", password);
+        Phone.Type("Enter Captcha", System.Text.RegularExpressions.Regex.Match(Screen, @"^[A-Za-z0-9]{5}$", System.Text.RegularExpressions.RegexOptions.Multiline).Value);
+        Phone.Tap("(Login)");
+    }
+
     public void Dispose()
     {
         Server.StopAsync().GetAwaiter().GetResult();
