@@ -239,6 +239,20 @@ namespace JalsaVan.Models
     }
 
     /// <summary>
+    /// Delete ("D") and final submit ("V") request for a dependent list.
+    /// </summary>
+    public class DependentData
+    {
+        public string CardId { get; set; }
+        public string token { get; set; }
+        public int DependentId { get; set; }
+        public string Flag { get; set; }
+        public string Flag1 { get; set; }
+        public string intcreatedBy { get; set; }
+        public string vchIPAddress { get; set; }
+    }
+
+    /// <summary>
     /// DependentList stays null when the reply omits it.
     /// </summary>
     public class DependentResponse

@@ -1,7 +1,6 @@
 using CommunityToolkit.Maui.Alerts;
 using JalsaVan.CommonUtilit;
 using JalsaVan.Constants;
-using JalsaVan.Extensions;
 using JalsaVan.Helpers;
 using JalsaVan.Interfaces;
 using JalsaVan.Models;
@@ -9,7 +8,6 @@ using Microsoft.Maui.Controls;
 using Prism.Commands;
 using Prism.Events;
 using Prism.Navigation;
-using Prism.Navigation.Xaml;
 using Prism.Services;
 using System;
 using System.Collections.ObjectModel;

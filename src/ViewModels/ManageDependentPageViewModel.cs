@@ -5,6 +5,7 @@ using CommunityToolkit.Maui.Core;
 using JalsaVan.CommonUtilit;
 using JalsaVan.Constants;
 using JalsaVan.Helpers;
+using JalsaVan.Interfaces;
 using JalsaVan.Models;
 using Microsoft.Maui.ApplicationModel;
 using Prism.Commands;

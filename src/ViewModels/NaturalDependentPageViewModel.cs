@@ -5,7 +5,6 @@ using JalsaVan.Constants;
 using JalsaVan.Helpers;
 using JalsaVan.Interfaces;
 using JalsaVan.Models;
-using JalsaVan.Views.Claim;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Devices;
 using Microsoft.Maui.Media;
@@ -788,7 +787,7 @@ namespace JalsaVan.ViewModels
                         // any earlier file with that name, and then read back from there.
                         string localFilePath = Path.Combine(FileSystem.CacheDirectory, mediaFile.FileName);
 
-                        using Stream sourceStream = await mediaFile.OpenReadAsync();
+                        using Stream sourceStream = File.OpenRead(mediaFile.FullPath);
                         using FileStream localFileStream = File.OpenWrite(localFilePath);
 
                         await sourceStream.CopyToAsync(localFileStream);

@@ -6,14 +6,20 @@ using Microsoft.Maui.Controls;
 using Microsoft.Maui.Controls.Xaml;
 using Microsoft.Maui.Graphics;
 using Microsoft.Maui.Layouts;
-using CommunityToolkit.Maui.Core.Extensions;
-using JalsaVan.ViewModels.Enrollment;
 using Prism.Mvvm;
 
 namespace JalsaVan.Views
 {
     public partial class AddDependentPage : ContentPage
     {
+        private Button btnSave;
+        private ContentView overlay;
+
+        public AddDependentPage()
+        {
+            InitializeComponent();
+        }
+
         /// <summary>
         /// Builds the page in code. Children added later to the AbsoluteLayout draw on top, so the
         /// connection view covers both the busy overlay and the form.

@@ -1,7 +1,4 @@
 using JalsaVan.Helpers;
-using JalsaVan.Managers;
-using JalsaVan.Models.Entities;
-using JalsaVan.ViewModels.Enrollment;
 using Microsoft.Maui.Layouts;
 namespace JalsaVan.Views;
 public partial class GSTPremiunRatePage : ContentPage

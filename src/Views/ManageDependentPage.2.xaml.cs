@@ -1,5 +1,3 @@
-using JalsaVan.Utility;
-using JalsaVan.ViewModels;
 using Microsoft.Maui;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Graphics;
@@ -10,28 +8,6 @@ namespace JalsaVan.Views
 {
     public partial class ManageDependentPage : ContentPage
     {
-        public ManageDependentPage()
-        {
-            InitializeComponent();
-            btnEdit.Command = new Command(async (e) => 
-            {
-                // Disabling before the await stops a second tap from starting another edit while
-                // the first is still running; the button is enabled again only after EditCommand
-                // completes.
-                this.btnEdit.IsEnabled = false; ;
-                await ((ManageDependentPageViewModel)BindingContext)?.EditCommand();
-                this.btnEdit.IsEnabled = true;
-            });
-            btnDelete.Command = new Command(async (e) => 
-            {
-                // Same guard as Edit: the button stays disabled until DeleteCommand finishes, so
-                // one tap starts at most one delete.
-                this.btnDelete.IsEnabled = false;
-                await ((ManageDependentPageViewModel)BindingContext)?.DeleteCommand();
-                this.btnDelete.IsEnabled= true;
-            });
-        }
-
         private DataTemplate CreateDependentTemplate()
         {
             // The template is rebuilt for every row, so each cell gets its own labels and
@@ -54,8 +30,8 @@ namespace JalsaVan.Views
                     Orientation = StackOrientation.Horizontal,
                     HorizontalOptions = LayoutOptions.End
                 };
-                actions.Children.Add(CreateActionLabel("Edit", "IsEdit", "BindingContext.ButtonEditCommand"));
-                var deleteLabel = CreateActionLabel("Delete", "IsDelete", "BindingContext.ButtonDeleteCommand");
+                actions.Children.Add(CreateActionLabel("Edit", "isVisible", "BindingContext.ButtonEditCommand"));
+                var deleteLabel = CreateActionLabel("Delete", "isDelete", "BindingContext.ButtonDeleteCommand");
                 deleteLabel.Margin = new Thickness(20, 0, 0, 0);
                 actions.Children.Add(deleteLabel);
                 details.Children.Add(actions);
@@ -101,7 +77,7 @@ namespace JalsaVan.Views
             // The text comes from the resource keyed by textKey, not from the literal, so "Edit"
             // and "Delete" must exist as resource keys or the label shows nothing.
             label.SetValue(Label.TextProperty, FindResource(textKey));
-            // The link is shown only when the row's IsEdit or IsDelete value is true.
+            // The link is shown only when the row's isVisible or isDelete value is "true".
             label.SetBinding(VisualElement.IsVisibleProperty, visibilityPath);
             label.SetAppTheme(Label.TextColorProperty, FindResource("ThemeColor"), FindResource("WhiteColor"));
             label.Style = FindResource("FormContentSpanBoldStyle") as Style;

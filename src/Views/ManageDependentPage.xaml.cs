@@ -1,4 +1,5 @@
-using JalsaVan.ViewModels.Enrollment;
+using JalsaVan.ViewModels;
+using Microsoft.Maui.Controls.Internals;
 using Microsoft.Maui.Layouts;
 using Prism.Mvvm;
 
@@ -9,7 +10,7 @@ public partial class ManageDependentPage : ContentPage
     private ManageDependentPage ModelPageID;
     private ContentView overlay;
 
-    public ManageDependentPage(ManageDependentViewModel viewModel)
+    public ManageDependentPage(ManageDependentPageViewModel viewModel)
     {
         InitializeComponent();
         BindingContext = viewModel;
@@ -28,6 +29,9 @@ public partial class ManageDependentPage : ContentPage
             StyleId = "ModelPageID";
         }
         ModelPageID = this;
+        var nameScope = new NameScope();
+        NameScope.SetNameScope(this, nameScope);
+        ((INameScope)nameScope).RegisterName("ModelPageID", this);
 
         SetValue(ViewModelLocator.AutowireViewModelProperty, ViewModelLocatorBehavior.Automatic);
         Title = "Manage Dependent";
@@ -85,7 +89,7 @@ public partial class ManageDependentPage : ContentPage
             HasUnevenRows = true,
             SeparatorColor = Color.FromArgb("#DBDBDB"),
             SeparatorVisibility = SeparatorVisibility.None,
-            ItemTemplate = new DataTemplate(LoadDependentItemTemplate),
+            ItemTemplate = CreateDependentTemplate(),
             Footer = new StackLayout { HeightRequest = 70d }
         };
         dependentList.SetBinding(ListView.ItemsSourceProperty, "DList");

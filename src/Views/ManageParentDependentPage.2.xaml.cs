@@ -1,4 +1,3 @@
-using JalsaVan.ViewModels;
 using Prism.Mvvm;
 
 namespace JalsaVan.Views;
@@ -9,12 +8,6 @@ public partial class ManageParentDependentPage : ContentPage
     public ManageParentDependentPage()
     {
         InitializeComponent();
-        // A context set by InitializeComponent is kept; a new view model is made only when none
-        // was set.
-        if (BindingContext == null)
-        {
-            BindingContext = new ManageParentDependentPageViewModel();
-        }
     }
 
 	public string ModelId { get; set; } = null;

@@ -1,0 +1,9 @@
+namespace JalsaVan.Views;
+
+public partial class AddParentDependentPage : ContentPage
+{
+	public AddParentDependentPage()
+	{
+		InitializeComponent();
+	}
+}

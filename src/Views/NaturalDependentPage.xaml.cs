@@ -1,0 +1,9 @@
+namespace JalsaVan.Views;
+
+public partial class NaturalDependentPage : ContentPage
+{
+	public NaturalDependentPage()
+	{
+		InitializeComponent();
+	}
+}

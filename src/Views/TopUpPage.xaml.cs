@@ -1,0 +1,9 @@
+namespace JalsaVan.Views;
+
+public partial class TopUpPage : ContentPage
+{
+	public TopUpPage()
+	{
+		InitializeComponent();
+	}
+}
