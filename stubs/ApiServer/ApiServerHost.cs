@@ -1,5 +1,6 @@
 // Part of the stand-in for the insurer's server: builds the web application and maps every route.
 using System.Text.Json.Serialization;
+using ApiServer.Routes;
 
 namespace ApiServer;
 
@@ -34,6 +35,15 @@ public static class ApiServerHost
         builder.Services.AddSingleton(store);
 
         var app = builder.Build();
+        LoginRoutes.Map(app, store);
+        HomeRoutes.Map(app, store);
+        HospitalRoutes.Map(app, store);
+        ClaimRoutes.Map(app, store);
+        TrackClaimRoutes.Map(app, store);
+        DocumentRoutes.Map(app, store);
+        ProfileRoutes.Map(app, store);
+        EnrollmentRoutes.Map(app, store);
+        ECardRoutes.Map(app, store);
         return app;
     }
 }
