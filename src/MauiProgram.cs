@@ -62,7 +62,7 @@ public static class MauiProgram
                     // not yet built: containerRegistry.RegisterForNavigation<BranchSearchedPage, ViewModels.BranchSearchedPageViewModel>();
                     // Popup pages are registered the same way as full pages so they can be opened
                     // by name through navigation.
-                    // not yet built: containerRegistry.RegisterForNavigation<UpdateAppVersionPopupPage, ViewModels.UpdateAppVersionPopupPageViewModel>();
+                    containerRegistry.RegisterForNavigation<UpdateAppVersionPopupPage, ViewModels.UpdateAppVersionPopupPageViewModel>();
                     // not yet built: containerRegistry.RegisterForNavigation<ShowMessagePopupPage, ViewModels.ShowMessagePopupPageViewModel>();
                     // not yet built: containerRegistry.RegisterForNavigation<FileUploadPage, ViewModels.FileUploadPageViewModel>();
                     // not yet built: containerRegistry.RegisterForNavigation<FileUploadListPage, ViewModels.FileUploadListPageViewModel>();
@@ -86,29 +86,29 @@ public static class MauiProgram
                     // not yet built: containerRegistry.RegisterForNavigation<FileNotePopupPage, ViewModels.FileNotePopupPageViewModel>();
                     // not yet built: containerRegistry.RegisterForNavigation<PrePostClaimPage, ViewModels.PrePostClaimPageViewModel>();
                     // not yet built: containerRegistry.RegisterForNavigation<NoteSuggestionPage, ViewModels.NoteSuggestionPageViewModel>();
-                    // not yet built: containerRegistry.RegisterForNavigation<PolicyListLoginPage, ViewModels.PolicyListLoginPageViewModel>();
-                    // not yet built: containerRegistry.RegisterForNavigation<SwitchAccountPage, ViewModels.SwitchAccountPageViewModel>();
-                    // not yet built: containerRegistry.RegisterForNavigation<FirstTimePasswordUpdatePopupPage, ViewModels.FirstTimePasswordUpdatePopupPageViewModel>();
+                    containerRegistry.RegisterForNavigation<PolicyListLoginPage, ViewModels.PolicyListLoginPageViewModel>();
+                    containerRegistry.RegisterForNavigation<SwitchAccountPage, ViewModels.SwitchAccountPageViewModel>();
+                    containerRegistry.RegisterForNavigation<FirstTimePasswordUpdatePopupPage, ViewModels.FirstTimePasswordUpdatePopupPageViewModel>();
                     // not yet built: containerRegistry.RegisterForNavigation<ClaimVarificationPage, ViewModels.ClaimVarificationPageViewModel>();
                     // not yet built: containerRegistry.RegisterForNavigation<IntimationDeclarationPopupPage, ViewModels.IntimationDeclarationPopupPageViewModel>();
                     // The argument order is page first, view model second, matching the other
                     // registrations.
                     // not yet built: containerRegistry.RegisterForNavigation<BankNameSearchPage,ViewModels.BankNameSearchPageViewModel >();
                     // not yet built: containerRegistry.RegisterForNavigation<IFSCSearchPage,ViewModels.IFSCSearchPageViewModel >();
-                    // not yet built: containerRegistry.RegisterForNavigation<NotificationsPage, ViewModels.NotificationsPageViewModel>();
+                    containerRegistry.RegisterForNavigation<NotificationsPage, ViewModels.NotificationsPageViewModel>();
                     // not yet built: containerRegistry.RegisterForNavigation<ClaimHistoryPage, ViewModels.ClaimHistoryPageViewModel>();
                     // not yet built: containerRegistry.RegisterForNavigation<PolicybenefitPage, ViewModels.PolicybenefitPageViewModel>();
                     // The view model name differs in casing from the page name. Registration pairs
                     // them by type, not by matching names.
-                    // not yet built: containerRegistry.RegisterForNavigation<SystemDownTimeScheduledPopupPage, ViewModels.SystemDowntimescheduledPopupPageViewModel>();
+                    containerRegistry.RegisterForNavigation<SystemDownTimeScheduledPopupPage, ViewModels.SystemDowntimescheduledPopupPageViewModel>();
                 })
                 .OnInitialized(p =>
                 {
-                    // These locals are only assigned here and never read within CreateMauiApp. The
-                    // resolve calls still need the container to be built, so they must stay inside
-                    // OnInitialized.
+                    // The resolve calls need the container to be built, so they must stay inside
+                    // OnInitialized. The REST client publishes AutoLogout through the aggregator.
                     eventAggregator = p.Resolve<IEventAggregator>();
                     dialogService = p.Resolve<IPageDialogService>();
+                    RestClient.Instance.EventAggregator = eventAggregator;
                 })
                 .CreateWindow(async navigationService =>
                 {

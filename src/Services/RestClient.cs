@@ -4,13 +4,18 @@ using System.Net.Http;
 using System.Text;
 using System.Threading.Tasks;
 using JalsaVan.Interfaces;
+using JalsaVan.Models;
 using Newtonsoft.Json;
+using Prism.Events;
 
 namespace JalsaVan.Services
 {
     public class RestClient : IRestClient
     {
         public static RestClient Instance { get; } = new RestClient();
+
+        /// <summary>Told when the server refuses the session's card or token.</summary>
+        public IEventAggregator EventAggregator { get; set; }
 
         readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
 
@@ -31,6 +36,7 @@ namespace JalsaVan.Services
         {
             if (response.StatusCode == HttpStatusCode.Unauthorized)
             {
+                EventAggregator?.GetEvent<AutoLogout>().Publish();
                 return default;
             }
             response.EnsureSuccessStatusCode();

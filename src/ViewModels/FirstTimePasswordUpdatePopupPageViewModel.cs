@@ -137,6 +137,7 @@ namespace JalsaVan.ViewModels
 
         public FirstTimePasswordUpdatePopupPageViewModel()
         {
+            restClient = Services.RestClient.Instance;
             // The command is only runnable while IsEnabled is true; the handler flips it off for
             // the duration of the request to stop double submits.
             ChangePassCommand = new DelegateCommand(async () => await OnChangePasswordCommand(), () => IsEnabled);

@@ -1,4 +1,3 @@
-using DryIoc;
 using JalsaVan.ViewModels;
 
 namespace JalsaVan.Views

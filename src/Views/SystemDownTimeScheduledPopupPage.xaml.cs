@@ -1,4 +1,3 @@
-using CommunityToolkit.Maui.Core.Extensions;
 using JalsaVan.ViewModels;
 using RGPopup.Maui.Enums;
 using RGPopup.Maui.Services;

@@ -45,7 +45,7 @@ public sealed class AppSession : IDisposable
     {
         Phone.Type("User Name", userName);
         Phone.Type("Password", password);
-        Phone.Type("Enter Captcha", System.Text.RegularExpressions.Regex.Match(Screen, @"^[A-Za-z0-9]{5}$", System.Text.RegularExpressions.RegexOptions.Multiline).Value);
+        Phone.Type("Enter Captcha", Captcha(Screen));
         Phone.Tap("(Login)");
     }
 
@@ -55,6 +55,10 @@ public sealed class AppSession : IDisposable
         ((IDisposable)Server).Dispose();
         try { Directory.Delete(dataFolder, true); } catch (IOException) { }
     }
+
+    /// <summary>The captcha code shown on the login screen.</summary>
+    public static string Captcha(string screen)
+        => System.Text.RegularExpressions.Regex.Match(screen, @"^[A-Za-z0-9]{5}$", System.Text.RegularExpressions.RegexOptions.Multiline).Value;
 
     static int FreePort()
     {

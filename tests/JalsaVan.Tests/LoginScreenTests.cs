@@ -1,10 +1,8 @@
-using System.Text.RegularExpressions;
-
 namespace JalsaVan.Tests;
 
 public class LoginScreenTests
 {
-    static string Captcha(string screen) => Regex.Match(screen, @"^[A-Za-z0-9]{5}$", RegexOptions.Multiline).Value;
+    static string Captcha(string screen) => AppSession.Captcha(screen);
 
     [Fact]
     public void StartWithoutRememberedLoginShowsTheLoginScreen()
