@@ -52,7 +52,7 @@ public sealed class Device
         while (Environment.TickCount64 < deadline && calm < 3)
         {
             Thread.Sleep(15);
-            var waitingOnUser = ui.IsQuiet && (Screen.Dialog != null || Screen.FileRequest != null);
+            var waitingOnUser = ui.IsQuiet && (Screen.Dialog?.Choice.Task.IsCompleted == false || Screen.FileRequest?.File.Task.IsCompleted == false);
             calm = ui.IsIdle || waitingOnUser ? calm + 1 : 0;
         }
     }
