@@ -43,7 +43,7 @@ public static class MauiProgram
                     // name as the navigation key. Renaming a page class changes the string that
                     // NavigateAsync must use, such as "LoginPage" below.
                     // not yet built: containerRegistry.RegisterForNavigation<HomePage, ViewModels.HomePageViewModel>();
-                    // not yet built: containerRegistry.RegisterForNavigation<ViewProfilePage, ViewModels.ViewProfilePageViewModel>();
+                    containerRegistry.RegisterForNavigation<ViewProfilePage, ViewModels.ViewProfilePageViewModel>();
                     // not yet built: containerRegistry.RegisterForNavigation<ViewECardPage, ViewModels.ViewECardPageViewModel>();
                     // not yet built: containerRegistry.RegisterForNavigation<ClaimIntimationPage, ViewModels.ClaimIntimationPageViewModel>();
                     // not yet built: containerRegistry.RegisterForNavigation<HospitalSearchPage, ViewModels.HospitalSearchPageViewModel>();
@@ -53,7 +53,7 @@ public static class MauiProgram
                     // not yet built: containerRegistry.RegisterForNavigation<EscalationMatrixPage, ViewModels.EscalationMatrixPageViewModel>();
                     // not yet built: containerRegistry.RegisterForNavigation<HealthTipsPage, ViewModels.HealthTipsPageViewModel>();
                     // not yet built: containerRegistry.RegisterForNavigation<WellnessPage, ViewModels.WellnessPageViewModel>();
-                    // not yet built: containerRegistry.RegisterForNavigation<ProfileDetailPage, ViewModels.ProfileDetailPageViewModel>();
+                    containerRegistry.RegisterForNavigation<ProfileDetailPage, ViewModels.ProfileDetailPageViewModel>();
                     // not yet built: containerRegistry.RegisterForNavigation<ECardMemberPage, ViewModels.ECardMemberPageViewModel>();
                     // not yet built: containerRegistry.RegisterForNavigation<HospitalDetailPage, ViewModels.HospitalDetailPageViewModel>();
                     // not yet built: containerRegistry.RegisterForNavigation<TrackClaimOptionsPage, ViewModels.TrackClaimOptionsPageViewModel>();

@@ -7,7 +7,6 @@ using JalsaVan.Helpers;
 using JalsaVan.Interfaces;
 using JalsaVan.Models;
 using JalsaVan.Views;
-using JalsaVan.Util;
 using Prism.Commands;
 using Prism.Navigation;
 using Prism.Services;
