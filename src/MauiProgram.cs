@@ -80,8 +80,8 @@ public static class MauiProgram
                     // not yet built: containerRegistry.RegisterForNavigation<ManageParentDependentPage, ViewModels.ManageParentDependentPageViewModel>();
                     // not yet built: containerRegistry.RegisterForNavigation<TopUpPage, ViewModels.TopUpPageViewModel>();
                     // not yet built: containerRegistry.RegisterForNavigation<GSTPremiunRatePage, ViewModels.GSTPremiunRatePageViewModel>();
-                    // not yet built: containerRegistry.RegisterForNavigation<ChangePasswordPage, ViewModels.ChangePasswordPageViewModel>();
-                    // not yet built: containerRegistry.RegisterForNavigation<ChangeEmailMobilePage, ViewModels.ChangeEmailMobilePageViewModel>();
+                    containerRegistry.RegisterForNavigation<ChangePasswordPage, ViewModels.ChangePasswordPageViewModel>();
+                    containerRegistry.RegisterForNavigation<ChangeEmailMobilePage, ViewModels.ChangeEmailMobilePageViewModel>();
                     // not yet built: containerRegistry.RegisterForNavigation<DownloadFormPage, ViewModels.DownloadFormPageViewModel>();
                     // not yet built: containerRegistry.RegisterForNavigation<FileNotePopupPage, ViewModels.FileNotePopupPageViewModel>();
                     // not yet built: containerRegistry.RegisterForNavigation<PrePostClaimPage, ViewModels.PrePostClaimPageViewModel>();

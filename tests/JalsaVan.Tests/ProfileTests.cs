@@ -1,5 +1,6 @@
 using System.Text.Json.Nodes;
 using Microsoft.Extensions.DependencyInjection;
+using Settings = JalsaVan.Helpers.Settings;
 
 namespace JalsaVan.Tests;
 
@@ -14,6 +15,10 @@ public class ProfileTests
     }
 
     static ApiServer.Store Store(AppSession app) => app.Server.Services.GetRequiredService<ApiServer.Store>();
+
+    /// <summary>The code the server sent, as the member would read it off the SMS or mail.</summary>
+    static string SentCode(AppSession app, string field) =>
+        (string)app.Phone.Top.BindingContext.GetType().GetField(field, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(app.Phone.Top.BindingContext);
 
     [Fact]
     public void ProfileShowsTheProposerAndAllowsOnlyTheEnrolmentPagesWhoseFlagIsOn()
@@ -74,5 +79,115 @@ public class ProfileTests
         Assert.Contains("Name : Ravi Demo Kumar Age : 41 Relation : Self Sum Insured : 500000", screen);
         Assert.Contains("Name : Sunita Demo Kumar Age : 38 Relation : Spouse Sum Insured : 500000", screen);
         Assert.Contains("Name : Arjun Demo Kumar Age : 12 Relation : Son Sum Insured : 500000", screen);
+    }
+
+    [Fact]
+    public void ChangePasswordChecksItsRulesAndSavesTheNewPassword()
+    {
+        using var app = OpenProfile("ravi.demo", "Ravi@1234");
+        app.Phone.Tap("Change Password");
+        app.Phone.Tap("(UPDATE)");
+        var screen = app.Screen;
+        Assert.Contains("Old Password is required.", screen);
+        Assert.Contains("New Password is required.", screen);
+        Assert.Contains("Confirm Password is required.", screen);
+
+        app.Phone.Type("Old Password", "Ravi@1234");
+        app.Phone.Type("New Password", "ravi1234");
+        Assert.Contains("New password must be contain at least 1 uppercase alphabet", app.Screen);
+
+        void Update(string old, string @new, string confirm)
+        {
+            app.Phone.Type("Old Password", old);
+            app.Phone.Type("New Password", @new);
+            app.Phone.Type("Confirm Password", confirm);
+            app.Phone.Tap("(UPDATE)");
+        }
+        Update("Ravi@1234", "Ravi@5678", "Ravi@5679");
+        Assert.Equal("Confirm Password does not match.", app.Toasts.Last());
+        Update("Ravi@1234", "Ravi@1234", "Ravi@1234");
+        Assert.Equal("New Password must be different with old password.", app.Toasts.Last());
+        Update("Wrong@1234", "Ravi@5678", "Ravi@5678");
+        Assert.Equal("Old password is incorrect.", app.Toasts.Last());
+        Update("Ravi@1234", "Ravi@5678", "Ravi@5678");
+        Assert.Equal("Password changed successfully.", app.Toasts.Last());
+        Assert.Contains("=== Profile ===", app.Screen);
+
+        app.Phone.Back();
+        var token = Settings.AuthToken;
+        app.LogIn("ravi.demo", "Ravi@1234");
+        Assert.Equal("Invalid user name or password.", app.Toasts.Last());
+        Assert.Equal(token, Settings.AuthToken);
+        app.LogIn("ravi.demo", "Ravi@5678");
+        Assert.NotEqual(token, Settings.AuthToken);
+    }
+
+    [Fact]
+    public void ChangeMobileNeedsAVerifiedOtpAndIsSavedOnTheServer()
+    {
+        using var app = OpenProfile("ravi.demo", "Ravi@1234");
+        app.Phone.Tap("Change E-mail / Mobile No.");
+        app.Phone.Tap("(SEND)");
+        Assert.Equal("Please Enter Mobile No", app.Toasts.Last());
+
+        app.Phone.Type("Enter Mobile No", "9811122233");
+        app.Phone.Tap("(SEND)");
+        Assert.Equal("OTP has been sent successfully.", app.Toasts.Last());
+        app.Phone.Tap("(SAVE)");
+        Assert.Equal("Please Verify the Mobile No.", app.Toasts.Last());
+
+        app.Phone.Type("Enter Mobile OTP", "12345");
+        app.Phone.Tap("(VERIFY)");
+        Assert.Equal("OTP not match.", app.Toasts.Last());
+        app.Phone.Type("Enter Mobile OTP", SentCode(app, "sMobileOTP"));
+        app.Phone.Tap("(VERIFY)");
+        Assert.Equal("OTP verified successfully.", app.Toasts.Last());
+        Assert.Contains("Mobile verified", app.Screen);
+
+        app.Phone.Tap("(SAVE)");
+        Assert.Equal("Mobile number updated successfully.", app.Toasts.Last());
+        Assert.Contains("=== Profile ===", app.Screen);
+        var self = ApiServer.Routes.ProfileRoutes.SelfMember(Store(app).FindPolicy("NWR1000101"));
+        Assert.Equal("9811122233", (string)self["MobileNo"]);
+        Assert.Equal("ravi.demo@example.com", (string)self["EmailID"]);
+    }
+
+    [Fact]
+    public void ChangeEmailAloneOrWithTheMobileSavesWhatWasChosen()
+    {
+        using var app = OpenProfile("ravi.demo", "Ravi@1234");
+        var self = ApiServer.Routes.ProfileRoutes.SelfMember(Store(app).FindPolicy("NWR1000101"));
+        void Verify(string kind, string field) => app.Phone.Type($"Enter {kind} OTP", SentCode(app, field));
+
+        app.Phone.Tap("Change E-mail / Mobile No.");
+        app.Phone.Use("Email Id", null, "radio");
+        Assert.DoesNotContain("Enter Mobile No", app.Screen);
+        app.Phone.Type("Enter Email Id", "ravi.new@example.com");
+        app.Phone.Tap("(SEND)");
+        Verify("Email", "sEmailOTP");
+        app.Phone.Tap("(VERIFY)");
+        app.Phone.Tap("(SAVE)");
+        Assert.Equal("Email ID updated successfully.", app.Toasts.Last());
+        Assert.Equal("ravi.new@example.com", (string)self["EmailID"]);
+        Assert.Equal("9800000101", (string)self["MobileNo"]);
+
+        app.Phone.Tap("Change E-mail / Mobile No.");
+        app.Phone.Use("Both", null, "radio");
+        app.Phone.Type("Enter Mobile No", "9822233344");
+        app.Phone.Type("Enter Email Id", "ravi.both@example.com");
+        app.Phone.Tap("(SAVE)");
+        Assert.Equal("Please Verify the Mobile No.", app.Toasts.Last());
+        app.Phone.Tap("(SEND)");
+        Verify("Mobile", "sMobileOTP");
+        app.Phone.Tap("(VERIFY)");
+        app.Phone.Tap("(SAVE)");
+        Assert.Equal("Please Verify the Email Id.", app.Toasts.Last());
+        app.Phone.Tap("(SEND)");
+        Verify("Email", "sEmailOTP");
+        app.Phone.Tap("(VERIFY)");
+        app.Phone.Tap("(SAVE)");
+        Assert.Equal("Mobile number and email ID updated successfully.", app.Toasts.Last());
+        Assert.Equal("9822233344", (string)self["MobileNo"]);
+        Assert.Equal("ravi.both@example.com", (string)self["EmailID"]);
     }
 }

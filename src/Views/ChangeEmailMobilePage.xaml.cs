@@ -1,0 +1,9 @@
+namespace JalsaVan.Views;
+
+public partial class ChangeEmailMobilePage : ContentPage
+{
+	public ChangeEmailMobilePage()
+	{
+		InitializeComponent();
+	}
+}

@@ -1,0 +1,9 @@
+namespace JalsaVan.Views;
+
+public partial class ChangePasswordPage : ContentPage
+{
+	public ChangePasswordPage()
+	{
+		InitializeComponent();
+	}
+}
