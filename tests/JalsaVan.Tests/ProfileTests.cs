@@ -16,9 +16,8 @@ public class ProfileTests
 
     static ApiServer.Store Store(AppSession app) => app.Server.Services.GetRequiredService<ApiServer.Store>();
 
-    /// <summary>The code the server sent, as the member would read it off the SMS or mail.</summary>
-    static string SentCode(AppSession app, string field) =>
-        (string)app.Phone.Top.BindingContext.GetType().GetField(field, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(app.Phone.Top.BindingContext);
+    /// <summary>The last code the server sent, as the member reads it off the SMS or mail.</summary>
+    static string SentCode(AppSession app) => (string)Store(app).Data["sentCodes"]!.AsArray().Last()!["Code"];
 
     [Fact]
     public void ProfileShowsTheProposerAndAllowsOnlyTheEnrolmentPagesWhoseFlagIsOn()
@@ -139,7 +138,7 @@ public class ProfileTests
         app.Phone.Type("Enter Mobile OTP", "12345");
         app.Phone.Tap("(VERIFY)");
         Assert.Equal("OTP not match.", app.Toasts.Last());
-        app.Phone.Type("Enter Mobile OTP", SentCode(app, "sMobileOTP"));
+        app.Phone.Type("Enter Mobile OTP", SentCode(app));
         app.Phone.Tap("(VERIFY)");
         Assert.Equal("OTP verified successfully.", app.Toasts.Last());
         Assert.Contains("Mobile verified", app.Screen);
@@ -157,14 +156,14 @@ public class ProfileTests
     {
         using var app = OpenProfile("ravi.demo", "Ravi@1234");
         var self = ApiServer.Routes.ProfileRoutes.SelfMember(Store(app).FindPolicy("NWR1000101"));
-        void Verify(string kind, string field) => app.Phone.Type($"Enter {kind} OTP", SentCode(app, field));
+        void Verify(string kind) => app.Phone.Type($"Enter {kind} OTP", SentCode(app));
 
         app.Phone.Tap("Change E-mail / Mobile No.");
         app.Phone.Use("Email Id", null, "radio");
         Assert.DoesNotContain("Enter Mobile No", app.Screen);
         app.Phone.Type("Enter Email Id", "ravi.new@example.com");
         app.Phone.Tap("(SEND)");
-        Verify("Email", "sEmailOTP");
+        Verify("Email");
         app.Phone.Tap("(VERIFY)");
         app.Phone.Tap("(SAVE)");
         Assert.Equal("Email ID updated successfully.", app.Toasts.Last());
@@ -178,12 +177,12 @@ public class ProfileTests
         app.Phone.Tap("(SAVE)");
         Assert.Equal("Please Verify the Mobile No.", app.Toasts.Last());
         app.Phone.Tap("(SEND)");
-        Verify("Mobile", "sMobileOTP");
+        Verify("Mobile");
         app.Phone.Tap("(VERIFY)");
         app.Phone.Tap("(SAVE)");
         Assert.Equal("Please Verify the Email Id.", app.Toasts.Last());
         app.Phone.Tap("(SEND)");
-        Verify("Email", "sEmailOTP");
+        Verify("Email");
         app.Phone.Tap("(VERIFY)");
         app.Phone.Tap("(SAVE)");
         Assert.Equal("Mobile number and email ID updated successfully.", app.Toasts.Last());

@@ -132,14 +132,22 @@ public static class ProfileRoutes
         });
 
         // A new random 6-digit code for each request. The app keeps Message as the expected code
-        // and compares it on the device.
+        // and compares it on the device. Each code sent is kept in "sentCodes" (to, code), as the
+        // SMS or mail that the member reads.
         app.MapPost("api/Member/SendOTP", (UpdateEmailMobileNo body) =>
         {
             var caller = store.Authenticate(body?.ClientCode, body?.token);
             if (caller == null) return Store.Refused();
-            var problem = CheckContact((body.UpdateCategory ?? "").Trim(), (body.MobileNo ?? "").Trim(), (body.EmailID ?? "").Trim());
+            var category = (body.UpdateCategory ?? "").Trim();
+            var problem = CheckContact(category, (body.MobileNo ?? "").Trim(), (body.EmailID ?? "").Trim());
             if (problem != null) return Answer("Failure", problem);
-            return Answer("Success", RandomNumberGenerator.GetInt32(0, 1_000_000).ToString("D6"));
+            var code = RandomNumberGenerator.GetInt32(0, 1_000_000).ToString("D6");
+            lock (store.Sync)
+            {
+                if (store.Data["sentCodes"] is not JsonArray sent) store.Data["sentCodes"] = sent = new JsonArray();
+                sent.Add(new JsonObject { ["To"] = category == "1" ? body.EmailID : body.MobileNo, ["Code"] = code });
+            }
+            return Answer("Success", code);
         });
 
         // UpdateCategory "0" mobile, "1" e-mail, "2" both; the policy's "Self" member changes, so
