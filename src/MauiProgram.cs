@@ -44,17 +44,17 @@ public static class MauiProgram
                     // NavigateAsync must use, such as "LoginPage" below.
                     // not yet built: containerRegistry.RegisterForNavigation<HomePage, ViewModels.HomePageViewModel>();
                     // not yet built: containerRegistry.RegisterForNavigation<ViewProfilePage, ViewModels.ViewProfilePageViewModel>();
-                    // not yet built: containerRegistry.RegisterForNavigation<ViewECardPage, ViewModels.ViewECardPageViewModel>();
+                    containerRegistry.RegisterForNavigation<ViewECardPage, ViewModels.ViewECardPageViewModel>();
                     // not yet built: containerRegistry.RegisterForNavigation<ClaimIntimationPage, ViewModels.ClaimIntimationPageViewModel>();
                     // not yet built: containerRegistry.RegisterForNavigation<HospitalSearchPage, ViewModels.HospitalSearchPageViewModel>();
                     // not yet built: containerRegistry.RegisterForNavigation<TrackClaimPage, ViewModels.TrackClaimPageViewModel>();
                     // not yet built: containerRegistry.RegisterForNavigation<ContactUsPage, ViewModels.ContactUsPageViewModel>();
                     // not yet built: containerRegistry.RegisterForNavigation<BranchDetailsPage, ViewModels.BranchDetailsPageViewModel>();
                     // not yet built: containerRegistry.RegisterForNavigation<EscalationMatrixPage, ViewModels.EscalationMatrixPageViewModel>();
-                    // not yet built: containerRegistry.RegisterForNavigation<HealthTipsPage, ViewModels.HealthTipsPageViewModel>();
-                    // not yet built: containerRegistry.RegisterForNavigation<WellnessPage, ViewModels.WellnessPageViewModel>();
+                    containerRegistry.RegisterForNavigation<HealthTipsPage, ViewModels.HealthTipsPageViewModel>();
+                    containerRegistry.RegisterForNavigation<WellnessPage, ViewModels.WellnessPageViewModel>();
                     // not yet built: containerRegistry.RegisterForNavigation<ProfileDetailPage, ViewModels.ProfileDetailPageViewModel>();
-                    // not yet built: containerRegistry.RegisterForNavigation<ECardMemberPage, ViewModels.ECardMemberPageViewModel>();
+                    containerRegistry.RegisterForNavigation<ECardMemberPage, ViewModels.ECardMemberPageViewModel>();
                     // not yet built: containerRegistry.RegisterForNavigation<HospitalDetailPage, ViewModels.HospitalDetailPageViewModel>();
                     // not yet built: containerRegistry.RegisterForNavigation<TrackClaimOptionsPage, ViewModels.TrackClaimOptionsPageViewModel>();
                     // not yet built: containerRegistry.RegisterForNavigation<TrackClaimCardDetailsPage, ViewModels.TrackClaimCardDetailsPageViewModel>();
@@ -71,7 +71,7 @@ public static class MauiProgram
                     // not yet built: containerRegistry.RegisterForNavigation<AddBillingPage, ViewModels.AddBillingPageViewModel>();
                     // not yet built: containerRegistry.RegisterForNavigation<DocumentListPage, ViewModels.DocumentListPageViewModel>();
                     // not yet built: containerRegistry.RegisterForNavigation<IntimationSuccessPopupPage, ViewModels.IntimationSuccessPopupPageViewModel>();
-                    // not yet built: containerRegistry.RegisterForNavigation<SecondMedicPage, ViewModels.SecondMedicPageViewModel>();
+                    containerRegistry.RegisterForNavigation<SecondMedicPage, ViewModels.SecondMedicPageViewModel>();
                     // not yet built: containerRegistry.RegisterForNavigation<AddDependentPage, ViewModels.AddDependentPageViewModel>();
                     // not yet built: containerRegistry.RegisterForNavigation<ManageDependentPage, ViewModels.ManageDependentPageViewModel>();
                     // not yet built: containerRegistry.RegisterForNavigation<NaturalDependentPage, ViewModels.NaturalDependentPageViewModel>();
@@ -82,7 +82,7 @@ public static class MauiProgram
                     // not yet built: containerRegistry.RegisterForNavigation<GSTPremiunRatePage, ViewModels.GSTPremiunRatePageViewModel>();
                     // not yet built: containerRegistry.RegisterForNavigation<ChangePasswordPage, ViewModels.ChangePasswordPageViewModel>();
                     // not yet built: containerRegistry.RegisterForNavigation<ChangeEmailMobilePage, ViewModels.ChangeEmailMobilePageViewModel>();
-                    // not yet built: containerRegistry.RegisterForNavigation<DownloadFormPage, ViewModels.DownloadFormPageViewModel>();
+                    containerRegistry.RegisterForNavigation<DownloadFormPage, ViewModels.DownloadFormPageViewModel>();
                     // not yet built: containerRegistry.RegisterForNavigation<FileNotePopupPage, ViewModels.FileNotePopupPageViewModel>();
                     // not yet built: containerRegistry.RegisterForNavigation<PrePostClaimPage, ViewModels.PrePostClaimPageViewModel>();
                     // not yet built: containerRegistry.RegisterForNavigation<NoteSuggestionPage, ViewModels.NoteSuggestionPageViewModel>();
@@ -97,7 +97,7 @@ public static class MauiProgram
                     // not yet built: containerRegistry.RegisterForNavigation<IFSCSearchPage,ViewModels.IFSCSearchPageViewModel >();
                     // not yet built: containerRegistry.RegisterForNavigation<NotificationsPage, ViewModels.NotificationsPageViewModel>();
                     // not yet built: containerRegistry.RegisterForNavigation<ClaimHistoryPage, ViewModels.ClaimHistoryPageViewModel>();
-                    // not yet built: containerRegistry.RegisterForNavigation<PolicybenefitPage, ViewModels.PolicybenefitPageViewModel>();
+                    containerRegistry.RegisterForNavigation<PolicybenefitPage, ViewModels.PolicybenefitPageViewModel>();
                     // The view model name differs in casing from the page name. Registration pairs
                     // them by type, not by matching names.
                     // not yet built: containerRegistry.RegisterForNavigation<SystemDownTimeScheduledPopupPage, ViewModels.SystemDowntimescheduledPopupPageViewModel>();
