@@ -4,11 +4,12 @@
 using System.Reflection;
 using System.Text.Json;
 using Microsoft.Maui.ApplicationModel.Communication;
+using Microsoft.Maui.Controls.Internals;
 
 namespace Phone;
 
 public sealed class PhonePlatform : IConnectivity, IPreferences, IVersionTracking, IDeviceInfo, IAppInfo,
-    IBrowser, ILauncher, IEmail, IPhoneDialer, IFilePicker, IMediaPicker, IFileSystem
+    IBrowser, ILauncher, IEmail, IPhoneDialer, IFilePicker, IMediaPicker, IFileSystem, IFontNamedSizeService
 {
     readonly string dataFolder;
     readonly string preferencesFile;
@@ -43,6 +44,7 @@ public sealed class PhonePlatform : IConnectivity, IPreferences, IVersionTrackin
         Set(typeof(FilePicker), "SetDefault", (IFilePicker)this);
         Set(typeof(MediaPicker), "SetDefault", (IMediaPicker)this);
         Set(typeof(FileSystem), "SetCurrent", (IFileSystem)this);
+        DependencyService.RegisterSingleton<IFontNamedSizeService>(this);
     }
 
     static void Set(Type type, string method, object implementation)
@@ -113,6 +115,19 @@ public sealed class PhonePlatform : IConnectivity, IPreferences, IVersionTrackin
     public DevicePlatform Platform => DevicePlatform.Android;
     public DeviceIdiom Idiom => DeviceIdiom.Phone;
     public DeviceType DeviceType => DeviceType.Virtual;
+
+    // Named font sizes (FontSize="Micro" and the like), in Android's points.
+    public double GetNamedSize(NamedSize size, Type targetElementType, bool useOldSizes) => size switch
+    {
+        NamedSize.Micro => 10,
+        NamedSize.Caption => 12,
+        NamedSize.Medium => 17,
+        NamedSize.Body or NamedSize.Subtitle => 16,
+        NamedSize.Large => 22,
+        NamedSize.Title => 24,
+        NamedSize.Header => 96,
+        _ => 14,
+    };
 
     // The app's package.
     public string PackageName => "com.jalsavan.app";
