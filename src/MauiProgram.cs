@@ -46,20 +46,20 @@ public static class MauiProgram
                     // not yet built: containerRegistry.RegisterForNavigation<ViewProfilePage, ViewModels.ViewProfilePageViewModel>();
                     containerRegistry.RegisterForNavigation<ViewECardPage, ViewModels.ViewECardPageViewModel>();
                     // not yet built: containerRegistry.RegisterForNavigation<ClaimIntimationPage, ViewModels.ClaimIntimationPageViewModel>();
-                    // not yet built: containerRegistry.RegisterForNavigation<HospitalSearchPage, ViewModels.HospitalSearchPageViewModel>();
+                    containerRegistry.RegisterForNavigation<HospitalSearchPage, ViewModels.HospitalSearchPageViewModel>();
                     // not yet built: containerRegistry.RegisterForNavigation<TrackClaimPage, ViewModels.TrackClaimPageViewModel>();
-                    // not yet built: containerRegistry.RegisterForNavigation<ContactUsPage, ViewModels.ContactUsPageViewModel>();
-                    // not yet built: containerRegistry.RegisterForNavigation<BranchDetailsPage, ViewModels.BranchDetailsPageViewModel>();
-                    // not yet built: containerRegistry.RegisterForNavigation<EscalationMatrixPage, ViewModels.EscalationMatrixPageViewModel>();
+                    containerRegistry.RegisterForNavigation<ContactUsPage, ViewModels.ContactUsPageViewModel>();
+                    containerRegistry.RegisterForNavigation<BranchDetailsPage, ViewModels.BranchDetailsPageViewModel>();
+                    containerRegistry.RegisterForNavigation<EscalationMatrixPage, ViewModels.EscalationMatrixPageViewModel>();
                     containerRegistry.RegisterForNavigation<HealthTipsPage, ViewModels.HealthTipsPageViewModel>();
                     containerRegistry.RegisterForNavigation<WellnessPage, ViewModels.WellnessPageViewModel>();
                     // not yet built: containerRegistry.RegisterForNavigation<ProfileDetailPage, ViewModels.ProfileDetailPageViewModel>();
                     containerRegistry.RegisterForNavigation<ECardMemberPage, ViewModels.ECardMemberPageViewModel>();
-                    // not yet built: containerRegistry.RegisterForNavigation<HospitalDetailPage, ViewModels.HospitalDetailPageViewModel>();
+                    containerRegistry.RegisterForNavigation<HospitalDetailPage, ViewModels.HospitalDetailPageViewModel>();
                     // not yet built: containerRegistry.RegisterForNavigation<TrackClaimOptionsPage, ViewModels.TrackClaimOptionsPageViewModel>();
                     // not yet built: containerRegistry.RegisterForNavigation<TrackClaimCardDetailsPage, ViewModels.TrackClaimCardDetailsPageViewModel>();
                     // not yet built: containerRegistry.RegisterForNavigation<TrackClaimCardStatusDetail, ViewModels.TrackClaimCardStatusDetailViewModel>();
-                    // not yet built: containerRegistry.RegisterForNavigation<BranchSearchedPage, ViewModels.BranchSearchedPageViewModel>();
+                    containerRegistry.RegisterForNavigation<BranchSearchedPage, ViewModels.BranchSearchedPageViewModel>();
                     // Popup pages are registered the same way as full pages so they can be opened
                     // by name through navigation.
                     // not yet built: containerRegistry.RegisterForNavigation<UpdateAppVersionPopupPage, ViewModels.UpdateAppVersionPopupPageViewModel>();

@@ -1,4 +1,3 @@
-using CommunityToolkit.Maui.Core.Extensions;
 using JalsaVan.Constants;
 using JalsaVan.Interfaces;
 using JalsaVan.Models;

@@ -1,6 +1,5 @@
 using CommunityToolkit.Maui.Alerts;
 using JalsaVan.Constants;
-using JalsaVan.DependecyServices;
 using JalsaVan.Helpers;
 using JalsaVan.Interfaces;
 using JalsaVan.Models;
@@ -12,7 +11,6 @@ using Prism.Services;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using Utility;
 
 namespace JalsaVan.ViewModels
 {

@@ -41,7 +41,7 @@ namespace JalsaVan.ViewModels
             try
             {
                 var EmailTo = new List<string>();
-                EmailTo.Add("support@insurer.example");
+                EmailTo.Add("care@insurer.example");
 
                 EmailMessage message = new EmailMessage
                 {
@@ -65,7 +65,7 @@ namespace JalsaVan.ViewModels
         {
             try
             {
-                PhoneDialer.Open("1800 000 0001");
+                PhoneDialer.Open("1800 000 0101");
             }
             catch (Exception ex)
             {
@@ -76,7 +76,7 @@ namespace JalsaVan.ViewModels
         {
             try
             {
-                PhoneDialer.Open("1800 000 0002");
+                PhoneDialer.Open("1800 000 0102");
             }
             catch (Exception ex)
             {
@@ -87,7 +87,7 @@ namespace JalsaVan.ViewModels
         {
             try
             {
-                PhoneDialer.Open("1800 000 0003");
+                PhoneDialer.Open("1800 000 0103");
             }
             catch (Exception ex)
             {
@@ -98,7 +98,7 @@ namespace JalsaVan.ViewModels
         {
             try
             {
-                PhoneDialer.Open("1800 000 0004");
+                PhoneDialer.Open("1800 000 0104");
             }
             catch (Exception ex)
             {

@@ -53,9 +53,9 @@ namespace JalsaVan.ViewModels
 
         private CityModel _objCityModelSelectedItem;
 
-        private int _objStateModelSelectedIndex;
+        private int _objStateModelSelectedIndex = -1;
 
-        private int _objCityModelSelectedIndex;
+        private int _objCityModelSelectedIndex = -1;
 
         private HospitalModel _objHospitalModelSelectedItem;
 

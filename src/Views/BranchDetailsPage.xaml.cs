@@ -1,6 +1,5 @@
 using JalsaVan.ViewModels;
 using JalsaVan.Converters;
-using JalsaVan.Assets.BaseUiComponent;
 
 
 namespace JalsaVan.Views;
