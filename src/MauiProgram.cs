@@ -45,7 +45,7 @@ public static class MauiProgram
                     // not yet built: containerRegistry.RegisterForNavigation<HomePage, ViewModels.HomePageViewModel>();
                     // not yet built: containerRegistry.RegisterForNavigation<ViewProfilePage, ViewModels.ViewProfilePageViewModel>();
                     // not yet built: containerRegistry.RegisterForNavigation<ViewECardPage, ViewModels.ViewECardPageViewModel>();
-                    // not yet built: containerRegistry.RegisterForNavigation<ClaimIntimationPage, ViewModels.ClaimIntimationPageViewModel>();
+                    containerRegistry.RegisterForNavigation<ClaimIntimationPage, ViewModels.ClaimIntimationPageViewModel>();
                     // not yet built: containerRegistry.RegisterForNavigation<HospitalSearchPage, ViewModels.HospitalSearchPageViewModel>();
                     // not yet built: containerRegistry.RegisterForNavigation<TrackClaimPage, ViewModels.TrackClaimPageViewModel>();
                     // not yet built: containerRegistry.RegisterForNavigation<ContactUsPage, ViewModels.ContactUsPageViewModel>();
@@ -63,14 +63,14 @@ public static class MauiProgram
                     // Popup pages are registered the same way as full pages so they can be opened
                     // by name through navigation.
                     containerRegistry.RegisterForNavigation<UpdateAppVersionPopupPage, ViewModels.UpdateAppVersionPopupPageViewModel>();
-                    // not yet built: containerRegistry.RegisterForNavigation<ShowMessagePopupPage, ViewModels.ShowMessagePopupPageViewModel>();
+                    containerRegistry.RegisterForNavigation<ShowMessagePopupPage, ViewModels.ShowMessagePopupPageViewModel>();
                     // not yet built: containerRegistry.RegisterForNavigation<FileUploadPage, ViewModels.FileUploadPageViewModel>();
                     // not yet built: containerRegistry.RegisterForNavigation<FileUploadListPage, ViewModels.FileUploadListPageViewModel>();
                     // not yet built: containerRegistry.RegisterForNavigation<DocumentCheckListPage, ViewModels.DocumentCheckListPageViewModel>();
                     // not yet built: containerRegistry.RegisterForNavigation<ManageBillingListPage, ViewModels.ManageBillingListPageViewModel>();
                     // not yet built: containerRegistry.RegisterForNavigation<AddBillingPage, ViewModels.AddBillingPageViewModel>();
                     // not yet built: containerRegistry.RegisterForNavigation<DocumentListPage, ViewModels.DocumentListPageViewModel>();
-                    // not yet built: containerRegistry.RegisterForNavigation<IntimationSuccessPopupPage, ViewModels.IntimationSuccessPopupPageViewModel>();
+                    containerRegistry.RegisterForNavigation<IntimationSuccessPopupPage, ViewModels.IntimationSuccessPopupPageViewModel>();
                     // not yet built: containerRegistry.RegisterForNavigation<SecondMedicPage, ViewModels.SecondMedicPageViewModel>();
                     // not yet built: containerRegistry.RegisterForNavigation<AddDependentPage, ViewModels.AddDependentPageViewModel>();
                     // not yet built: containerRegistry.RegisterForNavigation<ManageDependentPage, ViewModels.ManageDependentPageViewModel>();
@@ -93,8 +93,8 @@ public static class MauiProgram
                     // not yet built: containerRegistry.RegisterForNavigation<IntimationDeclarationPopupPage, ViewModels.IntimationDeclarationPopupPageViewModel>();
                     // The argument order is page first, view model second, matching the other
                     // registrations.
-                    // not yet built: containerRegistry.RegisterForNavigation<BankNameSearchPage,ViewModels.BankNameSearchPageViewModel >();
-                    // not yet built: containerRegistry.RegisterForNavigation<IFSCSearchPage,ViewModels.IFSCSearchPageViewModel >();
+                    containerRegistry.RegisterForNavigation<BankNameSearchPage,ViewModels.BankNameSearchPageViewModel >();
+                    containerRegistry.RegisterForNavigation<IFSCSearchPage,ViewModels.IFSCSearchPageViewModel >();
                     containerRegistry.RegisterForNavigation<NotificationsPage, ViewModels.NotificationsPageViewModel>();
                     // not yet built: containerRegistry.RegisterForNavigation<ClaimHistoryPage, ViewModels.ClaimHistoryPageViewModel>();
                     // not yet built: containerRegistry.RegisterForNavigation<PolicybenefitPage, ViewModels.PolicybenefitPageViewModel>();

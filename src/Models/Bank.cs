@@ -27,4 +27,12 @@ namespace JalsaVan.Models
     {
         public ObservableCollection<BankBranch> BankBranchNameList { get; set; }
     }
+
+    public class SearchBankRequest
+    {
+        public string SearchTxt { get; set; }
+        public string CardID { get; set; }
+        public string token { get; set; }
+        public string BankCode { get; set; }
+    }
 }

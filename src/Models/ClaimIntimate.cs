@@ -90,6 +90,17 @@ namespace JalsaVan.Models
         public double? mnyBalSI { get; set; }
     }
 
+    public class ClaimIntimationResponseModel
+    {
+        public string ClaimNo { get; set; }
+        public string ErrorMessage { get; set; }
+    }
+
+    public class HospitalAddressModel
+    {
+        public string vchAddress { get; set; }
+    }
+
     public class ClaimUpdate
     {
         public string ClientCode { get; set; }

@@ -1,14 +1,12 @@
 using CommunityToolkit.Maui.Alerts;
 using JalsaVan.CommonUtilit;
 using JalsaVan.Constants;
-using JalsaVan.Extensions;
 using JalsaVan.Helpers;
 using JalsaVan.Interfaces;
 using JalsaVan.Models;
 using Microsoft.Maui.Controls;
 using Prism.Commands;
 using Prism.Navigation;
-using Prism.Navigation.Xaml;
 using Prism.Services;
 using System;
 using System.Collections.ObjectModel;

@@ -34,8 +34,10 @@ namespace JalsaVan.ViewModels
             }
         }
 
-        public IntimationSuccessPopupPageViewModel()
+        public IntimationSuccessPopupPageViewModel(INavigationService navigationService)
         {
+            this.NavigationService = navigationService;
+            restClient = Services.RestClient.Instance;
             this.TappGestureCommand = new DelegateCommand<object>((object ob) => this.OnTappGestureCommand(ob));
         }
 

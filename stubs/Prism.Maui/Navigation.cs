@@ -78,7 +78,13 @@ namespace Prism.Navigation
         {
             this.services = services;
             this.window = window;
+            latest = this;
         }
+
+        // The latest made: a page made outside navigation navigates in its app and window.
+        static PageNavigationService latest;
+
+        internal static INavigationService ForNew(Page page) => new PageNavigationService(latest.services, latest.window) { Page = page };
 
         static readonly ConditionalWeakTable<Page, PageNavigationService> pageServices = new();
 
@@ -262,5 +268,14 @@ namespace Prism.Navigation
     class NavigationServiceHolder
     {
         public INavigationService Service { get; set; }
+    }
+}
+
+namespace Prism.Navigation.Xaml
+{
+    public static class Navigation
+    {
+        /// <summary>The navigation service of a page; a page made with new, outside navigation, gets one of its own.</summary>
+        public static INavigationService GetNavigationService(Page page) => PageNavigationService.For(page) ?? PageNavigationService.ForNew(page);
     }
 }
