@@ -89,8 +89,8 @@ public static class MauiProgram
                     containerRegistry.RegisterForNavigation<PolicyListLoginPage, ViewModels.PolicyListLoginPageViewModel>();
                     containerRegistry.RegisterForNavigation<SwitchAccountPage, ViewModels.SwitchAccountPageViewModel>();
                     containerRegistry.RegisterForNavigation<FirstTimePasswordUpdatePopupPage, ViewModels.FirstTimePasswordUpdatePopupPageViewModel>();
-                    // not yet built: containerRegistry.RegisterForNavigation<ClaimVarificationPage, ViewModels.ClaimVarificationPageViewModel>();
-                    // not yet built: containerRegistry.RegisterForNavigation<IntimationDeclarationPopupPage, ViewModels.IntimationDeclarationPopupPageViewModel>();
+                    containerRegistry.RegisterForNavigation<ClaimVarificationPage, ViewModels.ClaimVarificationPageViewModel>();
+                    containerRegistry.RegisterForNavigation<IntimationDeclarationPopupPage, ViewModels.IntimationDeclarationPopupPageViewModel>();
                     // The argument order is page first, view model second, matching the other
                     // registrations.
                     containerRegistry.RegisterForNavigation<BankNameSearchPage,ViewModels.BankNameSearchPageViewModel >();

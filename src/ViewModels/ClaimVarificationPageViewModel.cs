@@ -397,8 +397,15 @@ namespace JalsaVan.ViewModels
         }
         private void StartTimerCount()
         {
-            _starttime = TimeSpan.FromSeconds(60);
-            countter = "0 second";
+            // The property, not the field, so its setter hides the resend link until the count
+            // reaches 0 second.
+            starttime = TimeSpan.FromSeconds(60);
+            Application.Current.Dispatcher.StartTimer(TimeSpan.FromSeconds(1), () =>
+            {
+                starttime = starttime.Subtract(TimeSpan.FromSeconds(1));
+                countter = starttime.TotalSeconds + " second";
+                return starttime.TotalSeconds > 0;
+            });
         }
         private async Task OnSaveCommand()
         {

@@ -15,8 +15,9 @@ namespace JalsaVan.ViewModels
     {
         public DelegateCommand<object> TappGestureCommand { get; set; }
 
-        public IntimationDeclarationPopupPageViewModel()
+        public IntimationDeclarationPopupPageViewModel(INavigationService navigationService)
         {
+            this.NavigationService = navigationService;
             this.TappGestureCommand = new DelegateCommand<object>((object ob) => this.OnTappGestureCommand(ob));
         }
 

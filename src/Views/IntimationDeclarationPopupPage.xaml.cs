@@ -1,0 +1,9 @@
+namespace JalsaVan.Views;
+
+public partial class IntimationDeclarationPopupPage : RGPopup.Maui.Pages.PopupPage
+{
+    public IntimationDeclarationPopupPage()
+    {
+        InitializeComponent();
+    }
+}
