@@ -178,7 +178,7 @@ namespace Prism.Navigation
                 window.Page = first;
                 if (old != null) DestroyAll(old);
             }
-            else if (Page.Parent is NavigationPage host && first is not NavigationPage)
+            else if (HostPage().Parent is NavigationPage host && first is not NavigationPage)
             {
                 await host.PushAsync(first, false);
             }
@@ -190,7 +190,13 @@ namespace Prism.Navigation
         }
 
         // The page from which a popup's relative navigation goes on: the one under the popups.
-        Page HostPage() => Page is PopupPage ? (window.Page.Navigation.ModalStack.LastOrDefault() ?? window.Page) : Page;
+        Page HostPage()
+        {
+            if (Page is not PopupPage) return Page;
+            var page = window.Page.Navigation.ModalStack.LastOrDefault() ?? window.Page;
+            while (page is NavigationPage navigationPage) page = navigationPage.CurrentPage;
+            return page;
+        }
 
         async Task GoBack(INavigationParameters parameters)
         {

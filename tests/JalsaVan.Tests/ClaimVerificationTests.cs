@@ -1,4 +1,3 @@
-using System.Reflection;
 using System.Text.Json.Nodes;
 using JalsaVan.CommonUtilit;
 using Microsoft.Extensions.DependencyInjection;
@@ -28,12 +27,9 @@ public class ClaimVerificationTests
         return app;
     }
 
-    /// <summary>The code the server sent, as the SMS would bring it.</summary>
+    /// <summary>The last code the server sent, as the SMS brings it.</summary>
     static string SentOtp(AppSession app)
-    {
-        var viewModel = app.Phone.Top.BindingContext;
-        return (string)viewModel.GetType().GetField("sMobileOTP", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(viewModel);
-    }
+        => (string)app.Server.Services.GetRequiredService<ApiServer.Store>().Data["sentCodes"]!.AsArray().Last()!["Code"];
 
     [Fact]
     public void DeclarationThenOtpVerificationSavesTheVerificationLog()
