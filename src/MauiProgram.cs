@@ -47,7 +47,7 @@ public static class MauiProgram
                     // not yet built: containerRegistry.RegisterForNavigation<ViewECardPage, ViewModels.ViewECardPageViewModel>();
                     // not yet built: containerRegistry.RegisterForNavigation<ClaimIntimationPage, ViewModels.ClaimIntimationPageViewModel>();
                     // not yet built: containerRegistry.RegisterForNavigation<HospitalSearchPage, ViewModels.HospitalSearchPageViewModel>();
-                    // not yet built: containerRegistry.RegisterForNavigation<TrackClaimPage, ViewModels.TrackClaimPageViewModel>();
+                    containerRegistry.RegisterForNavigation<TrackClaimPage, ViewModels.TrackClaimPageViewModel>();
                     // not yet built: containerRegistry.RegisterForNavigation<ContactUsPage, ViewModels.ContactUsPageViewModel>();
                     // not yet built: containerRegistry.RegisterForNavigation<BranchDetailsPage, ViewModels.BranchDetailsPageViewModel>();
                     // not yet built: containerRegistry.RegisterForNavigation<EscalationMatrixPage, ViewModels.EscalationMatrixPageViewModel>();
@@ -56,9 +56,9 @@ public static class MauiProgram
                     // not yet built: containerRegistry.RegisterForNavigation<ProfileDetailPage, ViewModels.ProfileDetailPageViewModel>();
                     // not yet built: containerRegistry.RegisterForNavigation<ECardMemberPage, ViewModels.ECardMemberPageViewModel>();
                     // not yet built: containerRegistry.RegisterForNavigation<HospitalDetailPage, ViewModels.HospitalDetailPageViewModel>();
-                    // not yet built: containerRegistry.RegisterForNavigation<TrackClaimOptionsPage, ViewModels.TrackClaimOptionsPageViewModel>();
-                    // not yet built: containerRegistry.RegisterForNavigation<TrackClaimCardDetailsPage, ViewModels.TrackClaimCardDetailsPageViewModel>();
-                    // not yet built: containerRegistry.RegisterForNavigation<TrackClaimCardStatusDetail, ViewModels.TrackClaimCardStatusDetailViewModel>();
+                    containerRegistry.RegisterForNavigation<TrackClaimOptionsPage, ViewModels.TrackClaimOptionsPageViewModel>();
+                    containerRegistry.RegisterForNavigation<TrackClaimCardDetailsPage, ViewModels.TrackClaimCardDetailsPageViewModel>();
+                    containerRegistry.RegisterForNavigation<TrackClaimCardStatusDetail, ViewModels.TrackClaimCardStatusDetailViewModel>();
                     // not yet built: containerRegistry.RegisterForNavigation<BranchSearchedPage, ViewModels.BranchSearchedPageViewModel>();
                     // Popup pages are registered the same way as full pages so they can be opened
                     // by name through navigation.
@@ -70,7 +70,7 @@ public static class MauiProgram
                     // not yet built: containerRegistry.RegisterForNavigation<ManageBillingListPage, ViewModels.ManageBillingListPageViewModel>();
                     // not yet built: containerRegistry.RegisterForNavigation<AddBillingPage, ViewModels.AddBillingPageViewModel>();
                     // not yet built: containerRegistry.RegisterForNavigation<DocumentListPage, ViewModels.DocumentListPageViewModel>();
-                    // not yet built: containerRegistry.RegisterForNavigation<IntimationSuccessPopupPage, ViewModels.IntimationSuccessPopupPageViewModel>();
+                    containerRegistry.RegisterForNavigation<IntimationSuccessPopupPage, ViewModels.IntimationSuccessPopupPageViewModel>();
                     // not yet built: containerRegistry.RegisterForNavigation<SecondMedicPage, ViewModels.SecondMedicPageViewModel>();
                     // not yet built: containerRegistry.RegisterForNavigation<AddDependentPage, ViewModels.AddDependentPageViewModel>();
                     // not yet built: containerRegistry.RegisterForNavigation<ManageDependentPage, ViewModels.ManageDependentPageViewModel>();
@@ -84,7 +84,7 @@ public static class MauiProgram
                     // not yet built: containerRegistry.RegisterForNavigation<ChangeEmailMobilePage, ViewModels.ChangeEmailMobilePageViewModel>();
                     // not yet built: containerRegistry.RegisterForNavigation<DownloadFormPage, ViewModels.DownloadFormPageViewModel>();
                     // not yet built: containerRegistry.RegisterForNavigation<FileNotePopupPage, ViewModels.FileNotePopupPageViewModel>();
-                    // not yet built: containerRegistry.RegisterForNavigation<PrePostClaimPage, ViewModels.PrePostClaimPageViewModel>();
+                    containerRegistry.RegisterForNavigation<PrePostClaimPage, ViewModels.PrePostClaimPageViewModel>();
                     // not yet built: containerRegistry.RegisterForNavigation<NoteSuggestionPage, ViewModels.NoteSuggestionPageViewModel>();
                     // not yet built: containerRegistry.RegisterForNavigation<PolicyListLoginPage, ViewModels.PolicyListLoginPageViewModel>();
                     // not yet built: containerRegistry.RegisterForNavigation<SwitchAccountPage, ViewModels.SwitchAccountPageViewModel>();
@@ -96,7 +96,7 @@ public static class MauiProgram
                     // not yet built: containerRegistry.RegisterForNavigation<BankNameSearchPage,ViewModels.BankNameSearchPageViewModel >();
                     // not yet built: containerRegistry.RegisterForNavigation<IFSCSearchPage,ViewModels.IFSCSearchPageViewModel >();
                     // not yet built: containerRegistry.RegisterForNavigation<NotificationsPage, ViewModels.NotificationsPageViewModel>();
-                    // not yet built: containerRegistry.RegisterForNavigation<ClaimHistoryPage, ViewModels.ClaimHistoryPageViewModel>();
+                    containerRegistry.RegisterForNavigation<ClaimHistoryPage, ViewModels.ClaimHistoryPageViewModel>();
                     // not yet built: containerRegistry.RegisterForNavigation<PolicybenefitPage, ViewModels.PolicybenefitPageViewModel>();
                     // The view model name differs in casing from the page name. Registration pairs
                     // them by type, not by matching names.

@@ -1,0 +1,9 @@
+namespace JalsaVan.Views;
+
+public partial class PrePostClaimPage : ContentPage
+{
+	public PrePostClaimPage()
+	{
+		InitializeComponent();
+	}
+}
