@@ -64,12 +64,12 @@ public static class MauiProgram
                     // by name through navigation.
                     // not yet built: containerRegistry.RegisterForNavigation<UpdateAppVersionPopupPage, ViewModels.UpdateAppVersionPopupPageViewModel>();
                     // not yet built: containerRegistry.RegisterForNavigation<ShowMessagePopupPage, ViewModels.ShowMessagePopupPageViewModel>();
-                    // not yet built: containerRegistry.RegisterForNavigation<FileUploadPage, ViewModels.FileUploadPageViewModel>();
-                    // not yet built: containerRegistry.RegisterForNavigation<FileUploadListPage, ViewModels.FileUploadListPageViewModel>();
-                    // not yet built: containerRegistry.RegisterForNavigation<DocumentCheckListPage, ViewModels.DocumentCheckListPageViewModel>();
-                    // not yet built: containerRegistry.RegisterForNavigation<ManageBillingListPage, ViewModels.ManageBillingListPageViewModel>();
-                    // not yet built: containerRegistry.RegisterForNavigation<AddBillingPage, ViewModels.AddBillingPageViewModel>();
-                    // not yet built: containerRegistry.RegisterForNavigation<DocumentListPage, ViewModels.DocumentListPageViewModel>();
+                    containerRegistry.RegisterForNavigation<FileUploadPage, ViewModels.FileUploadPageViewModel>();
+                    containerRegistry.RegisterForNavigation<FileUploadListPage, ViewModels.FileUploadListPageViewModel>();
+                    containerRegistry.RegisterForNavigation<DocumentCheckListPage, ViewModels.DocumentCheckListPageViewModel>();
+                    containerRegistry.RegisterForNavigation<ManageBillingListPage, ViewModels.ManageBillingListPageViewModel>();
+                    containerRegistry.RegisterForNavigation<AddBillingPage, ViewModels.AddBillingPageViewModel>();
+                    containerRegistry.RegisterForNavigation<DocumentListPage, ViewModels.DocumentListPageViewModel>();
                     containerRegistry.RegisterForNavigation<IntimationSuccessPopupPage, ViewModels.IntimationSuccessPopupPageViewModel>();
                     // not yet built: containerRegistry.RegisterForNavigation<SecondMedicPage, ViewModels.SecondMedicPageViewModel>();
                     // not yet built: containerRegistry.RegisterForNavigation<AddDependentPage, ViewModels.AddDependentPageViewModel>();
@@ -83,9 +83,9 @@ public static class MauiProgram
                     // not yet built: containerRegistry.RegisterForNavigation<ChangePasswordPage, ViewModels.ChangePasswordPageViewModel>();
                     // not yet built: containerRegistry.RegisterForNavigation<ChangeEmailMobilePage, ViewModels.ChangeEmailMobilePageViewModel>();
                     // not yet built: containerRegistry.RegisterForNavigation<DownloadFormPage, ViewModels.DownloadFormPageViewModel>();
-                    // not yet built: containerRegistry.RegisterForNavigation<FileNotePopupPage, ViewModels.FileNotePopupPageViewModel>();
+                    containerRegistry.RegisterForNavigation<FileNotePopupPage, ViewModels.FileNotePopupPageViewModel>();
                     containerRegistry.RegisterForNavigation<PrePostClaimPage, ViewModels.PrePostClaimPageViewModel>();
-                    // not yet built: containerRegistry.RegisterForNavigation<NoteSuggestionPage, ViewModels.NoteSuggestionPageViewModel>();
+                    containerRegistry.RegisterForNavigation<NoteSuggestionPage, ViewModels.NoteSuggestionPageViewModel>();
                     // not yet built: containerRegistry.RegisterForNavigation<PolicyListLoginPage, ViewModels.PolicyListLoginPageViewModel>();
                     // not yet built: containerRegistry.RegisterForNavigation<SwitchAccountPage, ViewModels.SwitchAccountPageViewModel>();
                     // not yet built: containerRegistry.RegisterForNavigation<FirstTimePasswordUpdatePopupPage, ViewModels.FirstTimePasswordUpdatePopupPageViewModel>();

@@ -146,7 +146,7 @@ namespace JalsaVan.ViewModels
         /// Changing the index also sets BillHeadModelSelectedItem, which is what the submit reads;
         /// binding only BillSelectedItem leaves the request without a head.
         /// </summary>
-        int _BillingHeadSelectedIndex;
+        int _BillingHeadSelectedIndex = -1;
         public int BillingHeadSelectedIndex
         {
             get { return _BillingHeadSelectedIndex; }
@@ -178,6 +178,13 @@ namespace JalsaVan.ViewModels
             ButtonAddCommand = new DelegateCommand(async () => await OnButtonAddCommand(), () => IsEnabled);
             GoogleAnalyticsTracker = DependencyService.Get<IEventTracker>();
 
+        }
+
+        // Prism for MAUI does not call OnNavigatingTo, so the page's loading starts here.
+        public override void OnNavigatedTo(INavigationParameters parameters)
+        {
+            base.OnNavigatedTo(parameters);
+            OnNavigatingTo(parameters as NavigationParameters);
         }
 
         public override void OnNavigatingTo(NavigationParameters parameters)

@@ -258,7 +258,7 @@ namespace JalsaVan.ViewModels
                     // point at one file. OpenWrite does not truncate, so a shorter new image can
                     // leave trailing bytes from the old one.
                     string localFilePath = Path.Combine(FileSystem.CacheDirectory, mediaFile.FileName);
-                    using Stream sourceStream = await mediaFile.OpenReadAsync();
+                    using Stream sourceStream = File.OpenRead(mediaFile.FullPath);
                     using FileStream localFileStream = File.OpenWrite(localFilePath);
                     await sourceStream.CopyToAsync(localFileStream);
                 }
@@ -303,7 +303,7 @@ namespace JalsaVan.ViewModels
                     // Same naming rule as picked photos: the cache copy is keyed by file name, and
                     // the upload later reads from this path.
                     string localFilePath = Path.Combine(FileSystem.CacheDirectory, mediaFile.FileName);
-                    using Stream sourceStream = await mediaFile.OpenReadAsync();
+                    using Stream sourceStream = File.OpenRead(mediaFile.FullPath);
                     using FileStream localFileStream = File.OpenWrite(localFilePath);
 
                     await sourceStream.CopyToAsync(localFileStream);
@@ -364,8 +364,6 @@ namespace JalsaVan.ViewModels
                     FilePath = fileData.FullPath
                 };
 
-                // The stream that is opened here is never awaited or read.
-                _ = fileData.OpenReadAsync();
                     fileDataList.Add(obj);
                     index = index + 1;
 

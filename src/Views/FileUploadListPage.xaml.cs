@@ -1,8 +1,6 @@
 using Microsoft.Maui;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Graphics;
-using CommunityToolkit.Maui.Extensions;
-using CommunityToolkit.Maui.Views;
 using JalsaVan.ViewModels;
 using Prism;
 using Prism.Events;

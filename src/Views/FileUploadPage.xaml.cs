@@ -14,6 +14,14 @@ namespace JalsaVan.Views
         private static readonly Color AccentColor = Color.FromRgb(0, 174, 157);
         private static readonly Color TakePhotoColor = Color.FromRgb(0, 104, 174);
 
+        FileUploadPage ModelPageID;
+        Button btnSave;
+
+        public FileUploadPage()
+        {
+            InitializeComponent();
+        }
+
         /// <summary>
         /// Throws if the key is missing from the application resources or holds a non-Color value,
         /// so every key used below must be a Color resource.
@@ -50,8 +58,7 @@ namespace JalsaVan.Views
                 HorizontalOptions = LayoutOptions.FillAndExpand,
                 CornerRadius = 25,
                 HeightRequest = 50,
-                TextColor = Colors.White,
-                Visual = VisualMarker.Material
+                TextColor = Colors.White
             };
             selectFileButton.SetBinding(Button.CommandProperty, "ButtonFileCommand");
 
@@ -63,8 +70,7 @@ namespace JalsaVan.Views
                 HorizontalOptions = LayoutOptions.FillAndExpand,
                 TextColor = Colors.White,
                 CornerRadius = 25,
-                HeightRequest = 50,
-                Visual = VisualMarker.Material
+                HeightRequest = 50
             };
             selectPhotoButton.SetBinding(Button.CommandProperty, "ButtonPhotoCommand");
 
@@ -86,8 +92,7 @@ namespace JalsaVan.Views
                 HorizontalOptions = LayoutOptions.FillAndExpand,
                 TextColor = Colors.White,
                 CornerRadius = 25,
-                HeightRequest = 50,
-                Visual = VisualMarker.Material
+                HeightRequest = 50
             };
             takePhotoButton.SetBinding(Button.CommandProperty, "ButtonTakeCommand");
 
@@ -171,7 +176,6 @@ namespace JalsaVan.Views
                 Text = "Add",
                 CornerRadius = 30,
                 WidthRequest = 300,
-                Visual = VisualMarker.Material,
                 Margin = new Thickness(0, 10)
             };
             saveButton.SetBinding(Button.CommandProperty, "ButtonUploadCommand");
@@ -211,6 +215,54 @@ namespace JalsaVan.Views
             btnSave = saveButton;
 
             Content = rootLayout;
+        }
+
+        /// <summary>A picked document: its number and name, with View and Delete.</summary>
+        private object LoadFileTemplate()
+        {
+            return CreateRow("lblFileName", "FileName", "ButtonFileViewCommand", "ButtonFileDeleteCommand");
+        }
+
+        /// <summary>A picked or taken photo: its number and name, with Delete.</summary>
+        private object LoadImageTemplate()
+        {
+            return CreateRow("lblImageName", "mediaData", null, "ButtonImageDeleteCommand");
+        }
+
+        private ViewCell CreateRow(string captionPath, string namePath, string viewCommand, string deleteCommand)
+        {
+            var caption = new Label { FontAttributes = FontAttributes.Bold };
+            caption.SetBinding(Label.TextProperty, captionPath);
+            var name = new Label { TextColor = Colors.Gray };
+            name.SetBinding(Label.TextProperty, namePath);
+            var nameLabel = new StackLayout { Orientation = StackOrientation.Horizontal, Children = { caption, name } };
+
+            var actions = new StackLayout { Orientation = StackOrientation.Horizontal, HorizontalOptions = LayoutOptions.End };
+            if (viewCommand != null)
+            {
+                actions.Children.Add(CreateAction("View", viewCommand));
+            }
+            actions.Children.Add(CreateAction((string)Application.Current.Resources["Delete"], deleteCommand));
+
+            var content = new StackLayout();
+            content.Children.Add(nameLabel);
+            content.Children.Add(actions);
+            var frame = new Frame { CornerRadius = 10, Margin = new Thickness(10, 5, 10, 0), Padding = new Thickness(10), Content = content };
+            frame.SetAppThemeColor(VisualElement.BackgroundColorProperty, ResourceColor("WhiteColor"), ResourceColor("BlackColor"));
+            return new ViewCell { View = frame };
+        }
+
+        // The row's BindingContext is the item, so the command comes from the page's view model
+        // and the item itself is the parameter.
+        private Label CreateAction(string text, string command)
+        {
+            var label = new Label { Text = text, Margin = new Thickness(30, 0, 0, 0), TextDecorations = TextDecorations.Underline };
+            label.SetAppThemeColor(Label.TextColorProperty, ResourceColor("ThemeColor"), ResourceColor("WhiteColor"));
+            var tap = new TapGestureRecognizer();
+            tap.SetBinding(TapGestureRecognizer.CommandParameterProperty, ".");
+            tap.SetBinding(TapGestureRecognizer.CommandProperty, new Binding("BindingContext." + command, source: ModelPageID));
+            label.GestureRecognizers.Add(tap);
+            return label;
         }
     }
 }

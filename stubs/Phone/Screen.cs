@@ -19,9 +19,13 @@ public sealed class Screen
     /// <summary>What the app handed out of itself: "browser: url", "dialer: number", …</summary>
     public List<string> Opened { get; } = new();
 
-    public Dialog Dialog { get; private set; }
+    Dialog dialog;
+    FileRequest fileRequest;
 
-    public FileRequest FileRequest { get; private set; }
+    // An answered dialog or file request is gone at once, though its continuation may run later.
+    public Dialog Dialog { get => dialog?.Choice.Task.IsCompleted == false ? dialog : null; private set => dialog = value; }
+
+    public FileRequest FileRequest { get => fileRequest?.File.Task.IsCompleted == false ? fileRequest : null; private set => fileRequest = value; }
 
     public IReadOnlyList<Control> Controls => controls;
 

@@ -44,8 +44,9 @@ namespace Prism.Behaviors
 
         void OnEvent(object sender, EventArgs e)
         {
+            // As Prism does: the event args reach the command only through EventArgsConverter.
             var parameter = CommandParameter
-                ?? (EventArgsConverter != null ? EventArgsConverter.Convert(e, typeof(object), null, CultureInfo.CurrentUICulture) : e);
+                ?? EventArgsConverter?.Convert(e, typeof(object), null, CultureInfo.CurrentUICulture);
             if (Command?.CanExecute(parameter) == true)
                 Command.Execute(parameter);
         }

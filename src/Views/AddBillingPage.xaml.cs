@@ -1,0 +1,9 @@
+namespace JalsaVan.Views;
+
+public partial class AddBillingPage : ContentPage
+{
+	public AddBillingPage()
+	{
+		InitializeComponent();
+	}
+}
