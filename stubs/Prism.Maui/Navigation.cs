@@ -78,7 +78,13 @@ namespace Prism.Navigation
         {
             this.services = services;
             this.window = window;
+            latest = this;
         }
+
+        // The latest made: a page made outside navigation navigates in its app and window.
+        static PageNavigationService latest;
+
+        internal static INavigationService ForNew(Page page) => new PageNavigationService(latest.services, latest.window) { Page = page };
 
         static readonly ConditionalWeakTable<Page, PageNavigationService> pageServices = new();
 
@@ -172,7 +178,7 @@ namespace Prism.Navigation
                 window.Page = first;
                 if (old != null) DestroyAll(old);
             }
-            else if (Page.Parent is NavigationPage host && first is not NavigationPage)
+            else if (HostPage().Parent is NavigationPage host && first is not NavigationPage)
             {
                 await host.PushAsync(first, false);
             }
@@ -184,7 +190,13 @@ namespace Prism.Navigation
         }
 
         // The page from which a popup's relative navigation goes on: the one under the popups.
-        Page HostPage() => Page is PopupPage ? (window.Page.Navigation.ModalStack.LastOrDefault() ?? window.Page) : Page;
+        Page HostPage()
+        {
+            if (Page is not PopupPage) return Page;
+            var page = window.Page.Navigation.ModalStack.LastOrDefault() ?? window.Page;
+            while (page is NavigationPage navigationPage) page = navigationPage.CurrentPage;
+            return page;
+        }
 
         async Task GoBack(INavigationParameters parameters)
         {
@@ -262,5 +274,14 @@ namespace Prism.Navigation
     class NavigationServiceHolder
     {
         public INavigationService Service { get; set; }
+    }
+}
+
+namespace Prism.Navigation.Xaml
+{
+    public static class Navigation
+    {
+        /// <summary>The navigation service of a page; a page made with new, outside navigation, gets one of its own.</summary>
+        public static INavigationService GetNavigationService(Page page) => PageNavigationService.For(page) ?? PageNavigationService.ForNew(page);
     }
 }
