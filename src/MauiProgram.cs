@@ -42,7 +42,7 @@ public static class MauiProgram
                     // Each page is paired with its view model here, and Prism uses the page class
                     // name as the navigation key. Renaming a page class changes the string that
                     // NavigateAsync must use, such as "LoginPage" below.
-                    // not yet built: containerRegistry.RegisterForNavigation<HomePage, ViewModels.HomePageViewModel>();
+                    containerRegistry.RegisterForNavigation<HomePage, ViewModels.HomePageViewModel>();
                     containerRegistry.RegisterForNavigation<ViewProfilePage, ViewModels.ViewProfilePageViewModel>();
                     containerRegistry.RegisterForNavigation<ViewECardPage, ViewModels.ViewECardPageViewModel>();
                     containerRegistry.RegisterForNavigation<ClaimIntimationPage, ViewModels.ClaimIntimationPageViewModel>();

@@ -15,6 +15,8 @@ public sealed class Device
         Window = window;
     }
 
+    static Device last;
+
     public Screen Screen { get; }
 
     public Window Window { get; }
@@ -22,6 +24,8 @@ public sealed class Device
     /// <summary>Starts the app with its data (preferences, files) in the given folder.</summary>
     public static Device Start(string dataFolder, TextWriter echo = null)
     {
+        // A phone restarted while the last app waited on the user: that dialog or picker is dismissed.
+        last?.Screen.Dismiss();
         var ui = UiThread.Instance;
         var screen = new Screen();
         if (echo != null) screen.EchoTo(echo);
@@ -35,7 +39,7 @@ public sealed class Device
             var application = app.Services.GetRequiredService<IApplication>();
             return (Window)application.CreateWindow(new ActivationState(new MauiContext(app.Services)));
         });
-        var device = new Device(screen, window);
+        var device = last = new Device(screen, window);
         device.Settle();
         return device;
     }

@@ -66,6 +66,13 @@ public sealed class Screen
         }, TaskScheduler.Default);
     }
 
+    /// <summary>Answers an open dialog with its last button and a file request with no file.</summary>
+    public void Dismiss()
+    {
+        Dialog?.Choice.TrySetResult(Dialog.Buttons.LastOrDefault());
+        FileRequest?.Answer(null);
+    }
+
     /// <summary>The page as text. Must run on the UI thread.</summary>
     public string Render(Page page)
     {

@@ -146,6 +146,7 @@ namespace Prism.Navigation
         async Task Navigate(string name, INavigationParameters parameters)
         {
             var absolute = name.StartsWith("/") || Page == null;
+            var oldPopups = PopupNavigation.Instance.PopupStack;
             var segments = name.Split('/', StringSplitOptions.RemoveEmptyEntries);
             if (segments.Length == 0) throw new ArgumentException("No page named", nameof(name));
             var first = CreatePage(segments[0]);
@@ -173,8 +174,11 @@ namespace Prism.Navigation
             else if (absolute)
             {
                 var old = window.Page;
-                foreach (var popupPage in PopupNavigation.Instance.PopupStack.ToList()) Destroy(popupPage);
-                await PopupNavigation.Instance.PopAllAsync(false);
+                foreach (var popupPage in oldPopups)
+                {
+                    await PopupNavigation.Instance.RemovePageAsync(popupPage, false);
+                    Destroy(popupPage);
+                }
                 window.Page = first;
                 if (old != null) DestroyAll(old);
             }

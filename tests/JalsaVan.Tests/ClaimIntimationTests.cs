@@ -7,14 +7,12 @@ namespace JalsaVan.Tests;
 
 public class ClaimIntimationTests
 {
-    /// <summary>Logs ravi.demo in and opens the claim form as home tile 3 does once the server allows it.</summary>
+    /// <summary>Logs ravi.demo in and opens the claim form from home tile 3, which the server allows him.</summary>
     static AppSession OpenClaimForm()
     {
         var app = new AppSession();
         app.LogIn("ravi.demo", "Ravi@1234");
-        Utils.BankDetails = new BankName();
-        Utils.BankBranchDetails = new BankBranch();
-        app.Phone.OpenPage("ClaimIntimationPage");
+        app.Phone.Tap("Claim Intimation");
         app.Phone.Pick("Patient Name", "Ravi Demo Kumar");
         app.Phone.Type("Ailment", "Fever");
         return app;
@@ -32,6 +30,15 @@ public class ClaimIntimationTests
     static JsonObject Claim(AppSession app, string claimNo) => Claims(app).OfType<JsonObject>().Single(c => (string)c["ClaimNo"] == claimNo);
 
     static string ClaimNoIn(string text) => System.Text.RegularExpressions.Regex.Match(text, @"NWC\d+").Value;
+
+    [Fact]
+    public void Tile3OpensTheFormOnlyForAMemberAllowedToIntimate()
+    {
+        using var app = new AppSession();
+        app.LogIn("kiran.demo", "Kiran@1234");
+        app.Phone.Tap("Claim Intimation");
+        Assert.Contains("--- Alert ! ---\nPermission is not allowed", app.Screen);
+    }
 
     [Fact]
     public void NetworkHospitalWithinTheLimitShowsThePopupAndUploadLaterAcknowledgesTheClaim()
@@ -53,7 +60,7 @@ public class ClaimIntimationTests
         Assert.Equal(25000, (double)claim["Amount"]);
 
         app.Phone.Tap("UPLOAD LATER");
-        Assert.DoesNotContain("(popup)", app.Screen);
+        Assert.Contains("=== Home Page ===", app.Screen);
         Assert.Contains("Intimation Acknowledged", claim.ToJsonString());
         Assert.Equal("", Utils.ClaimNo);
     }
@@ -70,6 +77,7 @@ public class ClaimIntimationTests
         app.Phone.Tap("UPLOAD NOW");
         Assert.Equal("Please Upload Document First.", app.Toasts.Last());
         Assert.DoesNotContain("(popup)", app.Screen);
+        Assert.Contains(claimNo, app.Screen);
         Assert.Equal(claimNo, Utils.ClaimNo);
         Assert.True(Utils.isVerified);
     }

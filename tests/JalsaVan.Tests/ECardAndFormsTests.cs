@@ -1,3 +1,4 @@
+using Microsoft.Extensions.DependencyInjection;
 using System.Text.RegularExpressions;
 using ApiServer;
 
@@ -16,7 +17,7 @@ public class ECardAndFormsTests
     public void ECardListsTheFamilyShowsAMemberAndDownloadsThatCardsECard()
     {
         using var app = LoggedIn("kiran.demo", "Kiran@1234");
-        app.Phone.OpenPage("ViewECardPage");
+        app.Phone.Tap("E-Card");
         Assert.Contains("Card No: NWG3000501 Name: Kiran Demo Rao", app.Screen);
         Assert.Contains("Card No: NWG3000502 Name: Priya Demo Rao", app.Screen);
 
@@ -37,7 +38,7 @@ public class ECardAndFormsTests
     {
         using var app = LoggedIn("ravi.demo", "Ravi@1234");
         JalsaVan.Helpers.Settings.AuthToken = "expired";
-        app.Phone.OpenPage("ViewECardPage");
+        app.Phone.Tap("E-Card");
         Assert.Equal("No Record Found.", app.Toasts.Last());
         Assert.Contains("=== Login ===", app.Screen);
     }
@@ -46,7 +47,7 @@ public class ECardAndFormsTests
     public void DownloadFormsListsTheFormsAndDownloadOpensTheFormsLink()
     {
         using var app = LoggedIn("ravi.demo", "Ravi@1234");
-        app.Phone.OpenPage("DownloadFormPage");
+        app.Phone.Tap("Download Forms");
         Assert.Contains("Claim Form - Part A (Insured) Download", app.Screen);
         app.Phone.Tap("Download");
         var link = Assert.Single(app.Opened).Substring("launcher: ".Length);
@@ -55,29 +56,25 @@ public class ECardAndFormsTests
     }
 
     [Fact]
-    public void PolicyBenefitsListAGroupMembersDocumentsAndShowNoRecordToARetailMember()
+    public void PolicyBenefitsListAGroupMembersDocumentsAndARetailMemberHasNoTile()
     {
         using (var app = LoggedIn("kiran.demo", "Kiran@1234"))
         {
-            app.Phone.OpenPage("PolicybenefitPage");
+            app.Phone.Tap("Policy Benefits");
             Assert.Contains("Policy no : NWA/G/2026/000501", app.Screen);
             Assert.Contains("Uploaded by : HR - Contoso Demo Works", app.Screen);
             app.Phone.Tap("\uf019");
             Assert.EndsWith("/BenefitDocs/NWG3000501/benefit-summary.pdf", Assert.Single(app.Opened));
         }
         using (var app = LoggedIn("ravi.demo", "Ravi@1234"))
-        {
-            app.Phone.OpenPage("PolicybenefitPage");
-            Assert.Contains("No Record Found.", app.Screen);
-            Assert.DoesNotContain("Policy no", app.Screen);
-        }
+            Assert.DoesNotContain("Policy Benefits", app.Screen);
     }
 
     [Fact]
     public void TeleConsultationNeedsTenDigitsThenOpensTheLinkWithTheMobileInHex()
     {
         using var app = LoggedIn("ravi.demo", "Ravi@1234");
-        app.Phone.OpenPage("SecondMedicPage");
+        app.Phone.Tap("Tele-Consultation");
         app.Phone.Type("Enter Mobile Number", "980000010");
         app.Phone.Tap("(Proceed)");
         Assert.Contains("Invalid Mobile Number.", app.Screen);
@@ -89,6 +86,20 @@ public class ECardAndFormsTests
         var link = new Uri(Assert.Single(app.Opened).Substring("browser: ".Length)).AbsoluteUri;
         Assert.StartsWith("https://www.secondmedic.com/webapp/Venappv1/access?pp=", link);
         Assert.Contains("&number=39383030303030313031&member_card_id=NWR1000101&source=FGHealth", link);
+    }
+
+    [Fact]
+    public void WellnessTileOpensTheLaunchLinkWithTheEncryptedUserIdAndLogsIt()
+    {
+        using var app = LoggedIn("ravi.demo", "Ravi@1234");
+        app.Phone.Tap("Wellness");
+        var link = Regex.Match(Assert.Single(app.Opened), @"^browser: https://wellness\.invalid/launch\?id=(.+)&key=([A-Za-z0-9]{16})$");
+        Assert.True(link.Success);
+        Assert.Equal("710101", ApiServer.Routes.QueryCipher.Decrypt(link.Groups[1].Value, link.Groups[2].Value));
+        var log = Assert.Single(app.Server.Services.GetRequiredService<Store>().Data["wellnessLog"]!.AsArray())!;
+        Assert.Equal(link.Groups[2].Value, (string)log["SecureIVKey"]);
+        Assert.Equal(link.Groups[1].Value, (string)log["Token"]);
+        Assert.Equal("Wellness", (string)log["ModuleType"]);
     }
 
     [Fact]

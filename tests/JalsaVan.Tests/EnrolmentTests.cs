@@ -8,11 +8,13 @@ public class EnrolmentTests
 {
     const string Confirm = "Once submitted, the details cannot be changed. Do you want to submit?";
 
-    static AppSession Open(string page)
+    /// <summary>Logs in and opens an enrolment entry of the profile.</summary>
+    static AppSession Open(string entry)
     {
         var app = new AppSession();
         app.LogIn("ravi.demo", "Ravi@1234");
-        app.Phone.OpenPage(page);
+        app.Phone.Tap("Profile");
+        app.Phone.Tap(entry);
         return app;
     }
 
@@ -44,7 +46,7 @@ public class EnrolmentTests
     [Fact]
     public void DependentsListShowsEveryRowWithItsLinks()
     {
-        using var app = Open("ManageDependentPage");
+        using var app = Open("Dependents");
         var screen = app.Screen;
         Assert.Contains("=== Manage Dependent ===", screen);
         Assert.Contains("Relationship : Self Dependent Name : Ravi Demo Kumar", screen);
@@ -59,7 +61,7 @@ public class EnrolmentTests
     [Fact]
     public void AddingADependentAsksTheAgeAndShowsTheMarriageDateFromSixteen()
     {
-        using var app = Open("ManageDependentPage");
+        using var app = Open("Dependents");
         app.Phone.Tap("(Add)");
         FillForm(app, "Daughter", "Asha Demo Kumar", Date(11), "Female");
         Assert.Contains(": 11", app.Screen);
@@ -77,7 +79,7 @@ public class EnrolmentTests
     [Fact]
     public void SavingADependentWithoutANameShowsItIsRequired()
     {
-        using var app = Open("ManageDependentPage");
+        using var app = Open("Dependents");
         app.Phone.Tap("(Add)");
         app.Phone.Pick("Daughter", "Daughter");
         app.Phone.Pick("Female", "Female");
@@ -91,7 +93,7 @@ public class EnrolmentTests
     [Fact]
     public void EditingAndDeletingADependentChangeWhatTheServerHolds()
     {
-        using var app = Open("ManageDependentPage");
+        using var app = Open("Dependents");
         TapInRow(app, "Arjun Demo Kumar", "Edit");
         Assert.Contains("=== Update Dependent ===", app.Screen);
         Assert.Contains("Select: Son", app.Screen);
@@ -115,7 +117,7 @@ public class EnrolmentTests
     [Fact]
     public void FinalSubmitOfDependentsAsksFirstThenLocksTheList()
     {
-        using var app = Open("ManageDependentPage");
+        using var app = Open("Dependents");
         app.Phone.Tap("(Final Submit)");
         Assert.Contains(Confirm, app.Screen);
         app.Phone.Choose("CANCEL");
@@ -127,7 +129,7 @@ public class EnrolmentTests
         app.Phone.Choose("Ok");
         Assert.True((bool)Held(app)["DependentsSubmitted"]);
 
-        app.Phone.OpenPage("ManageDependentPage");
+        app.Phone.Tap("Dependents");
         var screen = app.Screen;
         Assert.Contains("Sunita Demo Kumar", screen);
         Assert.DoesNotContain("(Add)", screen);
@@ -140,7 +142,7 @@ public class EnrolmentTests
     {
         var certificate = Path.Combine(Path.GetTempPath(), "birth-" + Guid.NewGuid().ToString("N") + ".pdf");
         File.WriteAllText(certificate, "%PDF-1.4 birth certificate");
-        using var app = Open("ManageNaturalDependentPage");
+        using var app = Open("Natural Dependents");
         app.Phone.Tap("(Add)");
         Assert.Contains("=== Add Natural Dependent ===", app.Screen);
         FillForm(app, "Daughter", "Baby Demo Kumar", Date(0, 60), "Female");
@@ -163,7 +165,7 @@ public class EnrolmentTests
     {
         var photo = Path.Combine(Path.GetTempPath(), "photo-" + Guid.NewGuid().ToString("N") + ".png");
         File.WriteAllText(photo, "png bytes");
-        using var app = Open("ManageNaturalDependentPage");
+        using var app = Open("Natural Dependents");
         app.Phone.Tap("(Add)");
         FillForm(app, "Son", "Little Demo Kumar", Date(0, 30), "Male");
         app.Phone.Tap("File Upload");
@@ -190,7 +192,7 @@ public class EnrolmentTests
     [Fact]
     public void AParentIsAddedWithThePremiumOfTheChosenSumInsured()
     {
-        using var app = Open("ManageParentDependentPage");
+        using var app = Open("Parent Dependents");
         Assert.Contains("No Record Found.", app.Screen);
         app.Phone.Tap("(Add)");
         FillForm(app, "Mother", "Kamala Demo Kumar", Date(60), "Female");
@@ -213,7 +215,7 @@ public class EnrolmentTests
     [Fact]
     public void TheRatePageListsTheParentPremiumTable()
     {
-        using var app = Open("ManageParentDependentPage");
+        using var app = Open("Parent Dependents");
         app.Phone.Tap("(Add)");
         app.Phone.Tap("Premium Rates");
         var screen = app.Screen;
@@ -225,7 +227,7 @@ public class EnrolmentTests
     [Fact]
     public void ATopUpIsPricedSavedAndThenFinallySubmitted()
     {
-        using var app = Open("TopUpPage");
+        using var app = Open("Top-Up");
         app.Phone.Tap("(Final Submit)");
         Assert.Equal("Please Add the Top-Up first.", app.Toasts.Last());
 
@@ -236,7 +238,7 @@ public class EnrolmentTests
         Assert.StartsWith("Top-up saved successfully.", app.Toasts.Last());
         Assert.Equal(1000000, (int)Held(app)["TopUp"]["TopUpSI"]);
 
-        app.Phone.OpenPage("TopUpPage");
+        app.Phone.Tap("Top-Up");
         Assert.Contains("Select: 1000000", app.Screen);
         app.Phone.Tap("(Final Submit)");
         Assert.Contains(Confirm, app.Screen);
@@ -244,7 +246,7 @@ public class EnrolmentTests
         Assert.Contains("Data has been sumitted successfully.", app.Screen);
         app.Phone.Choose("Ok");
         Assert.True((bool)Held(app)["TopUp"]["TopUpFinalSubmitted"]);
-        app.Phone.OpenPage("TopUpPage");
+        app.Phone.Tap("Top-Up");
         Assert.DoesNotContain("(Final Submit)", app.Screen);
     }
 }

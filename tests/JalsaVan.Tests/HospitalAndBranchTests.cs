@@ -2,18 +2,18 @@ namespace JalsaVan.Tests;
 
 public class HospitalAndBranchTests
 {
-    static AppSession LoggedIn(string page)
+    static AppSession LoggedIn(string tile)
     {
         var app = new AppSession();
         app.LogIn("ravi.demo", "Ravi@1234");
-        app.Phone.OpenPage(page);
+        app.Phone.Tap(tile);
         return app;
     }
 
     [Fact]
     public void HospitalSearchListsTheCitysNetworkHospitalsAndClearShowsTheFormAgain()
     {
-        using var app = LoggedIn("HospitalSearchPage");
+        using var app = LoggedIn("Hospital Search");
         app.Phone.Pick("Select", "Karnataka");
         Assert.Contains("{Bengaluru | Mysuru}", app.Screen);
         app.Phone.Pick("Bengaluru", "Bengaluru");
@@ -29,7 +29,7 @@ public class HospitalAndBranchTests
     [Fact]
     public void HospitalSearchNeedsStateAndCityAndToastsWhenNothingMatches()
     {
-        using var app = LoggedIn("HospitalSearchPage");
+        using var app = LoggedIn("Hospital Search");
         app.Phone.Tap("(Search)");
         Assert.Contains("State is required.", app.Screen);
         Assert.Contains("City is required.", app.Screen);
@@ -48,7 +48,7 @@ public class HospitalAndBranchTests
     [Fact]
     public void HospitalDetailsShowTheHospitalAndCallAndDirectionsLeaveTheApp()
     {
-        using var app = LoggedIn("HospitalSearchPage");
+        using var app = LoggedIn("Hospital Search");
         app.Phone.Pick("Select", "Karnataka");
         app.Phone.Pick("Bengaluru", "Bengaluru");
         app.Phone.Tap("(Search)");
@@ -62,7 +62,7 @@ public class HospitalAndBranchTests
     [Fact]
     public void BranchLocatorListsFiltersAndShowsABranchToMailAndFind()
     {
-        using var app = LoggedIn("BranchSearchedPage");
+        using var app = LoggedIn("Branch Locator");
         Assert.Contains("Search Result(6)", app.Screen);
         app.Phone.Type("Branch, City, State, PIN", "4110");
         app.Phone.Tap("(Search)");
@@ -79,7 +79,7 @@ public class HospitalAndBranchTests
     [Fact]
     public void EscalationMatrixListsTheLevelsAndMailsOne()
     {
-        using var app = LoggedIn("EscalationMatrixPage");
+        using var app = LoggedIn("Escalation Matrix");
         Assert.Contains("Level 2 - Grievance Officer grievance@insurer.example", app.Screen);
         app.Phone.Tap("grievance@insurer.example");
         Assert.Equal("e-mail: to grievance@insurer.example; subject ; ", Assert.Single(app.Opened));
@@ -88,7 +88,7 @@ public class HospitalAndBranchTests
     [Fact]
     public void ContactUsMailsAndDialsTheAddressAndNumbersShown()
     {
-        using var app = LoggedIn("ContactUsPage");
+        using var app = LoggedIn("Contact Us");
         foreach (var link in new[] { "care@insurer.example", "1800 000 0101", "1800 000 0102", "1800 000 0103", "1800 000 0104" })
             app.Phone.Tap(link);
         Assert.Equal(new[] { "e-mail: to care@insurer.example; subject Enquiry; ", "dialer: 1800 000 0101", "dialer: 1800 000 0102",

@@ -10,7 +10,7 @@ public class ProfileTests
     {
         var app = new AppSession();
         app.LogIn(user, password);
-        app.Phone.OpenPage("ViewProfilePage");
+        app.Phone.Tap("Profile");
         return app;
     }
 
@@ -113,12 +113,11 @@ public class ProfileTests
         Assert.Contains("=== Profile ===", app.Screen);
 
         app.Phone.Back();
-        var token = Settings.AuthToken;
+        app.Phone.Tap("Logout");
         app.LogIn("ravi.demo", "Ravi@1234");
         Assert.Equal("Invalid user name or password.", app.Toasts.Last());
-        Assert.Equal(token, Settings.AuthToken);
         app.LogIn("ravi.demo", "Ravi@5678");
-        Assert.NotEqual(token, Settings.AuthToken);
+        Assert.Contains("=== Home Page ===", app.Screen);
     }
 
     [Fact]

@@ -11,7 +11,7 @@ public class TrackClaimTests
     {
         var app = new AppSession();
         app.LogIn(user, password);
-        app.Phone.OpenPage("TrackClaimPage");
+        app.Phone.Tap("Track Claim");
         app.Phone.Tap(member);
         app.Phone.Tap(type);
         app.Phone.Use(claimNo, null, "tap");
@@ -23,7 +23,7 @@ public class TrackClaimTests
     {
         using var app = new AppSession();
         app.LogIn("ravi.demo", "Ravi@1234");
-        app.Phone.OpenPage("TrackClaimPage");
+        app.Phone.Tap("Track Claim");
         Assert.Contains("=== Track Claim ===", app.Screen);
         Assert.Contains("Sunita Demo Kumar", app.Screen);
         app.Phone.Tap("Ravi Demo Kumar");
@@ -91,7 +91,7 @@ public class TrackClaimTests
     {
         using var app = new AppSession();
         app.LogIn("ravi.demo", "Ravi@1234");
-        app.Phone.OpenPage("TrackClaimPage");
+        app.Phone.Tap("Track Claim");
         app.Phone.Tap("Sunita");
         app.Phone.Tap("Reimbursement");
         app.Phone.Use("Claim Status", null, "tap");
