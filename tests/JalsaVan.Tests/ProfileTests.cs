@@ -148,6 +148,11 @@ public class ProfileTests
         var self = ApiServer.Routes.ProfileRoutes.SelfMember(Store(app).FindPolicy("NWR1000101"));
         Assert.Equal("9811122233", (string)self["MobileNo"]);
         Assert.Equal("ravi.demo@example.com", (string)self["EmailID"]);
+
+        app.Phone.Back();
+        app.Phone.Tap("Claim Intimation");
+        app.Phone.Pick("Patient Name", "Ravi Demo Kumar");
+        Assert.Contains("Mobile Number: 9811122233", app.Screen);
     }
 
     [Fact]
