@@ -125,9 +125,10 @@ public class HomeTests
         Assert.Contains("=== Login ===", app.Screen);
         Assert.Equal("", Settings.CardId);
 
-        Store(app).Settings["TokenMinutes"] = 0.01;
+        Store(app).Settings["TokenMinutes"] = 0.05;
         app.LogIn("ravi.demo", "Ravi@1234");
-        Thread.Sleep(1000);
+        Assert.Contains("=== Home Page ===", app.Screen);
+        Thread.Sleep(3500);
         app.Phone.Tap("Notifications");
         app.Phone.Back();
         Assert.Contains("=== Login ===", app.Screen);
