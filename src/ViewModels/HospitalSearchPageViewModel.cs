@@ -363,6 +363,9 @@ namespace JalsaVan.ViewModels
                     // still show cities of another state.
                     if (lstCityModel != null && lstCityModel.Count > 0)
                     {
+                        // The new state's cities clear the city chosen before, so it is picked again.
+                        this.objCityModelSelectedIndex = -1;
+                        this.objCityModelSelectedItem = null;
                         this.lstCityModel = lstCityModel;
                         base.RaisePropertyChanged("lstCityModel");
                     }

@@ -24,6 +24,13 @@ public class HospitalAndBranchTests
         app.Phone.Tap("(Clear Search)");
         Assert.DoesNotContain("Search Result", app.Screen);
         Assert.Contains("Select: Karnataka", app.Screen);
+
+        app.Phone.Pick("Select", "Maharashtra");
+        app.Phone.Tap("(Search)");
+        Assert.Contains("City is required.", app.Screen);
+        app.Phone.Pick("Mumbai", "Mumbai");
+        app.Phone.Tap("(Search)");
+        Assert.Contains("Search Result(2)\n[2] Name: Sample Care Multispeciality Hospital", app.Screen);
     }
 
     [Fact]
