@@ -119,6 +119,7 @@ namespace JalsaVan.ViewModels
                 if (objModel != null)
                 {
                     Utils.BankDetails = objModel;
+                    Utils.BankBranchDetails = new BankBranch();
                     await NavigationService.GoBackAsync();
                 }
             }

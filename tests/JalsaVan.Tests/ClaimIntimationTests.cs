@@ -156,6 +156,15 @@ public class ClaimIntimationTests
         Assert.Contains("Bank Branch Name: Demo Chowk", form);
         Assert.Contains("IFSC Code: SAMP0000202", form);
         Assert.Contains("MICR Code: 411000202", form);
+
+        app.Phone.Tap("Search Bank Name");
+        app.Phone.Type("Enter Bank Name", "demo");
+        app.Phone.Tap("(Search)");
+        app.Phone.Tap("Name: Demo Bank of Examples");
+        form = app.Screen;
+        Assert.Contains("Bank Name: Demo Bank of Examples", form);
+        Assert.Contains("Bank Branch Name is required.", form);
+        Assert.DoesNotContain("SAMP0000202", form);
     }
 
     [Fact]
