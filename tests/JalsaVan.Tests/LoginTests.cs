@@ -39,13 +39,13 @@ public class LoginTests
         Assert.Contains("=== Policy List ===", list);
         Assert.Contains("NWA/G/2026/000201", list);
         Assert.Contains("NWA/G/2026/000301", list);
-        Assert.Contains("NWA/R/2026/000401", list);
+        Assert.Contains("NWA/G/2026/000401", list);
 
-        app.Phone.Tap("NWA/R/2026/000401");
+        app.Phone.Tap("NWA/G/2026/000401");
         app.Phone.Back();
         Assert.Contains("=== Home Page ===", app.Screen);
-        Assert.Equal("NWR2000401", Settings.CardId);
-        Assert.Equal("NWA/R/2026/000401", Settings.PolicyNo);
+        Assert.Equal("NWG2000401", Settings.CardId);
+        Assert.Equal("NWA/G/2026/000401", Settings.PolicyNo);
         Assert.Equal("Login", Settings.LoginPreference);
     }
 
