@@ -40,6 +40,7 @@ namespace JalsaVan.ViewModels
         private string _otpcolor = "#cb191d";
         private string _countter = "60 second.";
         private TimeSpan _starttime;
+        private int _countdownRun;
 
         private Member _HeadModelSelectedItem = null;
         NetworkAccess accessType = Connectivity.Current.NetworkAccess;
@@ -398,10 +399,14 @@ namespace JalsaVan.ViewModels
         private void StartTimerCount()
         {
             // The property, not the field, so its setter hides the resend link until the count
-            // reaches 0 second.
+            // reaches 0 second. One countdown at a time: a new one restarts at 60 and the earlier
+            // timer stops at its next tick.
+            int run = ++_countdownRun;
             starttime = TimeSpan.FromSeconds(60);
+            countter = starttime.TotalSeconds + " second";
             Application.Current.Dispatcher.StartTimer(TimeSpan.FromSeconds(1), () =>
             {
+                if (run != _countdownRun) return false;
                 starttime = starttime.Subtract(TimeSpan.FromSeconds(1));
                 countter = starttime.TotalSeconds + " second";
                 return starttime.TotalSeconds > 0;

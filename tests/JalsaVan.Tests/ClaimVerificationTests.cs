@@ -56,13 +56,17 @@ public class ClaimVerificationTests
     public void ResendAppearsWhenTheCountdownEndsAndSendsANewOtp()
     {
         using var app = OpenVerification();
+        app.Phone.Tap("(SEND)");
+        var sent = DateTime.UtcNow;
         Assert.DoesNotContain("RESEND OTP", app.Screen);
-        var deadline = DateTime.UtcNow.AddSeconds(70);
+        var deadline = sent.AddSeconds(70);
         while (!app.Screen.Contains("RESEND OTP") && DateTime.UtcNow < deadline) Thread.Sleep(1000);
-        Assert.Contains("0 second", app.Screen);
+        Assert.InRange((DateTime.UtcNow - sent).TotalSeconds, 55, 70);
+        Assert.Contains("\n0 second", app.Screen);
 
         app.Phone.Tap("RESEND OTP");
-        Assert.Equal(2, app.Toasts.Count(t => t == "OTP has been sent successfully."));
+        Assert.Equal(3, app.Toasts.Count(t => t == "OTP has been sent successfully."));
+        Assert.DoesNotContain("\n0 second", app.Screen);
         Assert.DoesNotContain("RESEND OTP", app.Screen);
         app.Phone.Type("Enter OTP", SentOtp(app));
         app.Phone.Tap("(SAVE)");
