@@ -301,7 +301,7 @@ namespace JalsaVan.Views
                 BackgroundColor = Color.FromArgb("#C0808080"),
                 Content = noInternetBanner
             };
-            connectionView.SetBinding(VisualElement.IsVisibleProperty, new Binding("IsInternetConnected"));
+            connectionView.SetBinding(VisualElement.IsVisibleProperty, new Binding("IsNotConnected"));
             AbsoluteLayout.SetLayoutBounds(connectionView, new Rect(0, 0, 1, 1));
             AbsoluteLayout.SetLayoutFlags(connectionView, AbsoluteLayoutFlags.All);
 

@@ -208,7 +208,7 @@ public partial class DocumentListPage : ContentPage
         {
             BackgroundColor = Color.FromArgb("#C0808080")
         };
-        noInternetView.SetBinding(IsVisibleProperty, new Binding("IsInternetConnected"));
+        noInternetView.SetBinding(IsVisibleProperty, new Binding("IsNotConnected"));
         AbsoluteLayout.SetLayoutBounds(noInternetView, new Rect(0, 0, 1, 1));
         AbsoluteLayout.SetLayoutFlags(noInternetView, AbsoluteLayoutFlags.All);
 

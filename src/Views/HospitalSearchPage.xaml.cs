@@ -301,7 +301,7 @@ namespace JalsaVan.Views
                 BackgroundColor = Color.FromRgba(128, 128, 128, 192),
                 Content = noInternetLayout
             };
-            noInternetView.SetBinding(VisualElement.IsVisibleProperty, "IsInternetConnected");
+            noInternetView.SetBinding(VisualElement.IsVisibleProperty, "IsNotConnected");
             AbsoluteLayout.SetLayoutBounds(noInternetView, new Rect(0, 0, 1, 1));
             AbsoluteLayout.SetLayoutFlags(noInternetView, AbsoluteLayoutFlags.All);
 

@@ -182,7 +182,7 @@ public partial class ManageDependentPage : ContentPage
         {
             BackgroundColor = Color.FromArgb("#C0808080")
         };
-        noInternetView.SetBinding(IsVisibleProperty, "IsInternetConnected");
+        noInternetView.SetBinding(IsVisibleProperty, "IsNotConnected");
         AbsoluteLayout.SetLayoutBounds(noInternetView, new Rect(0d, 0d, 1d, 1d));
         AbsoluteLayout.SetLayoutFlags(noInternetView, AbsoluteLayoutFlags.All);
 

@@ -287,7 +287,7 @@ public partial class ManageParentDependentPage : ContentPage
         {
             BackgroundColor = new Color(0.5019608f, 0.5019608f, 0.5019608f, 0.7529412f)
         };
-        noInternetView.SetBinding(VisualElement.IsVisibleProperty, "IsInternetConnected");
+        noInternetView.SetBinding(VisualElement.IsVisibleProperty, "IsNotConnected");
         AbsoluteLayout.SetLayoutBounds(noInternetView, new Rect(0, 0, 1, 1));
         AbsoluteLayout.SetLayoutFlags(noInternetView, AbsoluteLayoutFlags.All);
 

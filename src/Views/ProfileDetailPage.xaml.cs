@@ -124,7 +124,7 @@ public partial class ProfileDetailPage : ContentPage
         {
             BackgroundColor = new Color(0.5019608f, 0.5019608f, 0.5019608f, 0.7529412f)
         };
-        connectionView.SetBinding(IsVisibleProperty, "IsInternetConnected");
+        connectionView.SetBinding(IsVisibleProperty, "IsNotConnected");
         AbsoluteLayout.SetLayoutBounds(connectionView, new Rect(0, 0, 1, 1));
         AbsoluteLayout.SetLayoutFlags(connectionView, AbsoluteLayoutFlags.All);
 

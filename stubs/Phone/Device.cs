@@ -70,7 +70,7 @@ public sealed class Device
 
     /// <summary>
     /// Runs one typed action and answers what went wrong, or null:
-    /// tap N | type N text | pick N item | date N dd/MM/yyyy | back | open PageName | file [path]
+    /// tap N | type N text | pick N item | date N dd/MM/yyyy | back | open PageName | file [path] | network on|off
     /// </summary>
     public string Do(string line)
     {
@@ -91,6 +91,10 @@ public sealed class Device
                 break;
             case "open" when parts.Length >= 2:
                 error = UiThread.Instance.Invoke(() => OpenByName(parts[1]));
+                break;
+            case "network" when parts.Length == 2 && parts[1] is "on" or "off":
+                SetNetwork(parts[1] == "on");
+                error = null;
                 break;
             case "file":
                 var request = Screen.FileRequest;
@@ -138,6 +142,9 @@ public sealed class Device
         if (error != null) throw new InvalidOperationException(error);
         Settle();
     }
+
+    /// <summary>Takes the phone off the network (false) or back on it (true).</summary>
+    public void SetNetwork(bool online) => ((PhonePlatform)Connectivity.Current).SetNetwork(online);
 
     public void AnswerFile(string path)
     {

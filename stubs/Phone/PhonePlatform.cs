@@ -50,10 +50,17 @@ public sealed class PhonePlatform : IConnectivity, IPreferences, IVersionTrackin
     static void Set(Type type, string method, object implementation)
         => type.GetMethod(method, BindingFlags.NonPublic | BindingFlags.Static)!.Invoke(null, new[] { implementation });
 
-    // Connectivity: the phone is online.
-    public NetworkAccess NetworkAccess => NetworkAccess.Internet;
+    // Connectivity: the phone is online until it is taken off the network.
+    public NetworkAccess NetworkAccess { get; private set; } = NetworkAccess.Internet;
     public IEnumerable<ConnectionProfile> ConnectionProfiles => new[] { ConnectionProfile.WiFi };
-    public event EventHandler<ConnectivityChangedEventArgs> ConnectivityChanged { add { } remove { } }
+    public event EventHandler<ConnectivityChangedEventArgs> ConnectivityChanged;
+
+    /// <summary>Takes the phone off the network or back on it, telling the app on its UI thread.</summary>
+    public void SetNetwork(bool online) => UiThread.Instance.Invoke(() =>
+    {
+        NetworkAccess = online ? NetworkAccess.Internet : NetworkAccess.None;
+        ConnectivityChanged?.Invoke(this, new ConnectivityChangedEventArgs(NetworkAccess, ConnectionProfiles));
+    });
 
     // Preferences, kept in a file so that they survive a restart.
     public bool ContainsKey(string key, string sharedName = null) => preferences.ContainsKey(Key(key, sharedName));

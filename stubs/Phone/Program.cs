@@ -3,7 +3,7 @@ using Device = Phone.Device;
 
 var dataFolder = args.Length > 0 ? args[0] : Path.Combine(AppContext.BaseDirectory, "phone-data");
 var device = Device.Start(dataFolder, Console.Out);
-Console.WriteLine("Actions: tap N | type N text | pick N item | date N dd/MM/yyyy | back | open PageName | file [path] | show | quit");
+Console.WriteLine("Actions: tap N | type N text | pick N item | date N dd/MM/yyyy | back | open PageName | file [path] | network on|off | show | quit");
 Console.Write(device.Show());
 while (true)
 {
