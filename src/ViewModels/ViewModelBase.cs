@@ -233,6 +233,7 @@ namespace JalsaVan.ViewModels
 
         public virtual void Destroy()
         {
+            Connectivity.ConnectivityChanged -= OnConnectivityChanged;
         }
         #endregion
 
@@ -258,12 +259,12 @@ namespace JalsaVan.ViewModels
             var networkAccess = Connectivity.NetworkAccess;
             if (networkAccess == NetworkAccess.Internet)
             {
-                IsInternetConnected = false;
+                IsInternetConnected = true;
                 Console.WriteLine("Internet is available.");
             }
             else
             {
-                IsInternetConnected = true;
+                IsInternetConnected = false;
                 Console.WriteLine("No internet connection.");
             }
             return IsInternetConnected;
@@ -273,14 +274,15 @@ namespace JalsaVan.ViewModels
             // Handle connectivity changes
             if (e.NetworkAccess == NetworkAccess.Internet)
             {
-                IsInternetConnected = false;
+                IsInternetConnected = true;
                 Console.WriteLine("Internet is now available.");
             }
             else
             {
-                IsInternetConnected = true;
+                IsInternetConnected = false;
                 Console.WriteLine("Internet connection lost.");
             }
+            ConnectivityChanged(IsInternetConnected);
         }
 
         #endregion

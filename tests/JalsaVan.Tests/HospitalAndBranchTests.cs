@@ -37,6 +37,15 @@ public class HospitalAndBranchTests
     public void HospitalSearchNeedsStateAndCityAndToastsWhenNothingMatches()
     {
         using var app = LoggedIn("Hospital Search");
+        var search = (JalsaVan.ViewModels.ViewModelBase)app.Phone.Top.BindingContext;
+        Assert.True(search.IsInternetConnected);
+        Assert.DoesNotContain("No Internet Connection", app.Screen);
+        app.Phone.SetNetwork(false);
+        Assert.False(search.IsInternetConnected);
+        Assert.Contains("No Internet Connection", app.Screen);
+        app.Phone.SetNetwork(true);
+        Assert.DoesNotContain("No Internet Connection", app.Screen);
+
         app.Phone.Tap("(Search)");
         Assert.Contains("State is required.", app.Screen);
         Assert.Contains("City is required.", app.Screen);
