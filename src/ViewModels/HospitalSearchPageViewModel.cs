@@ -221,6 +221,12 @@ namespace JalsaVan.ViewModels
                         // the city list as it was and flags the state field.
                         if (this.objStateModelSelectedItem != null && !string.IsNullOrWhiteSpace(this.objStateModelSelectedItem.StateId))
                         {
+                            // The city and cities of the state chosen before are cleared at once, so
+                            // no search pairs that city with this state, even if this state's cities
+                            // fail to load.
+                            this.objCityModelSelectedIndex = -1;
+                            this.objCityModelSelectedItem = null;
+                            this.lstCityModel = null;
                             // Not awaited, so the city list fills in later and the setter returns
                             // at once.
                             this.FillCityDropDownData(this.objStateModelSelectedItem.StateId);
@@ -359,8 +365,8 @@ namespace JalsaVan.ViewModels
                                                                                                     "/",
                                                                                                     Settings.AuthToken
                                                                                                                  }), false);
-                    // An empty or null reply keeps the previous state's cities, so the picker can
-                    // still show cities of another state.
+                    // An empty or null reply leaves the city picker empty (the state's setter
+                    // cleared it).
                     if (lstCityModel != null && lstCityModel.Count > 0)
                     {
                         // The new state's cities clear the city chosen before, so it is picked again.

@@ -59,6 +59,12 @@ public class HospitalAndBranchTests
         app.Phone.Type("Enter hospital name", "sample");
         app.Phone.Tap("(Search)");
         Assert.Contains("Search Result(1)\n[2] Name: Sample Care Multispeciality Hospital", app.Screen);
+
+        app.Phone.Tap("(Clear Search)");
+        app.Server.StopAsync().GetAwaiter().GetResult();
+        app.Phone.Pick("Select", "Karnataka");
+        app.Phone.Tap("(Search)");
+        Assert.Contains("City is required.", app.Screen);
     }
 
     [Fact]
