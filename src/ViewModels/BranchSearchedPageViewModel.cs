@@ -94,9 +94,9 @@ namespace JalsaVan.ViewModels
                 // term containing "/" changes the route.
                 var lstBranchSearchModelResult = await restClient.GetAsync<List<BranchSearchModel>>(AppConstants.FG_BaseURl + AppConstants.BranchSearchDetails + BranchName + "/" + Settings.CardId + "/" + Settings.AuthToken, isLoadingAllowed: false);
 
-                // A null or empty result leaves the previous list and count on screen rather than
-                // clearing them.
-                if (lstBranchSearchModelResult != null && lstBranchSearchModelResult.Count > 0)
+                // An empty result shows "Search Result(0)" and an empty list; a null result leaves
+                // the previous list and count on screen.
+                if (lstBranchSearchModelResult != null)
                 {
                     SearchResult = "Search Result(" + lstBranchSearchModelResult.Count + ")";
 

@@ -86,6 +86,10 @@ public class HospitalAndBranchTests
     {
         using var app = LoggedIn("Branch Locator");
         Assert.Contains("Search Result(6)", app.Screen);
+        app.Phone.Type("Branch, City, State, PIN", "zzz");
+        app.Phone.Tap("(Search)");
+        Assert.Contains("Search Result(0)", app.Screen);
+        Assert.DoesNotContain("Name: Pune", app.Screen);
         app.Phone.Type("Branch, City, State, PIN", "4110");
         app.Phone.Tap("(Search)");
         Assert.Contains("Search Result(1)\n[3] Name: Pune - Sample Nagar", app.Screen);
