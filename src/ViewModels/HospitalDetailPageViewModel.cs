@@ -1,4 +1,5 @@
 using CommunityToolkit.Maui.Alerts;
+using CommunityToolkit.Maui.Core;
 using JalsaVan.CommonUtilit;
 using JalsaVan.Constants;
 using JalsaVan.Helpers;
@@ -118,10 +119,9 @@ namespace JalsaVan.ViewModels
                 if (objBranchSearchRecordDetailModel != null && !String.IsNullOrEmpty(objBranchSearchRecordDetailModel.Address))
                 {
                     var Address = objBranchSearchRecordDetailModel.Address;
-                    // Newlines are removed and spaces become %20 so the address fits in a URL
-                    // query; other reserved characters such as & or # are passed through
-                    // unchanged.
-                    Address = (Address.Replace("\n", "")).Replace(" ", "%20");
+                    // Newlines are removed and spaces, # and & are escaped so the whole address
+                    // stays in the daddr value of the URL query.
+                    Address = (Address.Replace("\n", "")).Replace(" ", "%20").Replace("#", "%23").Replace("&", "%26");
 
 
                     // Only iOS and Android get a maps link; on other platforms the tap does
@@ -199,6 +199,7 @@ namespace JalsaVan.ViewModels
             catch (Exception ex)
             {
                 ex.ToString();
+                await Toast.Make("Please try again.Something went to wrong.", ToastDuration.Short, 14).Show();
             }
 
         }

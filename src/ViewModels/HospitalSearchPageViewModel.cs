@@ -339,9 +339,9 @@ namespace JalsaVan.ViewModels
             }
             catch (Exception ex)
             {
-                // Failures are swallowed, so a failed load leaves lstStateModel null and the
-                // picker empty with no message.
+                // A failed load leaves lstStateModel null and the picker empty, and says so.
                 ex.ToString();
+                await Toast.Make("Please try again.Something went to wrong.", ToastDuration.Short, 14).Show();
             }
             // Reached on both success and failure because the catch never rethrows.
             this.IsBusy = false;
@@ -509,7 +509,7 @@ namespace JalsaVan.ViewModels
                             str = "null";
                         }
                         // Settings.Type must not be null, or Equals throws and the catch ends the
-                        // search with no message.
+                        // search with a failure message.
                         if (!Settings.Type.Equals("G"))
                         {
                             empty = "Retail";
@@ -555,6 +555,7 @@ namespace JalsaVan.ViewModels
             catch (Exception ex)
             {
                 ex.Message.ToString();
+                await Toast.Make("Please try again.Something went to wrong.", ToastDuration.Short, 14).Show();
             }
             finally
             {
