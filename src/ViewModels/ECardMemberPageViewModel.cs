@@ -1,3 +1,5 @@
+using CommunityToolkit.Maui.Alerts;
+using CommunityToolkit.Maui.Core;
 using JalsaVan.CommonUtilit;
 using JalsaVan.Constants;
 using JalsaVan.Helpers;
@@ -105,6 +107,7 @@ namespace JalsaVan.ViewModels
             catch (Exception ex)
             {
                 ex.ToString();
+                await Toast.Make("Please try again.Something went to wrong.", ToastDuration.Short, 14).Show();
             }
             finally
             {
@@ -130,7 +133,8 @@ namespace JalsaVan.ViewModels
         #region Webservice Call
         /// <summary>
         /// The encrypted URL and its salt are posted before launching, and the launch happens
-        /// whatever the post returns; if the post throws, the browser is not opened.
+        /// whatever the post returns; if the post throws, the browser is not opened and a failure
+        /// message shows.
         /// </summary>
         private async void SaveURL(string URL, string salt)
         {
@@ -152,6 +156,7 @@ namespace JalsaVan.ViewModels
             {
                 IsBusy = false;
                 ex.ToString();
+                await Toast.Make("Please try again.Something went to wrong.", ToastDuration.Short, 14).Show();
             }
         }
         #endregion

@@ -75,7 +75,8 @@ namespace JalsaVan.ViewModels
             {
                 IsBusy = true;
                 IsEnabled = false;
-                // Compared against the network state captured when the view model was constructed.
+                // Read again at each tap, so the check follows the network as it is now.
+                accessType = Connectivity.Current.NetworkAccess;
                 if (accessType == NetworkAccess.Internet)
                 {
                     // The check is repeated here, so an untouched field, whose setter never ran,
