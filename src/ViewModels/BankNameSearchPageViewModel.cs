@@ -174,6 +174,7 @@ namespace JalsaVan.ViewModels
             catch (Exception ex)
             {
                 string error = ex.Message.ToString();
+                await Toast.Make("Something went wrong, but don't worry we captured for analysis! Thanks.").Show();
             }
             finally { IsBusy = false; }
         }

@@ -232,6 +232,7 @@ namespace JalsaVan.ViewModels
             catch (Exception ex)
             {
                 ex.Message.ToString();
+                await Toast.Make("Something went wrong, but don't worry we captured for analysis! Thanks.", ToastDuration.Short, 14.0).Show(default(CancellationToken));
             }
             finally
             {
