@@ -70,6 +70,7 @@ namespace JalsaVan.ViewModels
             catch (Exception ex)
             {
                 ex.Message.ToString();
+                dialogService.DisplayAlertAsync("Error", "Phone Dialer is not supported on this device.", "Ok");
             }
         }
         public void onPhone2Clicked()
@@ -81,6 +82,7 @@ namespace JalsaVan.ViewModels
             catch (Exception ex)
             {
                 ex.Message.ToString();
+                dialogService.DisplayAlertAsync("Error", "Phone Dialer is not supported on this device.", "Ok");
             }
         }
         public void onPhone3Clicked()
@@ -92,6 +94,7 @@ namespace JalsaVan.ViewModels
             catch (Exception ex)
             {
                 ex.Message.ToString();
+                dialogService.DisplayAlertAsync("Error", "Phone Dialer is not supported on this device.", "Ok");
             }
         }
         public void onPhone4Clicked()
@@ -103,6 +106,7 @@ namespace JalsaVan.ViewModels
             catch (Exception ex)
             {
                 ex.Message.ToString();
+                dialogService.DisplayAlertAsync("Error", "Phone Dialer is not supported on this device.", "Ok");
             }
         }
     }

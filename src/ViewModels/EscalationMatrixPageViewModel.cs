@@ -1,3 +1,5 @@
+using CommunityToolkit.Maui.Alerts;
+using CommunityToolkit.Maui.Core;
 using JalsaVan.Constants;
 using JalsaVan.Helpers;
 using JalsaVan.Interfaces;
@@ -74,7 +76,8 @@ namespace JalsaVan.ViewModels
             }
             catch (Exception)
             {
-                // Errors are dropped silently; finally still clears IsBusy.
+                // A failure shows a message; finally still clears IsBusy.
+                await Toast.Make("Please try again.Something went to wrong.", ToastDuration.Short, 14).Show();
                 return;
             }
             finally
