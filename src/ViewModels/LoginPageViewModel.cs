@@ -113,7 +113,7 @@ namespace JalsaVan.ViewModels
                         if (generatedcode.Equals(captchadata))
                         {
                             var pass = Convert.ToBase64String(Encoding.UTF8.GetBytes(Password));
-                            var encryptpassdata = await restClient.GetAsync<EncryptPasswordResponseModel>(AppConstants.FG_BaseURl + AppConstants.EncryptData + pass);
+                            var encryptpassdata = await restClient.GetAsync<EncryptPasswordResponseModel>(AppConstants.FG_BaseURl + AppConstants.EncryptData + Uri.EscapeDataString(pass));
 
                             if (!string.IsNullOrEmpty(encryptpassdata.Message))
                             {
