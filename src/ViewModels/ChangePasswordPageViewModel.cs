@@ -105,6 +105,7 @@ namespace JalsaVan.ViewModels
                 
                 IsBusy = true;
                 IsEnabled = false;
+                accessType = Connectivity.Current.NetworkAccess;
                 if (accessType == NetworkAccess.Internet)
                 {
                     if (this.IsValid())
@@ -160,6 +161,7 @@ namespace JalsaVan.ViewModels
             catch (Exception ex)
             {
                 ex.ToString();
+                await Toast.Make("Please try again.", CommunityToolkit.Maui.Core.ToastDuration.Short).Show();
             }
             finally
             {

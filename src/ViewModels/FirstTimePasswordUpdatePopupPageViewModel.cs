@@ -130,8 +130,8 @@ namespace JalsaVan.ViewModels
         }
 
         /// <summary>
-        /// Captured once when the view model is created, so a connection lost or regained later is
-        /// not seen by the command.
+        /// Read again each time the command runs, so a connection lost or regained after the popup
+        /// opened is seen.
         /// </summary>
         NetworkAccess accessType = Connectivity.Current.NetworkAccess;
 
@@ -154,6 +154,7 @@ namespace JalsaVan.ViewModels
 
                 // Offline is reported before field checks, so no field errors are shown without a
                 // connection.
+                accessType = Connectivity.Current.NetworkAccess;
                 if (accessType == NetworkAccess.Internet)
                 {
                     // IsValid sets every field's error flag, so all missing fields light up at
@@ -224,6 +225,7 @@ namespace JalsaVan.ViewModels
             catch (Exception ex)
             {
                 ex.ToString();
+                await Toast.Make("Please try again.", CommunityToolkit.Maui.Core.ToastDuration.Short).Show();
             }
             finally
             {

@@ -1,3 +1,4 @@
+using CommunityToolkit.Maui.Alerts;
 using JalsaVan.CommonUtilit;
 using JalsaVan.Constants;
 using JalsaVan.Helpers;
@@ -204,7 +205,9 @@ namespace JalsaVan.ViewModels
             catch (Exception ex)
             {
                 ex.ToString();
-
+                IsNotificationBadgeCircleShow = false;
+                MyNotificationCount = CommonUtilit.Utils.NotificationCounts;
+                await Toast.Make("Please try again.", CommunityToolkit.Maui.Core.ToastDuration.Short).Show();
             }
         }
 

@@ -66,8 +66,8 @@ namespace JalsaVan.ViewModels
                 // The card id is sent twice, in both path positions the endpoint takes.
                 NotificationResponse response = await restClient.GetAsync<NotificationResponse>(AppConstants.FG_BaseURl + AppConstants.Notification + "/" + Settings.CardId + "/" + Settings.CardId + "/" + Settings.AuthToken);
 
-                // Only a null response sets the no-records flag; an empty list still counts as
-                // having records.
+                // Only a null response or a failed fetch sets the no-records flag; an empty list
+                // still counts as having records.
                 if (response != null)
                 {
                     IsNorecord = false;
@@ -81,6 +81,8 @@ namespace JalsaVan.ViewModels
             catch (Exception x)
             {
                 x.ToString();
+                IsNorecord = true;
+                await Toast.Make("Please try again.", CommunityToolkit.Maui.Core.ToastDuration.Short).Show();
             }
             finally
             {

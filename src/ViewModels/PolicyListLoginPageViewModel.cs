@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using CommunityToolkit.Maui;
+using CommunityToolkit.Maui.Alerts;
 using JalsaVan.Constants;
 using JalsaVan.Models.MemberDetailModel;
 using JalsaVan.Helpers;
@@ -140,6 +141,7 @@ namespace JalsaVan.ViewModels
             catch (Exception ex)
             {
                 ex.ToString();
+                await Toast.Make("Please try again.", CommunityToolkit.Maui.Core.ToastDuration.Short).Show();
             }
             finally
             {
