@@ -1,4 +1,3 @@
-using CommunityToolkit.Maui.Alerts;
 using JalsaVan.CommonUtilit;
 using JalsaVan.Constants;
 using JalsaVan.Helpers;
@@ -207,7 +206,6 @@ namespace JalsaVan.ViewModels
                 ex.ToString();
                 IsNotificationBadgeCircleShow = false;
                 MyNotificationCount = CommonUtilit.Utils.NotificationCounts;
-                await Toast.Make("Please try again.", CommunityToolkit.Maui.Core.ToastDuration.Short).Show();
             }
         }
 
