@@ -143,8 +143,10 @@ namespace JalsaVan.ViewModels
         }
 
         #region Commands
-        private void OnButtonDeleteCommand(Document data)
+        private async void OnButtonDeleteCommand(Document data)
         {
+            if (!await DeleteDocument(data.intPolInwardFileId))
+                return;
             // Matches by id rather than by reference, so an item rebound from a fresh list still
             // finds its entry; if none matches, Remove receives null and simply returns false.
             var objtolist = DocumentList.FirstOrDefault(x => x.intPolInwardFileId == data.intPolInwardFileId);
@@ -158,23 +160,22 @@ namespace JalsaVan.ViewModels
                 isTabs = false;
             }
 
-            // The row is removed and the success toast shown before the server call completes;
-            // DeleteDocument is async void and swallows errors, so a failed delete is not restored
-            // or reported.
-            DeleteDocument(data.intPolInwardFileId);
+            // The row is removed and the success toast shown only after the server confirmed the
+            // delete; DeleteDocument reports a failure itself and the row stays.
             RaisePropertyChanged("DocumentList");
             var toast = CommunityToolkit.Maui.Alerts.Toast.Make(AppStrings.SUCCESSFULLY_DETEDTED, CommunityToolkit.Maui.Core.ToastDuration.Short, 14);
             toast.Show();
         }
 
-        private void OnButtonDeleteCheckListCommand(Document data)
+        private async void OnButtonDeleteCheckListCommand(Document data)
         {
+            if (!await DeleteCheckList(data.intClaimQCId))
+                return;
             var objtolist = DocumentCheckList.FirstOrDefault(x => x.intClaimQCId == data.intClaimQCId);
             DocumentCheckList.Remove(objtolist);
 
-            // Same optimistic pattern as document delete: local removal and toast happen
-            // regardless of the server result.
-            DeleteCheckList(data.intClaimQCId);
+            // As for document delete: local removal and toast happen only after the server
+            // confirmed the delete.
             RaisePropertyChanged("DocumentCheckList");
             var toast = CommunityToolkit.Maui.Alerts.Toast.Make(AppStrings.SUCCESSFULLY_DETEDTED, CommunityToolkit.Maui.Core.ToastDuration.Short, 14);
             toast.Show();
@@ -211,7 +212,7 @@ namespace JalsaVan.ViewModels
         /// <summary>
         /// Nullable id is sent as-is; a null id produces a request with no document id.
         /// </summary>
-        private async void DeleteDocument(int? intPolInwardFileId)
+        private async Task<bool> DeleteDocument(int? intPolInwardFileId)
         {
             try
             {
@@ -221,15 +222,20 @@ namespace JalsaVan.ViewModels
                 data.token = Settings.AuthToken;
                 data.intPolInwardFileId = intPolInwardFileId;
 
-                await restClient.PostAsync<CommonResponse>(AppConstants.FG_BaseURl + AppConstants.DeleteDocument, data, false);
+                var response = await restClient.PostAsync<CommonResponse>(AppConstants.FG_BaseURl + AppConstants.DeleteDocument, data, false);
+                if (response != null && response.Code == 200)
+                    return true;
             }
             catch (Exception ex)
             {
                 ex.ToString();
             }
+            var toast = CommunityToolkit.Maui.Alerts.Toast.Make(AppStrings.Please_try_again, CommunityToolkit.Maui.Core.ToastDuration.Short, 14);
+            await toast.Show();
+            return false;
         }
 
-        private async void DeleteCheckList(int? intClaimQCId)
+        private async Task<bool> DeleteCheckList(int? intClaimQCId)
         {
             try
             {
@@ -239,12 +245,17 @@ namespace JalsaVan.ViewModels
                 data.token = Settings.AuthToken;
                 data.intClaimQCId = intClaimQCId;
 
-                await restClient.PostAsync<CommonResponse>(AppConstants.FG_BaseURl + AppConstants.DeleteCheckList, data, false);
+                var response = await restClient.PostAsync<CommonResponse>(AppConstants.FG_BaseURl + AppConstants.DeleteCheckList, data, false);
+                if (response != null && response.Code == 200)
+                    return true;
             }
             catch (Exception ex)
             {
                 ex.ToString();
             }
+            var toast = CommunityToolkit.Maui.Alerts.Toast.Make(AppStrings.Please_try_again, CommunityToolkit.Maui.Core.ToastDuration.Short, 14);
+            await toast.Show();
+            return false;
         }
 
         private async void GetDocumentList()

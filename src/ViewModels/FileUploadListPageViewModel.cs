@@ -278,8 +278,8 @@ namespace JalsaVan.ViewModels
                                 Attechment attechment = new Attechment();
                                 attechment.Attachment_FileName = item.FileName;
                                 // Documents are read from the picker's FullPath. A path the app
-                                // cannot read throws here, and the whole upload stops in the catch
-                                // block below.
+                                // cannot read throws here, and the whole upload stops with the
+                                // failure alert in the catch block below.
                                 attechment.Attachment = Convert.ToBase64String(getBitFile(item.FilePath));
                                 Attechmentlist.Add(attechment);
 
@@ -336,6 +336,7 @@ namespace JalsaVan.ViewModels
             catch (Exception ex)
             {
                 ex.ToString();
+                await dialogService.DisplayAlertAsync("Fail", "Please try again.", "Ok");
             }
             finally
             {

@@ -106,8 +106,13 @@ namespace JalsaVan.ViewModels
             await NavigationService.NavigateAsync("AddBillingPage");
         }
 
-        void OnButtonDeleteCommand(BillingDetails data)
+        async void OnButtonDeleteCommand(BillingDetails data)
         {
+            if (!await DeleteBilling(data.intClaimExpenseBreakupId))
+            {
+                await dialogService.DisplayAlertAsync("Fail", "Please try again.", "Ok");
+                return;
+            }
             var userToRemove = response.BillList.FirstOrDefault(x => x.intClaimExpenseBreakupId == data.intClaimExpenseBreakupId);
             response.BillList.Remove(userToRemove);
             if (response.BillList.Count > 0)
@@ -120,12 +125,11 @@ namespace JalsaVan.ViewModels
                 IsNorecord = true;
                 isFinal = false;
             }
-            DeleteBilling(data.intClaimExpenseBreakupId);
             RaisePropertyChanged("BillingList");
             Toast.Make(AppStrings.SUCCESSFULLY_DETEDTED, ToastDuration.Short, 14).Show();
         }
 
-        async void DeleteBilling(string ClaimExpenseBreakupId)
+        async Task<bool> DeleteBilling(string ClaimExpenseBreakupId)
         {
             try
             {
@@ -136,10 +140,12 @@ namespace JalsaVan.ViewModels
                 request.strMode = "D";
                 request.ClaimExpenseBreakupId = ClaimExpenseBreakupId;
                 var data = await restClient.PostAsync<CommonResponse>(AppConstants.FG_BaseURl + AppConstants.DeleteBilling, request);
+                return data != null && data.Code == 200;
             }
             catch (Exception ex)
             {
                 ex.ToString();
+                return false;
             }
         }
 

@@ -107,6 +107,41 @@ public class ClaimDocumentTests
     }
 
     [Fact]
+    public void DeletesAndUploadSayTheyFailedAndKeepTheRowsWhenTheServerIsDown()
+    {
+        using var app = OpenUpload();
+        app.Phone.Tap("Select Claim Document");
+        app.Phone.Use("[ ]", null, "check");
+        app.Phone.Tap("(ADD(1))");
+        app.Phone.Tap("Select File");
+        app.Phone.Tap("(Select File)");
+        app.Phone.AnswerFile(NewFile("bill.pdf", "%PDF bill"));
+        app.Phone.Tap("(Add)");
+        app.Phone.Pick("Select Document Type", "Hospital Bills");
+        app.Phone.Tap("(Upload)");
+        app.Phone.Choose("Close");
+        app.Phone.Tap("View File");
+        app.Phone.OpenPage("ManageBillingListPage");
+        app.Server.StopAsync().GetAwaiter().GetResult();
+
+        app.Phone.Use("Delete", null, "tap");
+        Assert.Contains("--- Fail ---", app.Screen);
+        app.Phone.Choose("Ok");
+        Assert.Contains("Bill No : ERH/2026/1187", app.Screen);
+        app.Phone.Back();
+        app.Phone.Use("Delete", null, "tap");
+        Assert.Equal("Please try again.", app.Toasts.Last());
+        Assert.Contains("File Name : 5002_bill.pdf", app.Screen);
+        app.Phone.Tap("(Check List)");
+        app.Phone.Use("Delete", null, "tap");
+        Assert.Equal("Please try again.", app.Toasts.Last());
+        Assert.Contains("Duly filled and signed claim form", app.Screen);
+        app.Phone.Back();
+        app.Phone.Tap("(Upload)");
+        Assert.Contains("--- Fail ---", app.Screen);
+    }
+
+    [Fact]
     public void BillingAddsEditsDeletesAndFinallySubmitsBills()
     {
         using var app = TrackClaimTests.OpenClaim("ravi.demo", "Ravi@1234", "Ravi Demo Kumar", "Reimbursement", "NWC2026000031");
