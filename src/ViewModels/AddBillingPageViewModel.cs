@@ -280,9 +280,10 @@ namespace JalsaVan.ViewModels
             }
             catch (Exception e)
             {
-                // Errors are swallowed, so a network failure shows no alert; finally only
+                // A network failure or unreadable reply shows the retry alert; finally then
                 // re-enables the button.
                 e.ToString();
+                await dialogService.DisplayAlertAsync("Fail", "Please try again.", "Ok");
             }
             finally
             {

@@ -152,6 +152,7 @@ namespace JalsaVan.ViewModels
             catch (Exception ex)
             {
                 ex.ToString();
+                await Toast.Make(AppStrings.SOMETHING_WENT_WRONG, ToastDuration.Short).Show();
             }
             finally
             {

@@ -255,11 +255,10 @@ namespace JalsaVan.ViewModels
                 {
                     // The copy is written to the cache under the picked file's own name. A second
                     // photo with the same name overwrites the first copy, and then both entries
-                    // point at one file. OpenWrite does not truncate, so a shorter new image can
-                    // leave trailing bytes from the old one.
+                    // point at one file.
                     string localFilePath = Path.Combine(FileSystem.CacheDirectory, mediaFile.FileName);
                     using Stream sourceStream = File.OpenRead(mediaFile.FullPath);
-                    using FileStream localFileStream = File.OpenWrite(localFilePath);
+                    using FileStream localFileStream = File.Create(localFilePath);
                     await sourceStream.CopyToAsync(localFileStream);
                 }
             }
@@ -304,7 +303,7 @@ namespace JalsaVan.ViewModels
                     // the upload later reads from this path.
                     string localFilePath = Path.Combine(FileSystem.CacheDirectory, mediaFile.FileName);
                     using Stream sourceStream = File.OpenRead(mediaFile.FullPath);
-                    using FileStream localFileStream = File.OpenWrite(localFilePath);
+                    using FileStream localFileStream = File.Create(localFilePath);
 
                     await sourceStream.CopyToAsync(localFileStream);
                 }
