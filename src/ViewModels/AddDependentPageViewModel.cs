@@ -208,7 +208,7 @@ namespace JalsaVan.ViewModels
                     if (RelationModelSelectedItem != null && RelationModelSelectedItem.vchRelationCode != "0")
                     {
                         // The gender lookup starts without waiting; GenderList is replaced when it
-                        // returns, so a gender chosen earlier may point into the old list.
+                        // returns, and the gender chosen earlier is then cleared.
                         GetGender(RelationModelSelectedItem.vchRelationCode);
                         this.IsRelationFieldIsValid = false;
                     }
@@ -423,6 +423,7 @@ namespace JalsaVan.ViewModels
                 if (Response != null)
                 {
                     GenderList = Response.DependentGenderList;
+                    GenderSelectedIndex = -1;
                     if (!string.IsNullOrEmpty(Utils.DependentDetails.Gender))
                     {
                         // The stored gender also drives selection in add mode if
@@ -599,8 +600,9 @@ namespace JalsaVan.ViewModels
         {
             bool isacce = true;
             // The index stays -1 until something is picked, because _RelationSelectedIndex starts
-            // at -1; the same holds for gender.
-            if (this.RelationSelectedIndex == -1)
+            // at -1; the same holds for gender. A placeholder (relation code "0", gender with an
+            // empty id) is already flagged by the index setters.
+            if (this.RelationSelectedIndex == -1 || this.IsRelationFieldIsValid)
             {
                 isacce = false;
                 this.IsRelationFieldIsValid = true;
@@ -622,7 +624,7 @@ namespace JalsaVan.ViewModels
 
 
 
-            if (this.GenderSelectedIndex == -1)
+            if (this.GenderSelectedIndex == -1 || this.IsGenderFieldIsValid)
             {
                 isacce = false;
                 this.IsGenderFieldIsValid = true;

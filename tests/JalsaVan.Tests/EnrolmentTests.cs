@@ -80,6 +80,9 @@ public class EnrolmentTests
     public void SavingADependentWithoutANameShowsItIsRequired()
     {
         using var app = Open("Dependents");
+        var store = app.Server.Services.GetRequiredService<ApiServer.Store>();
+        // A relation list that starts with a placeholder of code 0, as the insurer's may.
+        lock (store.Sync) store.Data["enrollmentSetup"]["DependentRelations"].AsArray().Insert(0, new JsonObject { ["vchRelationCode"] = "0", ["vchRelation"] = "Select Relation" });
         app.Phone.Tap("(Add)");
         app.Phone.Pick("Daughter", "Daughter");
         app.Phone.Pick("Female", "Female");
@@ -87,6 +90,11 @@ public class EnrolmentTests
         Assert.Contains("Dependent Name is required.", app.Screen);
         Assert.DoesNotContain("Relationship is required.", app.Screen);
         Assert.Equal("Please fill the required data.", app.Toasts.Last());
+
+        app.Phone.Type("Enter Name", "Asha Demo Kumar");
+        app.Phone.Pick("Daughter", "Select Relation");
+        app.Phone.Tap("(ADD)");
+        Assert.Contains("Relationship is required.", app.Screen);
         Assert.Equal(2, Held(app)["Dependents"].AsArray().Count);
     }
 
