@@ -103,13 +103,18 @@ namespace JalsaVan.ViewModels
 
         async void OnButtonEditCommand(object data)
         {
-            Utils.DependentDetails = response.DependentList.FirstOrDefault(x => x.DependentId == Convert.ToInt16(data));
+            Utils.DependentDetails = response.DependentList.FirstOrDefault(x => x.DependentId == Convert.ToInt32(data));
             await NavigationService.NavigateAsync("AddDependentPage");
         }
 
-        void OnButtonDeleteCommand(object data)
+        async void OnButtonDeleteCommand(object data)
         {
-            var userToRemove = response.DependentList.FirstOrDefault(x => x.DependentId == Convert.ToInt16(data));
+            if (!await Delete(Convert.ToInt32(data)))
+            {
+                await dialogService.DisplayAlertAsync("Fail", "Please try again.", "Ok");
+                return;
+            }
+            var userToRemove = response.DependentList.FirstOrDefault(x => x.DependentId == Convert.ToInt32(data));
             response.DependentList.Remove(userToRemove);
             if (response.DependentList.Count > 0)
             {
@@ -149,12 +154,11 @@ namespace JalsaVan.ViewModels
                 isFinal = false;
                 DList = null;
             }
-            Delete(Convert.ToInt16(data));
             RaisePropertyChanged("DList");
             Toast.Make(AppStrings.SUCCESSFULLY_DETEDTED, ToastDuration.Short, 14).Show();
         }
 
-        async void Delete(int DependentId)
+        async Task<bool> Delete(int DependentId)
         {
             try
             {
@@ -164,10 +168,12 @@ namespace JalsaVan.ViewModels
                 dependentData.DependentId = DependentId;
                 dependentData.Flag = "D";
                 var data = await restClient.PostAsync<CommonResponse>(AppConstants.FG_BaseURl + AppConstants.En_DeleteDepentent, dependentData);
+                return data != null && data.Code == 200;
             }
             catch (Exception ex)
             {
                 ex.ToString();
+                return false;
             }
         }
 
@@ -191,7 +197,7 @@ namespace JalsaVan.ViewModels
                             dependentData.Flag = "V";
                             dependentData.Flag1 = "DS";
                             var data = await restClient.PostAsync<CommonResponse>(AppConstants.FG_BaseURl + AppConstants.En_DependentFinal, dependentData);
-                            if (data != null)
+                            if (data != null && data.Code == 200)
                             {
                                 await dialogService.DisplayAlertAsync("Success", data.Message == null ? "" : data.Message, "Ok");
                                 await this.NavigationService.GoBackAsync();

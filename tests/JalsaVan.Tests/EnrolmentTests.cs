@@ -102,6 +102,10 @@ public class EnrolmentTests
     public void EditingAndDeletingADependentChangeWhatTheServerHolds()
     {
         using var app = Open("Dependents");
+        // An id beyond 16 bits; the list is read again when the page opens.
+        lock (app.Server.Services.GetRequiredService<ApiServer.Store>().Sync) Held(app)["Dependents"][1]["DependentId"] = 40000;
+        app.Phone.Back();
+        app.Phone.Tap("Dependents");
         TapInRow(app, "Arjun Demo Kumar", "Edit");
         Assert.Contains("=== Update Dependent ===", app.Screen);
         Assert.Contains("Select: Son", app.Screen);
