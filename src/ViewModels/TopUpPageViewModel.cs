@@ -66,8 +66,8 @@ namespace JalsaVan.ViewModels
 					SIModelSelectedItem = SIList[_SISelectedIndex];
 					if (SIModelSelectedItem != null && SIModelSelectedItem.TopUp_SumInsured > 0)
 					{
-						// GetTopUp is fire-and-forget, so the premium, tax and total update later,
-						// and a fast Add can save the old amounts.
+						// GetTopUp is fire-and-forget, so the premium, tax and total update later;
+						// Add stays disabled until they have.
 						GetTopUp(SIModelSelectedItem.TopUp_SumInsured);
 						IsSIFieldIsValid = false;
 					}
@@ -159,8 +159,8 @@ namespace JalsaVan.ViewModels
 						};
 						var result = await restClient.PostAsync<CommonResponse>(AppConstants.FG_BaseURl + AppConstants.En_TopUpFinal, obj, false);
 
-						// Any non-null response counts as success; its content is not checked.
-						if (result != null)
+						// Only a response with code 200 counts as success.
+						if (result != null && result.Code == 200)
 						{
 							await dialogService.DisplayAlertAsync("Success", "Data has been sumitted successfully.", "Ok");
 							await NavigationService.GoBackAsync();
@@ -229,6 +229,7 @@ namespace JalsaVan.ViewModels
 			{
 				//{CardId}/{SI}/{Token}
 				IsBusy = true;
+				IsEnabled = false;
 				var objResModel = await restClient.GetAsync<TopUpSIResponse>(AppConstants.FG_BaseURl + AppConstants.En_TopUp + "/" + Helpers.Settings.CardId + "/" + amount.ToString() + "/" + Helpers.Settings.AuthToken, false);
 
 				if (objResModel != null)
@@ -246,6 +247,7 @@ namespace JalsaVan.ViewModels
 			finally
 			{
 				IsBusy = false;
+				IsEnabled = true;
 			}
 		}
 
@@ -273,8 +275,8 @@ namespace JalsaVan.ViewModels
 						token = Helpers.Settings.AuthToken
 					};
 
-					// The saved amounts are the ones on screen, so they match the quote only after
-					// GetTopUp has finished.
+					// The saved amounts are the ones on screen; GetTopUp keeps Add disabled until
+					// they match the quote.
 					var objResModel = await restClient.PostAsync<Models.Common>(AppConstants.FG_BaseURl + AppConstants.En_TopUpSave, objSaveTopUP, false);
 
 					if (objResModel != null)

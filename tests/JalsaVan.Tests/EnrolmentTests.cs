@@ -150,6 +150,41 @@ public class EnrolmentTests
     }
 
     [Fact]
+    public void RefusedOrFailedDependentAndTopUpRequestsShowAFailureAndChangeNothing()
+    {
+        using var app = Open("Top-Up");
+        var store = app.Server.Services.GetRequiredService<ApiServer.Store>();
+        app.Phone.Pick("1000000", "1000000");
+        app.Phone.Tap("(ADD)");
+        app.Phone.Tap("Top-Up");
+        // The insurer closes the top-up while the page is open: the final submission is refused.
+        lock (store.Sync) Held(app)["Flags"]["TopUpFlag"] = "Hide";
+        app.Phone.Tap("(Final Submit)");
+        app.Phone.Choose("OK");
+        Assert.Contains("Please try again.", app.Screen);
+        app.Phone.Choose("Ok");
+        Assert.Contains("=== Top Up ===", app.Screen);
+        Assert.False((bool)Held(app)["TopUp"]["TopUpFinalSubmitted"]);
+
+        app.Phone.Back();
+        app.Phone.Tap("Dependents");
+        lock (store.Sync) Held(app)["Flags"]["DependentFlag"] = "Hide";
+        app.Phone.Tap("(Final Submit)");
+        app.Phone.Choose("OK");
+        Assert.Contains("Please try again.", app.Screen);
+        app.Phone.Choose("Ok");
+        Assert.False((bool)Held(app)["DependentsSubmitted"]);
+
+        // A delete that does not reach the server keeps the row.
+        app.Server.StopAsync().GetAwaiter().GetResult();
+        TapInRow(app, "Arjun Demo Kumar", "Delete");
+        Assert.Contains("Please try again.", app.Screen);
+        app.Phone.Choose("Ok");
+        Assert.Contains("Arjun Demo Kumar", app.Screen);
+        Assert.DoesNotContain("Successfully Deleted", app.Toasts);
+    }
+
+    [Fact]
     public void ANaturalDependentIsAddedWithItsCertificateAndViewFileOpensIt()
     {
         var certificate = Path.Combine(Path.GetTempPath(), "birth-" + Guid.NewGuid().ToString("N") + ".pdf");
