@@ -263,8 +263,8 @@ namespace JalsaVan.ViewModels
 
 
         /// <summary>
-        /// async void so it can be started from OnNavigatedTo; any exception is swallowed in the
-        /// catch, and Filldata is then skipped, leaving the previous list in place.
+        /// async void so it can be started from OnNavigatedTo; a failed request shows a failure
+        /// alert, and Filldata is then skipped, leaving the previous list in place.
         /// </summary>
         private async void GetEnrollment()
         {
@@ -279,23 +279,22 @@ namespace JalsaVan.ViewModels
                     // isEnrollment becomes true whenever any response object arrives, regardless
                     // of the flag values in it.
                     isEnrollment = true;
-                    // Only the first entry of EnrollementFlagList is consulted. An empty list
-                    // makes FirstOrDefault return null and Equals throw, which the catch swallows,
-                    // so later flags stay false. The comparison is case-sensitive: only exactly
+                    // Only the first entry of EnrollementFlagList is consulted. An empty list or a
+                    // null flag counts as not shown. The comparison is case-sensitive: only exactly
                     // "Show" grants access.
-                    if (_EnrollmentResponse.EnrollementFlagList.Select(x => x.DependentFlag).FirstOrDefault().Equals("Show"))
+                    if (_EnrollmentResponse.EnrollementFlagList.Select(x => x.DependentFlag).FirstOrDefault() == "Show")
                     {
                         isDependent = true;
                     }
-                    if (_EnrollmentResponse.EnrollementFlagList.Select(x => x.ParentFlag).FirstOrDefault().Equals("Show"))
+                    if (_EnrollmentResponse.EnrollementFlagList.Select(x => x.ParentFlag).FirstOrDefault() == "Show")
                     {
                         isParentDependent = true;
                     }
-                    if (_EnrollmentResponse.EnrollementFlagList.Select(x => x.NaturalFlag).FirstOrDefault().Equals("Show"))
+                    if (_EnrollmentResponse.EnrollementFlagList.Select(x => x.NaturalFlag).FirstOrDefault() == "Show")
                     {
                         isNaturalDependent = true;
                     }
-                    if (_EnrollmentResponse.EnrollementFlagList.Select(x => x.TopUpFlag).FirstOrDefault().Equals("Show"))
+                    if (_EnrollmentResponse.EnrollementFlagList.Select(x => x.TopUpFlag).FirstOrDefault() == "Show")
                     {
                         isTopUpDependent = true;
                     }
@@ -309,6 +308,7 @@ namespace JalsaVan.ViewModels
             catch(Exception ex)
             {
                 ex.ToString();
+                await dialogService.DisplayAlertAsync("Fail", "Please try again.", "Ok");
             }
             finally
             {
