@@ -80,6 +80,9 @@ public class EnrolmentTests
     public void SavingADependentWithoutANameShowsItIsRequired()
     {
         using var app = Open("Dependents");
+        var store = app.Server.Services.GetRequiredService<ApiServer.Store>();
+        // A relation list that starts with a placeholder of code 0, as the insurer's may.
+        lock (store.Sync) store.Data["enrollmentSetup"]["DependentRelations"].AsArray().Insert(0, new JsonObject { ["vchRelationCode"] = "0", ["vchRelation"] = "Select Relation" });
         app.Phone.Tap("(Add)");
         app.Phone.Pick("Daughter", "Daughter");
         app.Phone.Pick("Female", "Female");
@@ -87,6 +90,11 @@ public class EnrolmentTests
         Assert.Contains("Dependent Name is required.", app.Screen);
         Assert.DoesNotContain("Relationship is required.", app.Screen);
         Assert.Equal("Please fill the required data.", app.Toasts.Last());
+
+        app.Phone.Type("Enter Name", "Asha Demo Kumar");
+        app.Phone.Pick("Daughter", "Select Relation");
+        app.Phone.Tap("(ADD)");
+        Assert.Contains("Relationship is required.", app.Screen);
         Assert.Equal(2, Held(app)["Dependents"].AsArray().Count);
     }
 
@@ -94,6 +102,10 @@ public class EnrolmentTests
     public void EditingAndDeletingADependentChangeWhatTheServerHolds()
     {
         using var app = Open("Dependents");
+        // An id beyond 16 bits; the list is read again when the page opens.
+        lock (app.Server.Services.GetRequiredService<ApiServer.Store>().Sync) Held(app)["Dependents"][1]["DependentId"] = 40000;
+        app.Phone.Back();
+        app.Phone.Tap("Dependents");
         TapInRow(app, "Arjun Demo Kumar", "Edit");
         Assert.Contains("=== Update Dependent ===", app.Screen);
         Assert.Contains("Select: Son", app.Screen);
@@ -135,6 +147,41 @@ public class EnrolmentTests
         Assert.DoesNotContain("(Add)", screen);
         Assert.DoesNotContain("Edit", screen);
         Assert.DoesNotContain("Delete", screen);
+    }
+
+    [Fact]
+    public void RefusedOrFailedDependentAndTopUpRequestsShowAFailureAndChangeNothing()
+    {
+        using var app = Open("Top-Up");
+        var store = app.Server.Services.GetRequiredService<ApiServer.Store>();
+        app.Phone.Pick("1000000", "1000000");
+        app.Phone.Tap("(ADD)");
+        app.Phone.Tap("Top-Up");
+        // The insurer closes the top-up while the page is open: the final submission is refused.
+        lock (store.Sync) Held(app)["Flags"]["TopUpFlag"] = "Hide";
+        app.Phone.Tap("(Final Submit)");
+        app.Phone.Choose("OK");
+        Assert.Contains("Please try again.", app.Screen);
+        app.Phone.Choose("Ok");
+        Assert.Contains("=== Top Up ===", app.Screen);
+        Assert.False((bool)Held(app)["TopUp"]["TopUpFinalSubmitted"]);
+
+        app.Phone.Back();
+        app.Phone.Tap("Dependents");
+        lock (store.Sync) Held(app)["Flags"]["DependentFlag"] = "Hide";
+        app.Phone.Tap("(Final Submit)");
+        app.Phone.Choose("OK");
+        Assert.Contains("Please try again.", app.Screen);
+        app.Phone.Choose("Ok");
+        Assert.False((bool)Held(app)["DependentsSubmitted"]);
+
+        // A delete that does not reach the server keeps the row.
+        app.Server.StopAsync().GetAwaiter().GetResult();
+        TapInRow(app, "Arjun Demo Kumar", "Delete");
+        Assert.Contains("Please try again.", app.Screen);
+        app.Phone.Choose("Ok");
+        Assert.Contains("Arjun Demo Kumar", app.Screen);
+        Assert.DoesNotContain("Successfully Deleted", app.Toasts);
     }
 
     [Fact]
