@@ -74,7 +74,7 @@ namespace JalsaVan.ViewModels
                 SetProperty(ref _MobileNumber, value, nameof(MobileNumber));
                 if (_MobileNumber != null && _MobileNumber.Trim().Length > 0)
                 {
-                    if (Regex.IsMatch(_MobileNumber, "^\\d{10}"))
+                    if (Regex.IsMatch(_MobileNumber, "^\\d{10}$"))
                     {
                         IsMobileNumberFieldIsValid = false;
                     }
@@ -290,6 +290,9 @@ namespace JalsaVan.ViewModels
             catch (Exception ex)
             {
                 ex.ToString();
+                IsBusy = false;
+                IsEnabled = true;
+                await Toast.Make("Please try again.", ToastDuration.Short).Show();
             }
         }
 
@@ -335,6 +338,7 @@ namespace JalsaVan.ViewModels
             catch (Exception ex)
             {
                 ex.ToString();
+                await Toast.Make("Please try again.", ToastDuration.Short).Show();
             }
             finally
             {
@@ -418,6 +422,7 @@ namespace JalsaVan.ViewModels
             {
                 IsBusy = true;
                 IsEnabled = false;
+                accessType = Connectivity.Current.NetworkAccess;
                 if (accessType == NetworkAccess.Internet)
                 {
                     if (!string.IsNullOrEmpty(MobileOTP))

@@ -43,6 +43,10 @@ public class ClaimVerificationTests
         Assert.Equal("OTP not match.", app.Toasts.Last());
 
         app.Phone.Type("Enter OTP", otp);
+        app.Phone.SetNetwork(false);
+        app.Phone.Tap("(SAVE)");
+        Assert.Equal("No internet connection.", app.Toasts.Last());
+        app.Phone.SetNetwork(true);
         app.Phone.Tap("(SAVE)");
         Assert.Equal("Please Upload Document First.", app.Toasts.Last());
         var data = app.Server.Services.GetRequiredService<ApiServer.Store>().Data;
@@ -71,5 +75,18 @@ public class ClaimVerificationTests
         app.Phone.Type("Enter OTP", SentOtp(app));
         app.Phone.Tap("(SAVE)");
         Assert.Equal("Please Upload Document First.", app.Toasts.Last());
+    }
+
+    [Fact]
+    public void SendAndResendTellTheUserWhenTheServerCannotBeReached()
+    {
+        using var app = OpenVerification();
+        app.Server.StopAsync().GetAwaiter().GetResult();
+        app.Phone.Tap("(SEND)");
+        Assert.Equal("Please try again.", app.Toasts.Last());
+        var deadline = DateTime.UtcNow.AddSeconds(70);
+        while (!app.Screen.Contains("RESEND OTP") && DateTime.UtcNow < deadline) Thread.Sleep(1000);
+        app.Phone.Tap("RESEND OTP");
+        Assert.Equal(2, app.Toasts.Count(t => t == "Please try again."));
     }
 }
