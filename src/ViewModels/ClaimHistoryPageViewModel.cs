@@ -49,7 +49,7 @@ namespace JalsaVan.ViewModels
                 IsBusy = true;
 
                 var response = await restClient.GetAsync<ClaimHistoryResponse>(AppConstants.FG_BaseURl + AppConstants.ClaimHistory + "/" + Utils.TrackClaimNo + "/"+ Settings.CardId + "/" +  Settings.AuthToken, false);
-                if (response != null)
+                if (response != null && response.ClaimProcessList != null && response.ClaimProcessList.Count > 0)
                 {
                     IsNorecord = false;
                     DataList = response.ClaimProcessList;
@@ -64,6 +64,8 @@ namespace JalsaVan.ViewModels
             catch (Exception ex)
             {
                 ex.ToString();
+                IsNorecord = true;
+                await Toast.Make(AppStrings.Please_try_again).Show();
             }
             finally
             {

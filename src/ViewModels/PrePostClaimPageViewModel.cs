@@ -70,7 +70,7 @@ namespace JalsaVan.ViewModels
                 // error flag.
                 if (_MobileNumber != null && !string.IsNullOrWhiteSpace(_MobileNumber))
                 {
-                    if (Regex.IsMatch(_MobileNumber, "^\\d{10}"))
+                    if (Regex.IsMatch(_MobileNumber, "^\\d{10}$"))
                     {
                         IsMobileNumberFieldIsValid = false;
                     }
@@ -94,8 +94,8 @@ namespace JalsaVan.ViewModels
             set { SetProperty(ref _Emailerror, value); }
         }
         /// <summary>
-        /// Read once when the view model is created. OnSaveCommand compares against this stored
-        /// value.
+        /// Read again by OnSaveCommand when the user taps save, so a change of network since the
+        /// view model was created counts.
         /// </summary>
         Microsoft.Maui.Networking.NetworkAccess accessType = Microsoft.Maui.Networking.Connectivity.Current.NetworkAccess;
         public string EmailAddress
@@ -268,6 +268,7 @@ namespace JalsaVan.ViewModels
                 IsBusy = true;
                 // Disabling here blocks a second tap from posting the same claim twice.
                 IsEnabled = false;
+                accessType = Connectivity.Current.NetworkAccess;
                 if (accessType == NetworkAccess.Internet)
                 {
                     if (IsValid())
@@ -322,6 +323,7 @@ namespace JalsaVan.ViewModels
 
             {
                 ex.ToString();
+                await Toast.Make("Please try again.", ToastDuration.Short, 14).Show();
             }
             finally
             {

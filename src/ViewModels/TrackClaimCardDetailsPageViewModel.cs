@@ -68,7 +68,7 @@ namespace JalsaVan.ViewModels
         }
         /// <summary>
         /// Reads the shared Utils list rather than the navigation parameter; an empty list leaves
-        /// Status null, and the Status.Equals call below then throws.
+        /// Status null, which offers no pre/post claim.
         /// </summary>
         public override void OnNavigatedTo(INavigationParameters parameters)
         {
@@ -108,8 +108,8 @@ namespace JalsaVan.ViewModels
             }
             // Pre/post claims can be added only once the claim has reached one of these final or
             // authorized statuses; comparisons are case-sensitive.
-            if (Status.Equals("Paid") || Status.Equals("Paid By Bank") || Status.Equals("Repudiated") ||
-                Status.Equals("Rejected") || Status.Equals("Authorized"))
+            if (Status != null && (Status.Equals("Paid") || Status.Equals("Paid By Bank") || Status.Equals("Repudiated") ||
+                Status.Equals("Rejected") || Status.Equals("Authorized")))
             {
                 isPrePost = true;
             }

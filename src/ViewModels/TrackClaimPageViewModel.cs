@@ -90,7 +90,7 @@ namespace JalsaVan.ViewModels
             }
             catch (Exception ex)
             {
-
+                await Toast.Make("Please try again.", ToastDuration.Short, 14).Show();
               
             }
             finally

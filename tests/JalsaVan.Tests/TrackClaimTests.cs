@@ -1,6 +1,9 @@
 using System.Text.Json.Nodes;
 using ApiServer;
+using JalsaVan.CommonUtilit;
+using JalsaVan.Models;
 using Microsoft.Extensions.DependencyInjection;
+using Prism.Navigation;
 
 namespace JalsaVan.Tests;
 
@@ -75,6 +78,15 @@ public class TrackClaimTests
         app.Phone.Use("NWC2026000031", null, "tap");
         app.Phone.Tap("Download Claim Letter");
         Assert.Equal("Sorry ! Claim Letter is not available.", app.Toasts.Last());
+
+        var failures = new List<Exception>();
+        var report = PageNavigationService.Failed;
+        PageNavigationService.Failed = failures.Add;
+        Utils.lstTrackClaimCardResponseDetail = new List<TrackClaimCardResponseDetail>();
+        app.Phone.OpenPage("TrackClaimCardDetailsPage");
+        PageNavigationService.Failed = report;
+        Assert.Empty(failures);
+        Assert.DoesNotContain("Add Pre Post Claim", app.Screen);
     }
 
     [Fact]
@@ -123,6 +135,10 @@ public class TrackClaimTests
         app.Phone.Type("Email Id", "sunita@example.com");
         app.Phone.Type("Estimated Amount", "2500");
         Assert.Contains("INR: TWO THOUSAND FIVE HUNDRED", app.Screen);
+        app.Phone.SetNetwork(false);
+        app.Phone.Tap("(Save)");
+        Assert.Equal("No internet connection.", app.Toasts.Last());
+        app.Phone.SetNetwork(true);
         app.Phone.Tap("(Save)");
         Assert.Equal("Data Saved successfully.", app.Toasts.Last());
         var store = app.Server.Services.GetRequiredService<Store>();
@@ -131,5 +147,24 @@ public class TrackClaimTests
         Assert.Equal(2500, (double)saved["Amount"]!);
         Assert.Contains("=== (popup)", app.Screen);
         Assert.Contains("Kindly note your claim no: " + Store.Text(saved, "ClaimNo"), app.Screen);
+    }
+
+    [Fact]
+    public void PrePostSaveAndClaimStatusTellTheUserWhenTheServerCannotBeReached()
+    {
+        using var app = OpenClaim("ravi.demo", "Ravi@1234", "Sunita", "Reimbursement", "NWC2026000017");
+        app.Phone.Tap("Add Pre Post Claim");
+        app.Phone.Type("Mobile Number", "9800000102");
+        app.Phone.Type("Email Id", "sunita@example.com");
+        app.Phone.Type("Estimated Amount", "2500");
+        app.Server.StopAsync().GetAwaiter().GetResult();
+        app.Phone.Tap("(Save)");
+        Assert.Equal("Please try again.", app.Toasts.Last());
+
+        app.Phone.Back();
+        app.Phone.Back();
+        app.Phone.Use("Claim Status", null, "tap");
+        Assert.Contains("No Record Found.", app.Screen);
+        Assert.Equal(2, app.Toasts.Count(t => t == "Please try again."));
     }
 }
