@@ -1726,7 +1726,7 @@ namespace JalsaVan.ViewModels
                     objClaimIntimation.MemberCode = MemberCode;
                     objClaimIntimation.CoverCode = CoverCode;
                     // Substring throws when CoverCode is null or shorter than two characters. The
-                    // catch below swallows that, so the claim is not sent.
+                    // catch below then shows the failure message, and the claim is not sent.
                     objClaimIntimation.LOBCode = CoverCode.Substring(0, 2);
                     objClaimIntimation.vchPatientName = PatientName;
                     objClaimIntimation.vchClaimType = "Reimbursement";
@@ -1830,6 +1830,7 @@ namespace JalsaVan.ViewModels
             catch (Exception ex)
             {
                 ex.Message.ToString();
+                await Toast.Make(AppStrings.SOMETHING_WENT_WRONG, ToastDuration.Short).Show();
             }
             finally
             {
@@ -1852,8 +1853,8 @@ namespace JalsaVan.ViewModels
                     {
                         stcSearch = true;
                         stcOther = false;
-                        // Search mode clears the other-hospital name, and other mode refills it
-                        // with "Not Applicable".
+                        // Search mode and other mode both clear the other-hospital name, so the
+                        // member types it.
                         this.OHospitalName = string.Empty;
 
                     }
@@ -1865,7 +1866,7 @@ namespace JalsaVan.ViewModels
                     {
                         stcOther = true;
                         stcSearch = false;
-                        this.OHospitalName = "Not Applicable";
+                        this.OHospitalName = string.Empty;
                     }
                 }
             }

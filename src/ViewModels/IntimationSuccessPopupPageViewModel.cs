@@ -124,6 +124,7 @@ namespace JalsaVan.ViewModels
             catch (Exception ex)
             {
                 ex.ToString();
+                await Toast.Make("Please try again.", ToastDuration.Short, 14.0).Show();
             }
         }
     }
