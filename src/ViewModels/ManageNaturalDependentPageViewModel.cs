@@ -109,15 +109,14 @@ namespace JalsaVan.ViewModels
 
         private async void OnButtonEditCommand(object data)
         {
-            // Convert.ToInt16 throws when the bound id falls outside the Int16 range. When no row
-            // matches, the detail page receives null.
-            Utils.NaturalDependentDetails = response.NaturalDependentList.FirstOrDefault(x => x.DependentId == Convert.ToInt16(data));
+            // When no row matches, the detail page receives null.
+            Utils.NaturalDependentDetails = response.NaturalDependentList.FirstOrDefault(x => x.DependentId == Convert.ToInt32(data));
             await NavigationService.NavigateAsync($"{nameof(NaturalDependentPage)}");
         }
 
         private async void OnButtonViewFileCommand(object data)
         {
-            Utils.NaturalDependentDetails = response.NaturalDependentList.FirstOrDefault(x => x.DependentId == Convert.ToInt16(data));
+            Utils.NaturalDependentDetails = response.NaturalDependentList.FirstOrDefault(x => x.DependentId == Convert.ToInt32(data));
 
             // ViewEnable is set only for a non-empty file name, yet this check also covers a null
             // name before handing it to Launcher.
@@ -133,13 +132,16 @@ namespace JalsaVan.ViewModels
         }
 
         /// <summary>
-        /// The row is removed from the local list and the screen rebuilt before the server call is
-        /// made. The server call is not awaited, so the success toast appears even when the server
-        /// delete fails.
+        /// The row is removed from the local list, the screen rebuilt and the success toast shown
+        /// only after the server has confirmed the delete.
         /// </summary>
-        private void OnButtonDeleteCommand(object data)
+        private async void OnButtonDeleteCommand(object data)
         {
-            var deleterecord = response.NaturalDependentList.FirstOrDefault(x => x.DependentId == Convert.ToInt16(data));
+            var deleterecord = response.NaturalDependentList.FirstOrDefault(x => x.DependentId == Convert.ToInt32(data));
+            if (!await Delete(Convert.ToInt32(data)))
+            {
+                return;
+            }
             response.NaturalDependentList.Remove(deleterecord);
 
             if (response.NaturalDependentList.Count > 0)
@@ -185,7 +187,6 @@ namespace JalsaVan.ViewModels
                 DList = null;
             }
 
-            Delete(Convert.ToInt16(data));
             // DList has just been set, so this raises a second notification for it.
             RaisePropertyChanged("DList");
             var toast = Toast.Make(AppStrings.SUCCESSFULLY_DETEDTED, CommunityToolkit.Maui.Core.ToastDuration.Short, 14);
@@ -193,10 +194,9 @@ namespace JalsaVan.ViewModels
         }
 
         /// <summary>
-        /// This is async void, so callers cannot await it or see its errors. Any failure is caught
-        /// and dropped, and the local list keeps the row removed.
+        /// Answers whether the server deleted the row; on any failure the user is told to try again.
         /// </summary>
-        private async void Delete(int DependentId)
+        private async Task<bool> Delete(int DependentId)
         {
             try
             {
@@ -207,12 +207,18 @@ namespace JalsaVan.ViewModels
                 // Flag "D" marks the request as a delete.
                 DependentData.Flag = "D";
 
-                await restClient.PostAsync<CommonResponse>(AppConstants.FG_BaseURl + AppConstants.En_DeleteNaturalDependent, DependentData, isShowLoader: false);
+                var result = await restClient.PostAsync<CommonResponse>(AppConstants.FG_BaseURl + AppConstants.En_DeleteNaturalDependent, DependentData, isShowLoader: false);
+                if (result != null && result.Code == 200)
+                {
+                    return true;
+                }
+                await dialogService.DisplayAlertAsync("Fail", "Please try again.", "Ok");
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                ex.ToString();
+                await dialogService.DisplayAlertAsync("Fail", "Please try again.", "Ok");
             }
+            return false;
         }
 
         /// <summary>
@@ -242,10 +248,10 @@ namespace JalsaVan.ViewModels
                             DependentData.Flag = "V";
 
                             var url = AppConstants.FG_BaseURl + AppConstants.En_NaturalDependentFinal;
-                            // This local variable hides the response field. A non-null reply is
-                            // treated as success whatever its contents.
+                            // This local variable hides the response field. Only code 200 counts
+                            // as success.
                             var response = await restClient.PostAsync<CommonResponse>(url, DependentData, isShowLoader: false);
-                            if (response != null)
+                            if (response != null && response.Code == 200)
                             {
                                 await dialogService.DisplayAlertAsync("Success", response.Message ?? "", "Ok");
                                 await NavigationService.GoBackAsync();
@@ -266,9 +272,9 @@ namespace JalsaVan.ViewModels
                     await dialogService.DisplayAlertAsync("Fail", "Sorry ! Final submit is not allowed.", "Ok");
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                ex.ToString();
+                await dialogService.DisplayAlertAsync("Fail", "Please try again.", "Ok");
             }
             finally
             {
@@ -342,12 +348,13 @@ namespace JalsaVan.ViewModels
                 }
                 else
                 {
-                    // A null response shows the no-records state. Here DList is not cleared,
-                    // unlike in the delete path.
+                    // A null response shows the no-records state and clears DList, as the delete
+                    // path does, so no row is left that edit, view or delete would look up.
                     IsFinalSubmitted = true;
                     IsNorecord = true;
                     isFinal = false;
                     finished = false;
+                    DList = null;
                 }
 
                 RaisePropertyChanged("DList");

@@ -100,20 +100,23 @@ namespace JalsaVan.ViewModels
 
         private async void OnButtonEditCommand(object data)
         {
-            // Convert.ToInt16 throws outside the Int16 range. When no row matches, the detail page
-            // gets null.
-            Utils.ParentDependentDetails = response.ParentDependentList.FirstOrDefault(x => x.DependentId == Convert.ToInt16(data));
+            // When no row matches, the detail page gets null.
+            Utils.ParentDependentDetails = response.ParentDependentList.FirstOrDefault(x => x.DependentId == Convert.ToInt32(data));
             await NavigationService.NavigateAsync($"{nameof(AddParentDependentPage)}");
 
         }
 
         /// <summary>
-        /// The row is removed from the local list before the server call. That call is not awaited,
-        /// so the toast appears even if the server delete fails.
+        /// The row is removed from the local list and the toast shown only after the server has
+        /// confirmed the delete.
         /// </summary>
-        private void OnButtonDeleteCommand(object data)
+        private async void OnButtonDeleteCommand(object data)
         {
-            var deleterecord = response.ParentDependentList.FirstOrDefault(x => x.DependentId == Convert.ToInt16(data));
+            var deleterecord = response.ParentDependentList.FirstOrDefault(x => x.DependentId == Convert.ToInt32(data));
+            if (!await Delete(Convert.ToInt32(data)))
+            {
+                return;
+            }
             response.ParentDependentList.Remove(deleterecord);
 
             if (response.ParentDependentList.Count > 0)
@@ -154,17 +157,15 @@ namespace JalsaVan.ViewModels
                 DList = null;
             }
 
-            Delete(Convert.ToInt16(data));
             RaisePropertyChanged("DList");
             var toast = Toast.Make(AppStrings.SUCCESSFULLY_DETEDTED, CommunityToolkit.Maui.Core.ToastDuration.Short, 14);
             _ = toast.Show();
         }
 
         /// <summary>
-        /// This is async void. Errors are caught and dropped, so a failed server delete leaves the
-        /// local list and the server out of step.
+        /// Answers whether the server deleted the row; on any failure the user is told to try again.
         /// </summary>
-        private async void Delete(int DependentId)
+        private async Task<bool> Delete(int DependentId)
         {
             try
             {
@@ -174,12 +175,18 @@ namespace JalsaVan.ViewModels
                 DependentData.DependentId = DependentId;
                 DependentData.Flag = "D";
 
-                await restClient.PostAsync<CommonResponse>(AppConstants.FG_BaseURl + AppConstants.En_DeleteDepentent, DependentData, isShowLoader: false);
+                var result = await restClient.PostAsync<CommonResponse>(AppConstants.FG_BaseURl + AppConstants.En_DeleteDepentent, DependentData, isShowLoader: false);
+                if (result != null && result.Code == 200)
+                {
+                    return true;
+                }
+                await dialogService.DisplayAlertAsync("Fail", "Please try again.", "Ok");
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                ex.ToString();
+                await dialogService.DisplayAlertAsync("Fail", "Please try again.", "Ok");
             }
+            return false;
         }
 
         /// <summary>
@@ -208,10 +215,10 @@ namespace JalsaVan.ViewModels
                         DependentData.Flag1 = "PS";
 
                         var url = AppConstants.FG_BaseURl + AppConstants.En_DependentFinal;
-                        // This local variable hides the response field. Any non-null reply counts
-                        // as success.
+                        // This local variable hides the response field. Only code 200 counts as
+                        // success.
                         var response = await restClient.PostAsync<CommonResponse>(url, DependentData, isShowLoader: false);
-                        if (response != null)
+                        if (response != null && response.Code == 200)
                         {
                             await dialogService.DisplayAlertAsync("Success", response.Message ?? "", "Ok");
                             await NavigationService.GoBackAsync();
@@ -227,9 +234,9 @@ namespace JalsaVan.ViewModels
                     await dialogService.DisplayAlertAsync("Fail", "Sorry ! Final submit is not allowed.", "Ok");
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                ex.ToString();
+                await dialogService.DisplayAlertAsync("Fail", "Please try again.", "Ok");
             }
             finally
             {
@@ -294,11 +301,13 @@ namespace JalsaVan.ViewModels
                 }
                 else
                 {
-                    // A null response shows no records. DList keeps its earlier value.
+                    // A null response shows no records and clears DList, as the delete path does,
+                    // so no row is left that edit or delete would look up.
                     IsFinalSubmitted = true;
                     IsNorecord = true;
                     isFinal = false;
                     finished = false;
+                    DList = null;
                 }
 
                 RaisePropertyChanged("DList");

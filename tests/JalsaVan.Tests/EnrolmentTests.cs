@@ -35,6 +35,9 @@ public class EnrolmentTests
         Assert.Null(app.Phone.Do("tap " + controls.SkipWhile(c => c != row).First(c => c.Kind == "tap" && c.Text == link).Handle));
     }
 
+    /// <summary>Makes the server give new dependents ids past 32767, the largest 16-bit number.</summary>
+    static void LargeIds(AppSession app) => app.Server.Services.GetRequiredService<ApiServer.Store>().Data["enrollmentLastId"] = 40000;
+
     static void FillForm(AppSession app, string relation, string name, string dob, string gender)
     {
         app.Phone.Pick(relation, relation);
@@ -166,6 +169,7 @@ public class EnrolmentTests
         var photo = Path.Combine(Path.GetTempPath(), "photo-" + Guid.NewGuid().ToString("N") + ".png");
         File.WriteAllText(photo, "png bytes");
         using var app = Open("Natural Dependents");
+        LargeIds(app);
         app.Phone.Tap("(Add)");
         FillForm(app, "Son", "Little Demo Kumar", Date(0, 30), "Male");
         app.Phone.Tap("File Upload");
@@ -182,6 +186,14 @@ public class EnrolmentTests
         app.Phone.Tap("(UPDATE)");
         Assert.Contains("Dependent Name : Little D Kumar", app.Screen);
 
+        // Enrolment closed meanwhile: the server's refusal is not shown as a success.
+        Held(app)["Flags"]["NaturalFlag"] = "Hide";
+        app.Phone.Tap("(Final Submit)");
+        app.Phone.Choose("OK");
+        Assert.Contains("--- Fail ---\nPlease try again.", app.Screen);
+        app.Phone.Choose("Ok");
+        Held(app)["Flags"]["NaturalFlag"] = "Show";
+
         app.Phone.Tap("(Final Submit)");
         app.Phone.Choose("OK");
         app.Phone.Choose("Ok");
@@ -193,6 +205,7 @@ public class EnrolmentTests
     public void AParentIsAddedWithThePremiumOfTheChosenSumInsured()
     {
         using var app = Open("Parent Dependents");
+        LargeIds(app);
         Assert.Contains("No Record Found.", app.Screen);
         app.Phone.Tap("(Add)");
         FillForm(app, "Mother", "Kamala Demo Kumar", Date(60), "Female");
@@ -205,11 +218,58 @@ public class EnrolmentTests
         Assert.Contains("SumInsured : 300000 Premium : 20500 GST : 3690 Total Premium : 24190", app.Screen);
         Assert.Equal(300000, (double)Held(app)["Parents"][0]["mnySuminsured"]);
 
+        TapInRow(app, "Kamala Demo Kumar", "Edit");
+        Assert.Contains("=== Update Dependent Parent ===", app.Screen);
+        // Removed on the server meanwhile (e.g. from another phone): the list no longer shows her.
+        var parents = Held(app)["Parents"];
+        Held(app)["Parents"] = new JsonArray();
+        app.Phone.Back();
+        Assert.DoesNotContain("Kamala Demo Kumar", app.Screen);
+        Held(app)["Parents"] = parents;
+        app.Phone.Tap("(Add)");
+        app.Phone.Back();
+
+        // Submitted meanwhile from another phone: the server's refusal is not shown as a success.
+        Held(app)["ParentsSubmitted"] = true;
+        app.Phone.Tap("(Final Submit)");
+        app.Phone.Choose("OK");
+        Assert.Contains("--- Fail ---\nPlease try again.", app.Screen);
+        app.Phone.Choose("Ok");
+        Held(app)["ParentsSubmitted"] = false;
+
         app.Phone.Tap("(Final Submit)");
         Assert.Contains(Confirm, app.Screen);
         app.Phone.Choose("OK");
         app.Phone.Choose("Ok");
         Assert.True((bool)Held(app)["ParentsSubmitted"]);
+    }
+
+    /// <summary>
+    /// Opens the list with one seeded row, then stops the server: deleting says so, and the row
+    /// stays.
+    /// </summary>
+    static void DeleteWithTheServerDown(AppSession app, string entry, string row)
+    {
+        Held(app)["NaturalDependents"] = JsonNode.Parse("""[{ "DependentId": 201, "Relationship": "Daughter", "DependentName": "Baby Demo Kumar" }]""");
+        Held(app)["Parents"] = JsonNode.Parse("""[{ "DependentId": 202, "Relationship": "Mother", "DependentName": "Kamala Demo Kumar" }]""");
+        app.LogIn("ravi.demo", "Ravi@1234");
+        app.Phone.Tap("Profile");
+        app.Phone.Tap(entry);
+        app.Server.StopAsync().GetAwaiter().GetResult();
+        TapInRow(app, row, "Delete");
+        Assert.Contains("--- Fail ---\nPlease try again.", app.Screen);
+        app.Phone.Choose("Ok");
+        Assert.Contains(row, app.Screen);
+        Assert.DoesNotContain("Successfully Deleted", app.Toasts);
+    }
+
+    [Fact]
+    public void WithTheServerDownDeletingANaturalDependentOrParentSaysSoAndKeepsTheRow()
+    {
+        using (var app = new AppSession())
+            DeleteWithTheServerDown(app, "Natural Dependents", "Baby Demo Kumar");
+        using (var app = new AppSession())
+            DeleteWithTheServerDown(app, "Parent Dependents", "Kamala Demo Kumar");
     }
 
     [Fact]
