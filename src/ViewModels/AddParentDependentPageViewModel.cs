@@ -649,12 +649,12 @@ namespace JalsaVan.ViewModels
                     request.Relationship = RelationModelSelectedItem.vchRelation;
                     request.Gender = GenderModelSelectedItem.Gender;
                     request.Age = Ageentry;
-                    request.DateofBirth = DobDate.ToString("dd/MM/yyyy");
+                    request.DateofBirth = DobDate.ToString("dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture);
                     request.intcreatedBy = Settings.UserID;
                     request.vchIPAddress = "";
                     if (MarraigeDate.ToString("dd/MM/yyyy") !=  DateTime.Now.ToString("dd/MM/yyyy"))
                     {
-                        request.DateOfMarraige = MarraigeDate.ToString("dd/MM/yyyy");
+                        request.DateOfMarraige = MarraigeDate.ToString("dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture);
                     }
                     else
                     {
@@ -709,9 +709,9 @@ namespace JalsaVan.ViewModels
                     await Toast.Make("Please fill the required data.").Show();
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                string add = ex.ToString();
+                await Toast.Make("Please try again.").Show();
             }
             finally { IsBusy = false; }
         }
@@ -726,7 +726,7 @@ namespace JalsaVan.ViewModels
             bool isValid = true;
 
 
-            if (RelationSelectedIndex == -1)
+            if (RelationSelectedIndex == -1 || RelationModelSelectedItem == null || RelationModelSelectedItem.vchRelationCode == "0")
             {
                 isValid = false;
                 IsRelationFieldIsValid = true;
@@ -744,7 +744,7 @@ namespace JalsaVan.ViewModels
             {
                 IsNameFieldIsValid = false;
             }
-            if (GenderSelectedIndex == -1)
+            if (GenderSelectedIndex == -1 || GenderModelSelectedItem == null || string.IsNullOrEmpty(GenderModelSelectedItem.GenderId))
             {
                 isValid = false;
                 IsGenderFieldIsValid = true;
@@ -753,7 +753,7 @@ namespace JalsaVan.ViewModels
             {
                 IsGenderFieldIsValid = false;
             }
-            if (SISelectedIndex == -1)
+            if (SISelectedIndex == -1 || SIModelSelectedItem == null || SIModelSelectedItem.mnySuminsured <= 0)
             {
                 isValid = false;
                 IsSIFieldIsValid = true;

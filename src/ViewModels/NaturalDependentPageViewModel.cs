@@ -562,13 +562,13 @@ namespace JalsaVan.ViewModels
                     saveDependent.token = Settings.AuthToken;
 
                     saveDependent.Relationship = RelationModelSelectedItem.vchRelation;
-                    // Validation checks only the indexes, so these selected models are assumed to
-                    // be set; if one is null, the save ends silently in the catch.
+                    // Validation checks the selected relation but only the gender index, so the
+                    // gender model is assumed to be set; if it is null, the save ends in the catch.
                     saveDependent.Gender = GenderModelSelectedItem.Gender;
                     
                     saveDependent.Age = Ageentry;
                     // Dates are sent as dd/MM/yyyy, the same format update mode parses them in.
-                    saveDependent.DateofBirth = DobDate.ToString("dd/MM/yyyy");
+                    saveDependent.DateofBirth = DobDate.ToString("dd/MM/yyyy", CultureInfo.InvariantCulture);
                     saveDependent.intcreatedBy = Settings.UserID;
                     saveDependent.UserId = Settings.UserID;
                     saveDependent.vchIPAddress = "";
@@ -577,7 +577,7 @@ namespace JalsaVan.ViewModels
                     // sent as empty.
                     if (!MarraigeDate.ToString("dd/MM/yyyy").Equals(System.DateTime.Now.ToString("dd/MM/yyyy")))
                     {
-                        saveDependent.DateOfMarraige = MarraigeDate.ToString("dd/MM/yyyy");
+                        saveDependent.DateOfMarraige = MarraigeDate.ToString("dd/MM/yyyy", CultureInfo.InvariantCulture);
                     }
                     else
                     {
@@ -629,9 +629,9 @@ namespace JalsaVan.ViewModels
                 }
 
             }
-            catch (Exception x)
+            catch (Exception)
             {
-                x.ToString();
+                await Toast.Make(AppStrings.Please_try_again).Show();
             }
             finally
             {
@@ -647,7 +647,7 @@ namespace JalsaVan.ViewModels
         {
             bool valid = true;
 
-            if (RelationSelectedIndex == -1)
+            if (RelationSelectedIndex == -1 || RelationModelSelectedItem == null || RelationModelSelectedItem.vchRelationCode == "0")
             {
                 valid = false;
                 IsRelationFieldIsValid = true;
@@ -751,11 +751,11 @@ namespace JalsaVan.ViewModels
         {
             try
             {
-                OpenFileOptions();
+                await OpenFileOptions();
             }
-            catch(Exception x)
+            catch(Exception)
             {
-                x.Message.ToString();
+                await Toast.Make(AppStrings.Please_try_again).Show();
             }
         }
 
@@ -763,7 +763,7 @@ namespace JalsaVan.ViewModels
         /// Both choices end the same way: FileName, base64 FileAttachment and the Remove button are
         /// set.
         /// </summary>
-        private async void OpenFileOptions()
+        private async Task OpenFileOptions()
         {
             string action = await dialogService.DisplayActionSheetAsync("Certificate upload options", "Cancel", null, "Take Photo", "Select File");
 
@@ -788,7 +788,7 @@ namespace JalsaVan.ViewModels
                         string localFilePath = Path.Combine(FileSystem.CacheDirectory, mediaFile.FileName);
 
                         using Stream sourceStream = File.OpenRead(mediaFile.FullPath);
-                        using FileStream localFileStream = File.OpenWrite(localFilePath);
+                        using FileStream localFileStream = File.Create(localFilePath);
 
                         await sourceStream.CopyToAsync(localFileStream);
                     }
@@ -816,9 +816,8 @@ namespace JalsaVan.ViewModels
                     string[] allowedTypes = new string[]
                     {
                         "application/pdf",    // PDF
-                        "application/jpg",    // JPG
-                        "application/png",    // PNG 
-                        "application/jpeg",    // JPEG 
+                        "image/jpeg",    // JPG, JPEG
+                        "image/png",    // PNG 
                     };
 
                     await PickFile(allowedTypes);

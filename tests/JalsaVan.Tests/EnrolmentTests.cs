@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Text.Json.Nodes;
 using Microsoft.Extensions.DependencyInjection;
 
@@ -37,6 +38,15 @@ public class EnrolmentTests
 
     /// <summary>Makes the server give new dependents ids past 32767, the largest 16-bit number.</summary>
     static void LargeIds(AppSession app) => app.Server.Services.GetRequiredService<ApiServer.Store>().Data["enrollmentLastId"] = 40000;
+
+    /// <summary>Runs a step with the phone set to a locale whose date separator is a dot.</summary>
+    static void InGermanLocale(Action step)
+    {
+        var culture = Phone.UiThread.Instance.Invoke(() => CultureInfo.CurrentCulture);
+        Phone.UiThread.Instance.Invoke(() => CultureInfo.CurrentCulture = new CultureInfo("de-DE"));
+        try { step(); }
+        finally { Phone.UiThread.Instance.Invoke(() => CultureInfo.CurrentCulture = culture); }
+    }
 
     static void FillForm(AppSession app, string relation, string name, string dob, string gender)
     {
@@ -153,7 +163,7 @@ public class EnrolmentTests
         app.Phone.Choose("Select File");
         app.Phone.AnswerFile(certificate);
         Assert.Contains("Selected File : " + Path.GetFileName(certificate), app.Screen);
-        app.Phone.Tap("(ADD)");
+        InGermanLocale(() => app.Phone.Tap("(ADD)"));
         Assert.Equal("Natural dependent added successfully.", app.Toasts.Last());
 
         TapInRow(app, "Baby Demo Kumar", "View File");
@@ -172,6 +182,11 @@ public class EnrolmentTests
         LargeIds(app);
         app.Phone.Tap("(Add)");
         FillForm(app, "Son", "Little Demo Kumar", Date(0, 30), "Male");
+        // A photo that cannot be read is reported, and another can be taken.
+        app.Phone.Tap("File Upload");
+        app.Phone.Choose("Take Photo");
+        app.Phone.AnswerFile(photo + ".gone");
+        Assert.Equal("Please try again.", app.Toasts.Last());
         app.Phone.Tap("File Upload");
         app.Phone.Choose("Take Photo");
         app.Phone.AnswerFile(photo);
@@ -212,7 +227,7 @@ public class EnrolmentTests
         app.Phone.Pick("300000", "300000");
         // Age 60 is in the 56-65 band: 20500 + 18 % GST.
         Assert.Contains("Premium : 20500\nGST : 3690\nTotal Premium : 24190", app.Screen);
-        app.Phone.Tap("(ADD)");
+        InGermanLocale(() => app.Phone.Tap("(ADD)"));
         Assert.Equal("Parent added successfully.", app.Toasts.Last());
         Assert.Contains("Relationship : Mother Dependent Name : Kamala Demo Kumar", app.Screen);
         Assert.Contains("SumInsured : 300000 Premium : 20500 GST : 3690 Total Premium : 24190", app.Screen);
@@ -245,17 +260,22 @@ public class EnrolmentTests
     }
 
     /// <summary>
-    /// Opens the list with one seeded row, then stops the server: deleting says so, and the row
-    /// stays.
+    /// Opens the list with one seeded row, fills the add form, then stops the server: saving and
+    /// deleting say so, and the row stays.
     /// </summary>
-    static void DeleteWithTheServerDown(AppSession app, string entry, string row)
+    static void SaveAndDeleteWithTheServerDown(AppSession app, string entry, string row, Action fill)
     {
         Held(app)["NaturalDependents"] = JsonNode.Parse("""[{ "DependentId": 201, "Relationship": "Daughter", "DependentName": "Baby Demo Kumar" }]""");
         Held(app)["Parents"] = JsonNode.Parse("""[{ "DependentId": 202, "Relationship": "Mother", "DependentName": "Kamala Demo Kumar" }]""");
         app.LogIn("ravi.demo", "Ravi@1234");
         app.Phone.Tap("Profile");
         app.Phone.Tap(entry);
+        app.Phone.Tap("(Add)");
+        fill();
         app.Server.StopAsync().GetAwaiter().GetResult();
+        app.Phone.Tap("(ADD)");
+        Assert.Equal("Please try again.", app.Toasts.LastOrDefault());
+        app.Phone.Back();
         TapInRow(app, row, "Delete");
         Assert.Contains("--- Fail ---\nPlease try again.", app.Screen);
         app.Phone.Choose("Ok");
@@ -264,12 +284,26 @@ public class EnrolmentTests
     }
 
     [Fact]
-    public void WithTheServerDownDeletingANaturalDependentOrParentSaysSoAndKeepsTheRow()
+    public void WithTheServerDownSavingOrDeletingANaturalDependentOrParentSaysSoAndKeepsTheRow()
     {
         using (var app = new AppSession())
-            DeleteWithTheServerDown(app, "Natural Dependents", "Baby Demo Kumar");
+        {
+            SaveAndDeleteWithTheServerDown(app, "Natural Dependents", "Baby Demo Kumar", () => FillForm(app, "Son", "Little Demo Kumar", Date(0, 30), "Male"));
+            // With no relations loaded, saving asks for one instead of failing unseen.
+            app.Phone.Tap("(Add)");
+            app.Phone.Type("Enter Name", "Little Demo Kumar");
+            app.Phone.Tap("(ADD)");
+            Assert.Equal("Please fill the required data.", app.Toasts.Last());
+            Assert.Contains("Relationship is required.", app.Screen);
+        }
         using (var app = new AppSession())
-            DeleteWithTheServerDown(app, "Parent Dependents", "Kamala Demo Kumar");
+        {
+            SaveAndDeleteWithTheServerDown(app, "Parent Dependents", "Kamala Demo Kumar", () =>
+            {
+                FillForm(app, "Father", "Gopal Demo Kumar", Date(62), "Male");
+                app.Phone.Pick("300000", "300000");
+            });
+        }
     }
 
     [Fact]
