@@ -208,7 +208,7 @@ namespace JalsaVan.ViewModels
                     if (RelationModelSelectedItem != null && RelationModelSelectedItem.vchRelationCode != "0")
                     {
                         // The gender lookup starts without waiting; GenderList is replaced when it
-                        // returns, and the gender chosen earlier is then cleared.
+                        // returns, so a gender chosen earlier may point into the old list.
                         GetGender(RelationModelSelectedItem.vchRelationCode);
                         this.IsRelationFieldIsValid = false;
                     }
@@ -423,7 +423,6 @@ namespace JalsaVan.ViewModels
                 if (Response != null)
                 {
                     GenderList = Response.DependentGenderList;
-                    GenderSelectedIndex = -1;
                     if (!string.IsNullOrEmpty(Utils.DependentDetails.Gender))
                     {
                         // The stored gender also drives selection in add mode if

@@ -150,7 +150,7 @@ public static class EnrollmentRoutes
 
     /// <summary>
     /// A new dependent id, unique over every card's lists and never reused after a delete (the last
-    /// one given is kept in Data["enrollmentLastId"]). The app parses ids as 16-bit numbers.
+    /// one given is kept in Data["enrollmentLastId"]).
     /// </summary>
     static int NextId(Store store)
     {
