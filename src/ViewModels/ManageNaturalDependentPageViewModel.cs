@@ -212,12 +212,12 @@ namespace JalsaVan.ViewModels
                 {
                     return true;
                 }
-                await dialogService.DisplayAlertAsync("Fail", "Please try again.", "Ok");
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-                await dialogService.DisplayAlertAsync("Fail", "Please try again.", "Ok");
+                ex.ToString();
             }
+            await dialogService.DisplayAlertAsync("Fail", "Please try again.", "Ok");
             return false;
         }
 
