@@ -6,7 +6,6 @@ using InputKit.Handlers;
 using Prism;
 using Prism.Events;
 using Prism.Ioc;
-using Prism.Services;
 using RGPopup.Maui.Extensions;
 
 namespace JalsaVan;
@@ -15,10 +14,6 @@ public static class MauiProgram
 {
     public static MauiApp CreateMauiApp()
     {
-        // Declared outside the builder chain so the OnInitialized callback can assign them after
-        // the container exists.
-        IPageDialogService dialogService;
-        IEventAggregator eventAggregator;
         var builder = MauiApp.CreateBuilder();
         builder
             .UseMauiApp<App>()
@@ -102,13 +97,11 @@ public static class MauiProgram
                     // them by type, not by matching names.
                     containerRegistry.RegisterForNavigation<SystemDownTimeScheduledPopupPage, ViewModels.SystemDowntimescheduledPopupPageViewModel>();
                 })
-                .OnInitialized(p =>
+                .OnInitialized(container =>
                 {
-                    // The resolve calls need the container to be built, so they must stay inside
+                    // The resolve call needs the container to be built, so it must stay inside
                     // OnInitialized. The REST client publishes AutoLogout through the aggregator.
-                    eventAggregator = p.Resolve<IEventAggregator>();
-                    dialogService = p.Resolve<IPageDialogService>();
-                    RestClient.Instance.EventAggregator = eventAggregator;
+                    RestClient.Instance.EventAggregator = container.Resolve<IEventAggregator>();
                 })
                 .CreateWindow(async navigationService =>
                 {
