@@ -174,15 +174,14 @@ namespace JalsaVan.ViewModels
             {
                 // Reset before the request so a failed call leaves "0" instead of a stale count.
                 CommonUtilit.Utils.NotificationCounts = "0";
-                var SearchResponse = new NotificationResponse();
                 // CardId is sent twice in the path; the endpoint takes two identifiers in that
                 // order.
-                SearchResponse = await restClient.GetAsync<NotificationResponse>(AppConstants.FG_BaseURl + AppConstants.Notification + "/" + Settings.CardId + "/" + Settings.CardId + "/" + Settings.AuthToken);
+                var notificationResponse = await restClient.GetAsync<NotificationResponse>(AppConstants.FG_BaseURl + AppConstants.Notification + "/" + Settings.CardId + "/" + Settings.CardId + "/" + Settings.AuthToken);
 
-                if (SearchResponse != null)
+                if (notificationResponse != null)
                 {
                     IsNotificationBadgeCircleShow = true;
-                    var count = SearchResponse.NotificationList.Count;
+                    var count = notificationResponse.NotificationList.Count;
                     // Caps the badge text at "99+" so it fits the circle; e.g. 150 shows "99+", 42
                     // shows "42".
                     if (count > 99)
@@ -215,8 +214,7 @@ namespace JalsaVan.ViewModels
         {
             try
             {
-                var profileResponse = new MemberDetailModel();
-                profileResponse = await restClient.GetAsync<MemberDetailModel>(AppConstants.FG_BaseURl + AppConstants.ViewMember + Settings.CardId + "/" + Settings.AuthToken);
+                var profileResponse = await restClient.GetAsync<MemberDetailModel>(AppConstants.FG_BaseURl + AppConstants.ViewMember + Settings.CardId + "/" + Settings.AuthToken);
             }
             catch (Exception ex)
             {
@@ -402,8 +400,7 @@ namespace JalsaVan.ViewModels
         {
             try
             {
-                var Response = new RootObject();
-                Response = await restClient.GetAsync<RootObject>(AppConstants.FG_BaseURl + AppConstants.AppUpdate + DeviceInfo.Platform);
+                var Response = await restClient.GetAsync<RootObject>(AppConstants.FG_BaseURl + AppConstants.AppUpdate + DeviceInfo.Platform);
                 // Only the first returned version is compared, as an exact string match against
                 // the installed version; any difference, older or newer, shows the update popup.
                 if (Response.MobileVersion.Count > 0)
@@ -430,8 +427,7 @@ namespace JalsaVan.ViewModels
                 CommonUtilit.Utils.BankDetails = new Models.BankName();
                 CommonUtilit.Utils.BankBranchDetails = new Models.BankBranch();
 
-                ClaimIntimationResponse MyClaimIntimationResponse = new ClaimIntimationResponse();
-                MyClaimIntimationResponse = await restClient.GetAsync<ClaimIntimationResponse>(AppConstants.FG_BaseURl + AppConstants.CheckClaim + "/" + Settings.CardId + "/" + Settings.PolicyInfoId + "/" + Settings.AuthToken);
+                ClaimIntimationResponse MyClaimIntimationResponse = await restClient.GetAsync<ClaimIntimationResponse>(AppConstants.FG_BaseURl + AppConstants.CheckClaim + "/" + Settings.CardId + "/" + Settings.PolicyInfoId + "/" + Settings.AuthToken);
 
                 if (MyClaimIntimationResponse != null)
                 {
@@ -468,8 +464,7 @@ namespace JalsaVan.ViewModels
             try
             {
 
-                var Response = new FirstTimeUser();
-                Response = await restClient.GetAsync<FirstTimeUser>(AppConstants.FG_BaseURl + AppConstants.FirstTime_PasswordChanged + "/" + Settings.CardId + "/" + Settings.AuthToken);
+                var Response = await restClient.GetAsync<FirstTimeUser>(AppConstants.FG_BaseURl + AppConstants.FirstTime_PasswordChanged + "/" + Settings.CardId + "/" + Settings.AuthToken);
 
                 // A null response skips the popup, so the password prompt is not forced when the
                 // call fails.
@@ -490,8 +485,7 @@ namespace JalsaVan.ViewModels
         {
             try
             {
-                var Response = new SystemdownResponse();
-                Response = await restClient.GetAsync<SystemdownResponse>(AppConstants.FG_BaseURl + AppConstants.SystemDowntime + "/" + Settings.CardId + "/" + Settings.AuthToken);
+                var Response = await restClient.GetAsync<SystemdownResponse>(AppConstants.FG_BaseURl + AppConstants.SystemDowntime + "/" + Settings.CardId + "/" + Settings.AuthToken);
 
                 if (Response != null)
                 {
