@@ -1,7 +1,7 @@
 using Microsoft.Maui.Controls.Internals;
 using Microsoft.Maui.Layouts;
 using Prism.Mvvm;
-using InformationDisplayModel = JalsaVan.Models.Member;
+using JalsaVan.Models;
 namespace JalsaVan.Views;
 
 public partial class ProfileDetailPage : ContentPage
@@ -183,10 +183,10 @@ public partial class ProfileDetailPage : ContentPage
                 VerticalTextAlignment = TextAlignment.Center,
                 TextColor = Colors.Gray
             };
-            // Binding paths use nameof on InformationDisplayModel, so renaming a property there
+            // Binding paths use nameof on Member, so renaming a property there
             // shows up here at compile time, but the row's context must actually be that type for
             // values to appear.
-            nameValueLabel.SetBinding(Label.TextProperty, nameof(InformationDisplayModel.Name));
+            nameValueLabel.SetBinding(Label.TextProperty, nameof(Member.Name));
             requiredForNameLayout.Add(new Label
             {
                 Text = $"Name :",
@@ -212,7 +212,7 @@ public partial class ProfileDetailPage : ContentPage
                 VerticalTextAlignment = TextAlignment.Center,
                 TextColor = Colors.Gray
             };
-            ageValueLabel.SetBinding(Label.TextProperty, nameof(InformationDisplayModel.Age));
+            ageValueLabel.SetBinding(Label.TextProperty, nameof(Member.Age));
             requiredForAgeLayout.Add(new Label
             {
                 Text = $"Age :",
@@ -238,7 +238,7 @@ public partial class ProfileDetailPage : ContentPage
                 VerticalTextAlignment = TextAlignment.Center,
                 TextColor = Colors.Gray
             };
-            relationValueLabel.SetBinding(Label.TextProperty, nameof(InformationDisplayModel.vchRelation));
+            relationValueLabel.SetBinding(Label.TextProperty, nameof(Member.vchRelation));
             requiredForRelationLayout.Add(new Label
             {
                 Text = $"Relation :",
@@ -264,7 +264,7 @@ public partial class ProfileDetailPage : ContentPage
                 VerticalTextAlignment = TextAlignment.Center,
                 TextColor = Colors.Gray
             };
-            sumInsuredValueLabel.SetBinding(Label.TextProperty, nameof(InformationDisplayModel.SumInsured));
+            sumInsuredValueLabel.SetBinding(Label.TextProperty, nameof(Member.SumInsured));
             requiredForSumInsuredLayout.Add(new Label
             {
                 Text = $"Sum Insured :",
