@@ -121,7 +121,6 @@ namespace JalsaVan.ViewModels
                                 body.OldPassword = OldPass;
                                 body.Password = NewPass;
                                 body.vchIPAddress = "1";
-                                string jsonobject = JsonConvert.SerializeObject(body);
                                 var response = await restClient.PostAsync<Common>(AppConstants.FG_BaseURl + AppConstants.ChangesPassword, body,false);
                                 if (response != null)
                                 {

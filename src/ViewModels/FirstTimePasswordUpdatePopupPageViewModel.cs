@@ -176,9 +176,6 @@ namespace JalsaVan.ViewModels
                                 md.Password = NewPass;
                                 md.vchIPAddress = "1";
 
-                                var json = JsonConvert.SerializeObject(md);
-                                // Posts the model object itself; the serialized json string above
-                                // is not what gets sent.
                                 Common response = await restClient.PostAsync<Common>(AppConstants.FG_BaseURl + AppConstants.ChangesPassword, md);
                                 if (response != null)
                                 {
