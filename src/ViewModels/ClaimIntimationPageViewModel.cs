@@ -11,11 +11,9 @@ using JalsaVan.Views;
 using Microsoft.Maui.ApplicationModel;
 using Microsoft.Maui.ApplicationModel.Communication;
 using Microsoft.Maui.Devices;
-using Newtonsoft.Json;
 using Prism.Commands;
 using Prism.Navigation;
 using Prism.Services;
-using RGPopup.Maui.Pages;
 using RGPopup.Maui.Services;
 
 namespace JalsaVan.ViewModels
@@ -371,8 +369,8 @@ namespace JalsaVan.ViewModels
         private string MemberCode;
         private string PolicyNo;
         private string Type;
-        private string DOA;
-        private string DOD;
+        private string PolicyStartDate;
+        private string PolicyEndDate;
         private int PId;
 
         /// <summary>
@@ -416,11 +414,11 @@ namespace JalsaVan.ViewModels
                     Type = PatientNameList[patientNameSelectedIndex].Type;
                     isVisible = true;
                     PolicyPeriod = "Member Entry & Exit Date : " + PatientNameList[patientNameSelectedIndex].MemberEnrtyDate + " TO " + PatientNameList[patientNameSelectedIndex].MemberExitDate;
-                    // DOA and DOD hold the policy start and end dates, not the patient's dates.
+                    // PolicyStartDate and PolicyEndDate hold the policy start and end dates, not the patient's dates.
                     // IsFormStateIsValid parses them as dd/MM/yyyy, and the admission and
                     // discharge dates must fall inside that range.
-                    DOA = PatientNameList[patientNameSelectedIndex].PolicyStartDate;
-                    DOD = PatientNameList[patientNameSelectedIndex].PolicyEndDate;
+                    PolicyStartDate = PatientNameList[patientNameSelectedIndex].PolicyStartDate;
+                    PolicyEndDate = PatientNameList[patientNameSelectedIndex].PolicyEndDate;
                     // Corporate beneficiaries hide the bank section, so the bank checks in
                     // IsFormStateIsValid are skipped for them. All other members get their stored
                     // bank details prefilled.
@@ -1618,12 +1616,12 @@ namespace JalsaVan.ViewModels
                 IsEstimatedAmountFieldIsValid = true;
 
             }
-            if (!string.IsNullOrEmpty(DOA) && !string.IsNullOrEmpty(DOD))
+            if (!string.IsNullOrEmpty(PolicyStartDate) && !string.IsNullOrEmpty(PolicyEndDate))
             {
                 // Both sides are inclusive bounds taken from the member's policy dates. ParseExact
-                // throws FormatException if DOA or DOD is not dd/MM/yyyy. The alert is not
+                // throws FormatException if PolicyStartDate or PolicyEndDate is not dd/MM/yyyy. The alert is not
                 // awaited, so this method returns before it closes.
-                if (DateOfAdmission < getDatetime(DOA) || DateOfDischarge > getDatetime(DOD))
+                if (DateOfAdmission < getDatetime(PolicyStartDate) || DateOfDischarge > getDatetime(PolicyEndDate))
                 {
                     isFormValid = false;
                     dialogService.DisplayAlertAsync("Alert!", "Date of Admission and Date of Discharge must be in Policy period.", "Ok");
@@ -1780,7 +1778,6 @@ namespace JalsaVan.ViewModels
                         objClaimIntimation.vchAccountType = "Saving";
                     }
 
-                    var jsonData = JsonConvert.SerializeObject(objClaimIntimation);
                     var response = await this.restClient.PostAsync<ClaimIntimationResponseModel>(AppConstants.FG_BaseURl + AppConstants.ClaimInvestigationFormSubmit, objClaimIntimation);
                     if (null != response)
                     {
@@ -1800,7 +1797,7 @@ namespace JalsaVan.ViewModels
                                     Msg = "Your intimation has been registered successfully." + "\n" + "Kindly note your claim no: " + vClaimNo;
 
                                     IntimationSuccessPopupPage newPage = new IntimationSuccessPopupPage(Msg);
-                                    await PopupNavigation.Instance.PushAsync((PopupPage)newPage);
+                                    await PopupNavigation.Instance.PushAsync(newPage);
                                 }
                                 else
                                 {
@@ -1904,7 +1901,7 @@ namespace JalsaVan.ViewModels
             try
             {
                 var popup = new ShowMessagePopupPage();
-                await PopupNavigation.Instance.PushAsync((PopupPage)popup);
+                await PopupNavigation.Instance.PushAsync(popup);
             }
             catch (Exception ex)
             {
