@@ -26,10 +26,10 @@ namespace JalsaVan.ViewModels
         private bool _IsMobileNumberFieldIsValid = false;
         private string _MobileNumber;
 
-        private List<Member> patientNameList;
-        private int? patientvalue;
-        private string patientName;
-        private int patientNameSelectedIndex;
+        private List<Member> relationList;
+        private int? relationValue;
+        private string relationName;
+        private int relationSelectedIndex;
 
         private string _MobileOTP;
         private bool _MobileVerified = false;
@@ -42,7 +42,7 @@ namespace JalsaVan.ViewModels
         private TimeSpan _starttime;
         private int _countdownRun;
 
-        private Member _HeadModelSelectedItem = null;
+        private Member _RelationSelectedItem = null;
         NetworkAccess accessType = Connectivity.Current.NetworkAccess;
 
         public DelegateCommand SaveCommand { get; set; }
@@ -92,43 +92,43 @@ namespace JalsaVan.ViewModels
             }
         }
 
-        public List<Member> PatientNameList
+        public List<Member> RelationList
         {
             get
             {
-                return patientNameList;
+                return relationList;
             }
             set
             {
-                SetProperty(ref patientNameList, value, nameof(PatientNameList));
+                SetProperty(ref relationList, value, nameof(RelationList));
             }
         }
-        public int? PatientValue
+        public int? RelationValue
         {
             set
             {
-                SetProperty(ref patientvalue, value, nameof(PatientValue));
+                SetProperty(ref relationValue, value, nameof(RelationValue));
             }
-            get => patientvalue;
+            get => relationValue;
         }
-        public string PatientName
+        public string RelationName
         {
             set
             {
-                SetProperty(ref patientName, value, nameof(PatientName));
+                SetProperty(ref relationName, value, nameof(RelationName));
             }
-            get => patientName;
+            get => relationName;
         }
-        public int PatientNameSelectedIndex
+        public int RelationSelectedIndex
         {
             set
             {
-                SetProperty(ref patientNameSelectedIndex, value, nameof(PatientNameSelectedIndex));
-                HeadModelSelectedItem = PatientNameList[patientNameSelectedIndex];
-                PatientName = PatientNameList[patientNameSelectedIndex].Name;
-                PatientValue = PatientNameList[patientNameSelectedIndex].CId;
+                SetProperty(ref relationSelectedIndex, value, nameof(RelationSelectedIndex));
+                RelationSelectedItem = RelationList[relationSelectedIndex];
+                RelationName = RelationList[relationSelectedIndex].Name;
+                RelationValue = RelationList[relationSelectedIndex].CId;
             }
-            get => patientNameSelectedIndex;
+            get => relationSelectedIndex;
         }
 
         public string MobileOTP
@@ -209,13 +209,13 @@ namespace JalsaVan.ViewModels
             }
         }
 
-        public Member HeadModelSelectedItem
+        public Member RelationSelectedItem
         {
             set
             {
-                SetProperty(ref _HeadModelSelectedItem, value, nameof(HeadModelSelectedItem));
+                SetProperty(ref _RelationSelectedItem, value, nameof(RelationSelectedItem));
             }
-            get => _HeadModelSelectedItem;
+            get => _RelationSelectedItem;
         }
 
         public ClaimVarificationPageViewModel(INavigationService navigationService, IRestClient restclient, IPageDialogService pageDialogService)
@@ -223,25 +223,25 @@ namespace JalsaVan.ViewModels
             NavigationService = navigationService;
             restClient = restclient;
             dialogService = pageDialogService;
-            patientNameList = new List<Member>();
+            relationList = new List<Member>();
 
             SaveCommand = new DelegateCommand(async () => await OnSaveCommand(), () => IsEnabled);
             SendCommand = new DelegateCommand(async () => await OnSendCommand(), () => IsEnabledSend);
             ResendTab = new DelegateCommand<object>((item) => OnResendOTPCommand(item));
             GoogleAnalyticsTracker = DependencyService.Get<IEventTracker>();
 
-            patientNameList.Add(new Member { CId = 1, Name = "Self" });
-            patientNameList.Add(new Member { CId = 2, Name = "Broker/Agent" });
-            patientNameList.Add(new Member { CId = 3, Name = "Corporate HR" });
+            relationList.Add(new Member { CId = 1, Name = "Self" });
+            relationList.Add(new Member { CId = 2, Name = "Broker/Agent" });
+            relationList.Add(new Member { CId = 3, Name = "Corporate HR" });
             
         }
 
         public override void OnNavigatedTo(INavigationParameters parameters)
         {
             base.OnNavigatedTo(parameters);
-            if(patientNameList.Count > 0)
+            if(relationList.Count > 0)
             {
-                PatientNameSelectedIndex = patientNameList.IndexOf(patientNameList.FirstOrDefault(x => x.Name == "Self"));
+                RelationSelectedIndex = relationList.IndexOf(relationList.FirstOrDefault(x => x.Name == "Self"));
             }
             
         }
@@ -367,7 +367,7 @@ namespace JalsaVan.ViewModels
                         objRequest.ClaimNo = Utils.ClaimNo;
                     }
                     objRequest.MobileNo = MobileNumber;
-                    objRequest.RelationwithPatient = PatientValue.ToString();
+                    objRequest.RelationwithPatient = RelationValue.ToString();
 
                     var response = await restClient.PostAsync<Common>(Constants.AppConstants.FG_BaseURl + AppConstants.SaveClaimVerifiedLog, objRequest);
                     if (response != null)
