@@ -140,18 +140,18 @@ namespace JalsaVan.ViewModels
                 // sent to the server.
                 if (!string.IsNullOrEmpty(Name))
                 {
-                    SearchBankRequest reqobjUser = new SearchBankRequest();
-                    reqobjUser.SearchTxt = Name;
-                    reqobjUser.CardID = Settings.CardId;
-                    reqobjUser.token = Settings.AuthToken;
-                    BankNameResponse restList = await restClient.PostAsync<BankNameResponse>(AppConstants.FG_BaseURl + AppConstants.BankName, reqobjUser, false);
+                    SearchBankRequest searchBankRequest = new SearchBankRequest();
+                    searchBankRequest.SearchTxt = Name;
+                    searchBankRequest.CardID = Settings.CardId;
+                    searchBankRequest.token = Settings.AuthToken;
+                    BankNameResponse bankNameResponse = await restClient.PostAsync<BankNameResponse>(AppConstants.FG_BaseURl + AppConstants.BankName, searchBankRequest, false);
 
                     // A null list counts as no results. An empty list shows "Search Result(0)"
                     // with no toast.
-                    if (restList != null && restList.BankNameList != null)
+                    if (bankNameResponse != null && bankNameResponse.BankNameList != null)
                     {
-                        SearchResult = "Search Result(" + restList.BankNameList.Count + ")";
-                        lstModel = restList.BankNameList;
+                        SearchResult = "Search Result(" + bankNameResponse.BankNameList.Count + ")";
+                        lstModel = bankNameResponse.BankNameList;
                         // SetProperty already raises this change, so the extra call raises it
                         // twice. That is harmless.
                         RaisePropertyChanged("lstModel");

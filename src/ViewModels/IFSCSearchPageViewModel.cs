@@ -12,7 +12,6 @@ using System;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Net.Http;
-using System.Threading;
 using System.Threading.Tasks;
 
 namespace JalsaVan.ViewModels
@@ -202,21 +201,17 @@ namespace JalsaVan.ViewModels
                         token = Settings.AuthToken,
                         BankCode = Utils.BankDetails.vchMstBankCode
                     };
-                    BankBranchResponse objModel = await this.restClient.PostAsync<BankBranchResponse>(string.Concat(new string[]
-                                                                                                                   {
-                                                                                                        AppConstants.FG_BaseURl,
-                                                                                                        AppConstants.BankBranch
-                                                                                                                   }), searchBankRequest, false);
+                    BankBranchResponse bankBranchResponse = await this.restClient.PostAsync<BankBranchResponse>(AppConstants.FG_BaseURl + AppConstants.BankBranch, searchBankRequest, false);
                     // Only a missing list counts as no result; an empty list shows "Search
                     // Result(0)" and an empty list view.
-                    if (objModel == null || objModel.BankBranchNameList == null)
+                    if (bankBranchResponse == null || bankBranchResponse.BankBranchNameList == null)
                     {
-                        await Toast.Make("Sorry ! No record found in your search criteria.", ToastDuration.Short, 14.0).Show(default(CancellationToken));
+                        await Toast.Make("Sorry ! No record found in your search criteria.", ToastDuration.Short, 14.0).Show();
                     }
                     else
                     {
-                        this.SearchResult = "Search Result(" + objModel.BankBranchNameList.Count.ToString() + ")";
-                        this.lstModel = objModel.BankBranchNameList;
+                        this.SearchResult = "Search Result(" + bankBranchResponse.BankBranchNameList.Count.ToString() + ")";
+                        this.lstModel = bankBranchResponse.BankBranchNameList;
                         base.RaisePropertyChanged("lstModel");
                         this.IsSearchByFieldIsValid = false;
                         base.RaisePropertyChanged("IsSearchByFieldIsValid");
@@ -226,13 +221,13 @@ namespace JalsaVan.ViewModels
                 }
                 else
                 {
-                    await Toast.Make("Please enter Bank IFSC Code.", ToastDuration.Short, 14.0).Show(default(CancellationToken));
+                    await Toast.Make("Please enter Bank IFSC Code.", ToastDuration.Short, 14.0).Show();
                 }
             }
             catch (Exception ex)
             {
                 ex.Message.ToString();
-                await Toast.Make("Something went wrong, but don't worry we captured for analysis! Thanks.", ToastDuration.Short, 14.0).Show(default(CancellationToken));
+                await Toast.Make("Something went wrong, but don't worry we captured for analysis! Thanks.", ToastDuration.Short, 14.0).Show();
             }
             finally
             {
