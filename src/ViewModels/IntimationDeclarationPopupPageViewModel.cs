@@ -28,12 +28,11 @@ namespace JalsaVan.ViewModels
                 // The command parameter must be a whole number; anything else throws and is
                 // swallowed, so the tap does nothing.
                 int num = int.Parse(ob.ToString());
-                int num1 = num;
-                switch (num1)
+                switch (num)
                 {
                     case 1:
                         {
-                            if (!PopupNavigation.Instance.PopupStack.Any<RGPopup.Maui.Pages.PopupPage>())
+                            if (!PopupNavigation.Instance.PopupStack.Any())
                             {
                                 break;
                             }
@@ -48,7 +47,7 @@ namespace JalsaVan.ViewModels
                             await this.NavigationService.NavigateAsync("ClaimVarificationPage");
                             // The popups are closed after the navigation so the new page is pushed
                             // while the popup is still on the stack.
-                            if (PopupNavigation.Instance.PopupStack.Any<RGPopup.Maui.Pages.PopupPage>())
+                            if (PopupNavigation.Instance.PopupStack.Any())
                             {
                                 await PopupNavigation.Instance.PopAllAsync(true);
                                 break;

@@ -46,14 +46,13 @@ namespace JalsaVan.ViewModels
             try
             {
                 int num = int.Parse(ob.ToString());
-                int num1 = num;
-                switch (num1)
+                switch (num)
                 {
                     case 1:
                         {
                             // The popups close before UpdateStatus runs, which then navigates
                             // home.
-                            if (PopupNavigation.Instance.PopupStack.Any<RGPopup.Maui.Pages.PopupPage>())
+                            if (PopupNavigation.Instance.PopupStack.Any())
                             {
                                 await PopupNavigation.Instance.PopAllAsync(true);
                             }
@@ -71,10 +70,10 @@ namespace JalsaVan.ViewModels
                             Utils.isVerified = true;
                             Utils.TrackClaimNo = string.Empty;
 
-                            await Toast.Make(AppStrings.PLEASE_UPLOAD_DOCUMENT_FIRST, ToastDuration.Short, 14.0).Show(default(System.Threading.CancellationToken));
+                            await Toast.Make(AppStrings.PLEASE_UPLOAD_DOCUMENT_FIRST, ToastDuration.Short, 14.0).Show();
                             await this.NavigationService.NavigateAsync("TrackClaimCardStatusDetail");
 
-                            if (PopupNavigation.Instance.PopupStack.Any<RGPopup.Maui.Pages.PopupPage>())
+                            if (PopupNavigation.Instance.PopupStack.Any())
                             {
                                 await PopupNavigation.Instance.PopAllAsync(true);
                                 break;
@@ -109,11 +108,7 @@ namespace JalsaVan.ViewModels
                     ClaimNumber = ClaimNo,
                     UserId = Settings.UserID
                 };
-                await this.restClient.PostAsync<Common>(string.Concat(new string[]
-                                                                      {
-                                                                  AppConstants.FG_BaseURl,
-                                                                  AppConstants.ClaimStausUpdate
-                                                                      }), claimUpdate, false);
+                await this.restClient.PostAsync<Common>(AppConstants.FG_BaseURl + AppConstants.ClaimStausUpdate, claimUpdate, false);
                 // Runs only when the post does not throw; on failure the claim number is kept and
                 // the app stays on the current page.
                 Utils.ClaimNo = string.Empty;
