@@ -171,7 +171,7 @@ public partial class DocumentListPage : ContentPage
         CheckList.HasUnevenRows = true;
         CheckList.SeparatorColor = Color.FromArgb("#DBDBDB");
         CheckList.SeparatorVisibility = SeparatorVisibility.None;
-        CheckList.ItemTemplate = new DataTemplate(new ca { parentValues = new object[] { CheckList, this } }.LoadDataTemplate);
+        CheckList.ItemTemplate = new DataTemplate(new CheckListCellTemplate { parentValues = new object[] { CheckList, this } }.LoadDataTemplate);
         CheckList.Footer = new StackLayout { HeightRequest = 70 };
         mainLayout.Children.Add(CheckList);
 
@@ -344,7 +344,7 @@ public partial class DocumentListPage : ContentPage
         return Application.Current.Resources[key];
     }
 
-    private sealed partial class ca
+    private sealed partial class CheckListCellTemplate
     {
         internal object[] parentValues;
 

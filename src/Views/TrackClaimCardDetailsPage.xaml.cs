@@ -1,9 +1,6 @@
-using System.Runtime.CompilerServices;
-
-
 namespace JalsaVan.Views
 {
-    public partial class TrackClaimCardDetailsPage : global::Microsoft.Maui.Controls.ContentPage
+    public partial class TrackClaimCardDetailsPage : ContentPage
     {
         /// <summary>
         /// View model is attached by Prism's AutowireViewModel in XAML, not here.
@@ -14,7 +11,7 @@ namespace JalsaVan.Views
             InitializeComponent();
         }
 
-        private partial class cj
+        private partial class ClaimCellTemplate
         {
             /// <summary>
             /// Builds a fresh set of controls on every call, because views can't be shared between
