@@ -335,11 +335,11 @@ namespace JalsaVan.ViewModels
         /// </summary>
         private bool Isvalid()
         {
-            bool isacce = true;
+            bool isValid = true;
             if (BillHeadModelSelectedItem == null)
             {
                 this.IsBillingHeadFieldIsValid = true;
-                isacce = false;
+                isValid = false;
             }
             else
             {
@@ -348,7 +348,7 @@ namespace JalsaVan.ViewModels
             if (string.IsNullOrWhiteSpace(BillNumber))
             {
                 this.IsBillNumberFieldIsValid = true;
-                isacce = false;
+                isValid = false;
             }
             else
             {
@@ -357,13 +357,13 @@ namespace JalsaVan.ViewModels
             if (String.IsNullOrWhiteSpace(BillAmount))
             {
                 this.IsBillAmountFieldIsValid = true;
-                isacce = false;
+                isValid = false;
             }
             else
             {
                 this.IsBillAmountFieldIsValid = false;
             }
-            return isacce;
+            return isValid;
         }
 
     }

@@ -113,8 +113,8 @@ namespace JalsaVan.ViewModels
                 await dialogService.DisplayAlertAsync("Fail", "Please try again.", "Ok");
                 return;
             }
-            var userToRemove = response.BillList.FirstOrDefault(x => x.intClaimExpenseBreakupId == data.intClaimExpenseBreakupId);
-            response.BillList.Remove(userToRemove);
+            var billToRemove = response.BillList.FirstOrDefault(x => x.intClaimExpenseBreakupId == data.intClaimExpenseBreakupId);
+            response.BillList.Remove(billToRemove);
             if (response.BillList.Count > 0)
             {
                 BillingList = response.BillList;
