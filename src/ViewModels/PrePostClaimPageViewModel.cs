@@ -297,7 +297,6 @@ namespace JalsaVan.ViewModels
 
                                 if (!string.IsNullOrEmpty(response.Message))
                                 {
-                                    var message = string.Empty;
                                     var popup = new IntimationSuccessPopupPage("Congratulations !\nYour intimation has been registered successfully.\nKindly note your claim no: " + Utils.ClaimNo);
                                     await PopupNavigation.Instance.PushAsync(popup);
                                 }
@@ -339,13 +338,13 @@ namespace JalsaVan.ViewModels
         /// </summary>
         private bool IsValid()
         {
-            bool _flag = true;
+            bool isValid = true;
 
             if (!this.IsMobileNumberFieldIsValid && !string.IsNullOrWhiteSpace(this.MobileNumber))
                 this.IsMobileNumberFieldIsValid = false;
             else
             {
-                _flag = false;
+                isValid = false;
                 this.IsMobileNumberFieldIsValid = true;
             }
             if (!string.IsNullOrWhiteSpace(this.EmailAddress) && !this.IsEmailIDFieldIsValid)
@@ -354,7 +353,7 @@ namespace JalsaVan.ViewModels
             }
             else
             {
-                _flag = false;
+                isValid = false;
                 this.IsEmailIDFieldIsValid = true;
             }
             if (!string.IsNullOrWhiteSpace(this.EstimatedAmount) && !this.IsEstimatedAmountFieldIsValid)
@@ -363,11 +362,11 @@ namespace JalsaVan.ViewModels
             }
             else
             {
-                _flag = false;
+                isValid = false;
                 this.IsEstimatedAmountFieldIsValid = true;
             }
 
-            return _flag;
+            return isValid;
         }
 
 

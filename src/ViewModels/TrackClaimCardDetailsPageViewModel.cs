@@ -184,12 +184,12 @@ namespace JalsaVan.ViewModels
             try
             {
                 IsBusy = true;
-                SaveURLData okSaveURLData = new SaveURLData();
-                okSaveURLData.CardID = Settings.CardId;
-                okSaveURLData.token = Settings.AuthToken;
-                okSaveURLData.Salt = salt;
-                okSaveURLData.URL = URL;
-                await restClient.PostAsync<CommonResponse>(AppConstants.FG_BaseURl + AppConstants.SaveEncriptURL, okSaveURLData, false);
+                SaveURLData saveURLData = new SaveURLData();
+                saveURLData.CardID = Settings.CardId;
+                saveURLData.token = Settings.AuthToken;
+                saveURLData.Salt = salt;
+                saveURLData.URL = URL;
+                await restClient.PostAsync<CommonResponse>(AppConstants.FG_BaseURl + AppConstants.SaveEncriptURL, saveURLData, false);
                 // Opens the field ClaimForm, not the URL parameter; the two match only because the
                 // caller passes ClaimForm.
                 await Microsoft.Maui.ApplicationModel.Launcher.OpenAsync(ClaimForm);
@@ -262,8 +262,8 @@ namespace JalsaVan.ViewModels
         {
             try
             {
-                var responseOtp = await restClient.GetAsync<CommonResponse>(AppConstants.FG_CLAIM_FORM_UPLOAD + AppConstants.Claim_ClaimFormUpload + '/' + PolicyTypeCode + '/' + SchemeCode + '/' + ProductCode + '/' + ClaimInfoId + '/' + DCNNumber + '/' + UserId, false);
-                if (responseOtp != null && responseOtp.Code == 200)
+                var response = await restClient.GetAsync<CommonResponse>(AppConstants.FG_CLAIM_FORM_UPLOAD + AppConstants.Claim_ClaimFormUpload + '/' + PolicyTypeCode + '/' + SchemeCode + '/' + ProductCode + '/' + ClaimInfoId + '/' + DCNNumber + '/' + UserId, false);
+                if (response != null && response.Code == 200)
                 {
 
                     Utils.IsDefaultClaimFormUploaded = false;

@@ -161,10 +161,10 @@ namespace JalsaVan.ViewModels
                 // as a revisit, even if this fetch fails.
                 Utils.IsVisited = true;
                 IsBusy = true;
-                var okClaimNo = await restClient.GetAsync<List<TrackClaimCardResponseDetail>>(AppConstants.FG_BaseURl + AppConstants.TackClaimCardNoSelectMemb + claimNo + "/" + ClaimType + "/Mobile/" + Settings.CardId + "/" + Settings.AuthToken, false);
-                if (okClaimNo != null && okClaimNo.Count > 0)
+                var claimDetails = await restClient.GetAsync<List<TrackClaimCardResponseDetail>>(AppConstants.FG_BaseURl + AppConstants.TackClaimCardNoSelectMemb + claimNo + "/" + ClaimType + "/Mobile/" + Settings.CardId + "/" + Settings.AuthToken, false);
+                if (claimDetails != null && claimDetails.Count > 0)
                 {
-                    lstTrackClaimCardResponseDetail = okClaimNo;
+                    lstTrackClaimCardResponseDetail = claimDetails;
                     // The details page reads this shared copy, not the navigation parameter.
                     Utils.lstTrackClaimCardResponseDetail = lstTrackClaimCardResponseDetail;
                     result = true;
