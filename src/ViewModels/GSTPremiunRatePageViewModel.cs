@@ -25,13 +25,13 @@ namespace JalsaVan.ViewModels
             }
         }
 
-        private IList _DList;
-        public IList DList
+        private IList _RateList;
+        public IList RateList
         {
-            get { return _DList; }
+            get { return _RateList; }
             set
             {
-                SetProperty(ref _DList, value);
+                SetProperty(ref _RateList, value);
             }
         }
 
@@ -58,15 +58,14 @@ namespace JalsaVan.ViewModels
             {
                 IsBusy = true;
 
-                var PlanMembersResponse = new ParentPremiumResponse();
-                PlanMembersResponse = await restClient.GetAsync<ParentPremiumResponse>(AppConstants.FG_BaseURl + AppConstants.En_PremiumRate + "/" + Settings.CardId + "/" + Settings.AuthToken);
+                var premiumRateResponse = await restClient.GetAsync<ParentPremiumResponse>(AppConstants.FG_BaseURl + AppConstants.En_PremiumRate + "/" + Settings.CardId + "/" + Settings.AuthToken);
 
                 // Only a null response counts as "no record"; an empty list still shows the list
                 // view with nothing in it.
-                if (PlanMembersResponse != null)
+                if (premiumRateResponse != null)
                 {
                     IsNorecord = false;
-                    DList = PlanMembersResponse.ParentPremiumList;
+                    RateList = premiumRateResponse.ParentPremiumList;
                 }
                 else
                 {
@@ -75,7 +74,7 @@ namespace JalsaVan.ViewModels
 
                 // Raised explicitly so the view refreshes even when the same list reference is
                 // assigned again, which SetProperty would skip.
-                RaisePropertyChanged("DList");
+                RaisePropertyChanged("RateList");
 
             }
             catch (Exception ex)
