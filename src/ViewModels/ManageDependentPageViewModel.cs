@@ -118,7 +118,7 @@ namespace JalsaVan.ViewModels
             response.DependentList.Remove(userToRemove);
             if (response.DependentList.Count > 0)
             {
-                var tappedGridAtt = response.DependentList.Select(x => new
+                DList = response.DependentList.Select(x => new
                 {
                     x.DependentId,
                     x.Relationship,
@@ -145,7 +145,6 @@ namespace JalsaVan.ViewModels
                     isVisible = x.enumIsVerified == 0 ? "true" : "false",
                     isDelete = (x.DependentId == 0 || x.enumIsVerified == 1 || x.Relationship == "Self" || x.intdepependentuploaded == 1) ? "false" : "true"
                 }).ToList();
-                DList = tappedGridAtt;
             }
             else
             {
@@ -239,7 +238,7 @@ namespace JalsaVan.ViewModels
                 if (response != null)
                 {
                     IsNorecord = false;
-                    var tappedGridAtt = response.DependentList.Select(x => new
+                    DList = response.DependentList.Select(x => new
                     {
                         x.DependentId,
                         x.Relationship,
@@ -266,7 +265,6 @@ namespace JalsaVan.ViewModels
                         isVisible = x.enumIsVerified == 0 ? "true" : "false",
                         isDelete = (x.DependentId == 0 || x.enumIsVerified == 1 || x.Relationship == "Self" || x.intdepependentuploaded == 1) ? "false" : "true"
                     }).ToList();
-                    DList = tappedGridAtt;
 
                     if (response.DependentList.Select(x => x.enumIsVerified).FirstOrDefault() == 1)
                     {

@@ -147,8 +147,9 @@ namespace JalsaVan.ViewModels
             if (response.NaturalDependentList.Count > 0)
             {
                 // These row flags are strings, not bools. They must stay the same as the ones
-                // built in GetDetail, or a row's buttons will change after a delete.
-                IList Data = response.NaturalDependentList.Select(x => new
+                // built in GetDetail, or a row's buttons will change after a delete. A new list
+                // instance is assigned so the bound view redraws.
+                DList = response.NaturalDependentList.Select(x => new
                 {
                     x.DependentId,
                     x.Relationship,
@@ -174,8 +175,6 @@ namespace JalsaVan.ViewModels
                     IsEdit = x.enumIsVerified == 0 && x.Relationship != "Self" ? "true" : "false",
                     IsDelete = x.DependentId == 0 || x.enumIsVerified == 1 || x.Relationship == "Self" || x.intdepependentuploaded == 1 ? "false" : "true",
                 }).ToList();
-                // A new list instance is assigned so the bound view redraws.
-                DList = Data;
             }
             else
             {
@@ -302,7 +301,7 @@ namespace JalsaVan.ViewModels
                     IsNorecord = false;
                     // If the response has a null NaturalDependentList, the Select throws and the
                     // catch below swallows the error, so the previous state stays on screen.
-                    IList UpdatedList2 = response.NaturalDependentList.Select(x => new
+                    DList = response.NaturalDependentList.Select(x => new
                     {
                         x.DependentId,
                         x.Relationship,
@@ -328,7 +327,6 @@ namespace JalsaVan.ViewModels
                         IsEdit = x.enumIsVerified == 0 && x.Relationship != "Self" ? "true" : "false",
                         IsDelete = x.DependentId == 0 || x.enumIsVerified == 1 || x.Relationship == "Self" || x.intdepependentuploaded == 1 ? "false" : "true"
                     }).ToList();
-                    DList = UpdatedList2;
 
                     // Only the first row's verified flag decides whether the whole list is treated
                     // as already submitted. An empty list gives 0, which counts as not submitted.

@@ -123,7 +123,7 @@ namespace JalsaVan.ViewModels
             {
                 // These string flags must match the ones built in GetDetail, or a row's buttons
                 // will change after a delete.
-                IList Data = response.ParentDependentList.Select(x => new
+                DList = response.ParentDependentList.Select(x => new
                 {
                     x.DependentId,
                     x.Relationship,
@@ -145,7 +145,6 @@ namespace JalsaVan.ViewModels
                     IsEdit = !x.enumIsVerified ? "true" : "false",
                     IsDelete = x.DependentId == 0 || x.enumIsVerified || x.Relationship == "Self" || x.intdepependentuploaded == 1 ? "false" : "true",
                 }).ToList();
-                DList = Data;
             }
             else
             {
@@ -259,7 +258,7 @@ namespace JalsaVan.ViewModels
                 if (response != null)
                 {
                     IsNorecord = false;
-                    IList UpdatedList2 = response.ParentDependentList.Select(x => new
+                    DList = response.ParentDependentList.Select(x => new
                     {
                         x.DependentId,
                         x.Relationship,
@@ -281,7 +280,6 @@ namespace JalsaVan.ViewModels
                         IsEdit = !x.enumIsVerified ? "true" : "false",
                         IsDelete = x.DependentId == 0 || x.enumIsVerified || x.Relationship == "Self" || x.intdepependentuploaded == 1 ? "false" : "true",
                     }).ToList();
-                    DList = UpdatedList2;
 
                     // The first row's bool decides the state of the whole list. An empty list
                     // gives false, which counts as not submitted.
