@@ -254,7 +254,7 @@ namespace JalsaVan.ViewModels
                         {
                             // Assumes the index is within RelationList; if it is out of range the
                             // setter throws inside the binding.
-                            RelationModelSelectedItem = RelationList[_RelationSelectedIndex] as Relation;
+                            RelationModelSelectedItem = RelationList[_RelationSelectedIndex];
                             if (RelationModelSelectedItem != null)
                             {
                                 if (RelationModelSelectedItem.vchRelationCode != "0")
@@ -293,7 +293,7 @@ namespace JalsaVan.ViewModels
                     {
                         if (GenderList.Count > 0)
                         {
-                            GenderModelSelectedItem = GenderList[_GenderSelectedIndex] as DependentGender;
+                            GenderModelSelectedItem = GenderList[_GenderSelectedIndex];
                             if (GenderModelSelectedItem != null)
                             {
                                 // Throws when GenderId is null, so the server list must always
@@ -443,14 +443,14 @@ namespace JalsaVan.ViewModels
                     if (!string.IsNullOrEmpty(NaturalDependentDetails.Relationship))
                     {
                         // In update mode the stored relationship must match a vchRelation exactly;
-                        // otherwise ss is null and the dereference below ends the load in the
-                        // catch.
-                        Relation ss = RelationList.FirstOrDefault(x => x.vchRelation == NaturalDependentDetails.Relationship);
-                        RelationSelectedItem = ss.vchRelation;
+                        // otherwise relation is null and the dereference below ends the load in
+                        // the catch.
+                        Relation relation = RelationList.FirstOrDefault(x => x.vchRelation == NaturalDependentDetails.Relationship);
+                        RelationSelectedItem = relation.vchRelation;
                         // Setting the index also calls GetGender through the setter, so with the
                         // call below the gender list is requested twice.
-                        RelationSelectedIndex = response.NaturalRelationList.IndexOf(ss);
-                        GetGender(ss.vchRelationCode);
+                        RelationSelectedIndex = response.NaturalRelationList.IndexOf(relation);
+                        GetGender(relation.vchRelationCode);
 
                     }
                 }
@@ -484,11 +484,11 @@ namespace JalsaVan.ViewModels
 
                     if (!string.IsNullOrEmpty(NaturalDependentDetails.Gender))
                     {
-                        // Needs an exact Gender text match; if there is none, ss is null and the
-                        // selection is skipped through the catch.
-                        DependentGender ss = GenderList.FirstOrDefault(x => x.Gender == NaturalDependentDetails.Gender);
-                        GenderSelectedItem = ss.Gender;
-                        GenderSelectedIndex = response.NaturalGenderList.IndexOf(ss);
+                        // Needs an exact Gender text match; if there is none, gender is null and
+                        // the selection is skipped through the catch.
+                        DependentGender gender = GenderList.FirstOrDefault(x => x.Gender == NaturalDependentDetails.Gender);
+                        GenderSelectedItem = gender.Gender;
+                        GenderSelectedIndex = response.NaturalGenderList.IndexOf(gender);
                     }
                 }
                 RaisePropertyChanged(nameof(GenderList));
