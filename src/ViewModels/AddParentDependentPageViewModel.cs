@@ -74,10 +74,9 @@ namespace JalsaVan.ViewModels
             {
                 SetProperty(ref _DobDate, value);
 
-                var date = _DobDate;
                 // Skips the lookup for DateTime.MinValue. Any other value, even the default of
                 // today, still calls the server.
-                if (date > DateTime.MinValue)
+                if (_DobDate > DateTime.MinValue)
                 {
                     GetAge(_DobDate);
                 }
