@@ -259,10 +259,10 @@ namespace JalsaVan.ViewModels
         }
 
         /// <summary>
-        /// Bound to the editability of fields; EnableFields sets it false for the "Self" dependent.
+        /// Bound to the editability of fields; DisableFields sets it false for the "Self" dependent.
         /// </summary>
-        bool _isTrue = true;
-        public bool isTrue { get => _isTrue; set => SetProperty(ref _isTrue, value); }
+        bool _isEditable = true;
+        public bool isEditable { get => _isEditable; set => SetProperty(ref _isEditable, value); }
 
         bool _isProceed;
         public bool isProceed { get => _isProceed; set => SetProperty(ref _isProceed, value); }
@@ -343,7 +343,7 @@ namespace JalsaVan.ViewModels
                     // The comparison is exact and case-sensitive.
                     if (Utils.DependentDetails.Relationship.Equals("Self"))
                     {
-                        EnableFields();
+                        DisableFields();
                     }
 
                 }
@@ -365,9 +365,9 @@ namespace JalsaVan.ViewModels
         {
             base.OnNavigatingTo(parameters);
         }
-        private void EnableFields()
+        private void DisableFields()
         {
-            isTrue = false;
+            isEditable = false;
         }
 
         #region Data Binsing
@@ -581,9 +581,9 @@ namespace JalsaVan.ViewModels
 
 
             }
-            catch (Exception add)
+            catch (Exception ex)
             {
-                add.ToString();
+                ex.ToString();
             }
             finally
             {

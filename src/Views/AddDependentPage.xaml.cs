@@ -76,7 +76,7 @@ namespace JalsaVan.Views
                 Placeholder = "Enter Name",
                 MaxLength = 50
             };
-            nameEntry.SetBinding(VisualElement.IsEnabledProperty, new Binding("isTrue"));
+            nameEntry.SetBinding(VisualElement.IsEnabledProperty, new Binding("isEditable"));
             nameEntry.SetBinding(Entry.TextProperty, new Binding("Name"));
             var nameSection = new StackLayout
             {
@@ -399,7 +399,7 @@ namespace JalsaVan.Views
             };
             picker.SetAppTheme(Picker.TitleColorProperty, FindResource("BlackColor"), FindResource("DarklightGray"));
             picker.SetValue(VisualElement.StyleProperty, FindResource("CustomPickerTextStyle"));
-            picker.SetBinding(VisualElement.IsEnabledProperty, new Binding("isTrue"));
+            picker.SetBinding(VisualElement.IsEnabledProperty, new Binding("isEditable"));
             // Selected item and selected index are both bound two-way to separate properties, so
             // the view model has to keep the two consistent.
             picker.SetBinding(Picker.SelectedItemProperty, new Binding(selectedItemPath, BindingMode.TwoWay));
@@ -415,7 +415,7 @@ namespace JalsaVan.Views
                 Format = "dd/MM/yyyy"
             };
             datePicker.SetBinding(DatePicker.DateProperty, new Binding(datePath, mode));
-            datePicker.SetBinding(VisualElement.IsEnabledProperty, new Binding("isTrue"));
+            datePicker.SetBinding(VisualElement.IsEnabledProperty, new Binding("isEditable"));
             // Every date picker shares one upper bound, so birth and marriage dates cannot be
             // later than MaxDate.
             datePicker.SetBinding(DatePicker.MaximumDateProperty, new Binding("MaxDate"));
