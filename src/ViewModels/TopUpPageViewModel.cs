@@ -196,8 +196,8 @@ namespace JalsaVan.ViewModels
 				{
 					// If the saved sum is not in the list, IndexOf returns -1, and the setter then
 					// leaves the selection unchanged.
-					var res = SIList.FirstOrDefault(x => x.TopUp_SumInsured == response.Data.TopUpSI);
-					SISelectedIndex = SIList.IndexOf(res);
+					var savedSI = SIList.FirstOrDefault(x => x.TopUp_SumInsured == response.Data.TopUpSI);
+					SISelectedIndex = SIList.IndexOf(savedSI);
 					Submit = AppStrings.UPDATE;
 					// Amounts come from the saved record, not a fresh quote, though setting the
 					// index above may start a quote that overwrites them later.
