@@ -67,10 +67,10 @@ public partial class ManageParentDependentPage : ContentPage
             VerticalScrollBarVisibility = ScrollBarVisibility.Never,
             BackgroundColor = Colors.Transparent,
             HasUnevenRows = true,
-            SeparatorColor = new Color(0.85882354f, 0.85882354f, 0.85882354f, 1f),
+            SeparatorColor = Color.FromArgb("#DBDBDB"),
             SeparatorVisibility = SeparatorVisibility.None
         };
-        dependentList.SetBinding(ItemsView<Cell>.ItemsSourceProperty, "DList");
+        dependentList.SetBinding(ListView.ItemsSourceProperty, "DList");
 
         var itemTemplate = new DataTemplate();
         var templateFactory = new ItemTemplateFactory();
@@ -152,7 +152,7 @@ public partial class ManageParentDependentPage : ContentPage
 
         var noInternetView = new ContentView
         {
-            BackgroundColor = new Color(0.5019608f, 0.5019608f, 0.5019608f, 0.7529412f)
+            BackgroundColor = Color.FromArgb("#C0808080")
         };
         noInternetView.SetBinding(VisualElement.IsVisibleProperty, "IsNotConnected");
         AbsoluteLayout.SetLayoutBounds(noInternetView, new Rect(0, 0, 1, 1));
