@@ -112,13 +112,13 @@ namespace JalsaVan.ViewModels
 
         }
 
-        public async Task OnDirectionCommandClicked(HospitalDetails objBranchSearchRecordDetailModel)
+        public async Task OnDirectionCommandClicked(HospitalDetails objHospitalDetails)
         {
             try
             {
-                if (objBranchSearchRecordDetailModel != null && !String.IsNullOrEmpty(objBranchSearchRecordDetailModel.Address))
+                if (objHospitalDetails != null && !String.IsNullOrEmpty(objHospitalDetails.Address))
                 {
-                    var Address = objBranchSearchRecordDetailModel.Address;
+                    var Address = objHospitalDetails.Address;
                     // Newlines are removed and spaces, # and & are escaped so the whole address
                     // stays in the daddr value of the URL query.
                     Address = (Address.Replace("\n", "")).Replace(" ", "%20").Replace("#", "%23").Replace("&", "%26");
@@ -182,9 +182,8 @@ namespace JalsaVan.ViewModels
                 // NspId throws here.
                 if (objHospitalModel != null && objHospitalModel.NspId.Length > 0)
                 {
-                    var Response = new List<HospitalDetails>();
                     // The literal "/null" segment fills a path slot the endpoint expects.
-                    Response = await restClient.GetAsync<List<HospitalDetails>>(AppConstants.FG_BaseURl + AppConstants.HospitalDetails + objHospitalModel.NspId + "/null" + "/" + Settings.CardId + "/" + Settings.AuthToken);
+                    var Response = await restClient.GetAsync<List<HospitalDetails>>(AppConstants.FG_BaseURl + AppConstants.HospitalDetails + objHospitalModel.NspId + "/null" + "/" + Settings.CardId + "/" + Settings.AuthToken);
 
                     // An empty or null result leaves the previous list in place rather than
                     // clearing it.
