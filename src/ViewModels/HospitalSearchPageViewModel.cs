@@ -11,7 +11,6 @@ using RGPopup.Maui.Services;
 using System;
 using System.Collections.Generic;
 using System.Net.Http;
-using System.Threading;
 using System.Threading.Tasks;
 
 namespace JalsaVan.ViewModels
@@ -392,10 +391,9 @@ namespace JalsaVan.ViewModels
                 // requested.
                 if (this._objStateModelSelectedItem != null && !string.IsNullOrWhiteSpace(this.objStateModelSelectedItem.StateId) && this.objCityModelSelectedItem != null && !string.IsNullOrWhiteSpace(this.objCityModelSelectedItem.CityId))
                 {
-                    string str = string.Empty;
                     // A blank hospital name is sent as the literal path segment "null" so the URL
                     // keeps the same number of segments.
-                    str  = ((this.HospitalName == null || string.IsNullOrWhiteSpace(this.HospitalName)) ? "null" : this.HospitalName);
+                    string hospitalNameSegment = ((this.HospitalName == null || string.IsNullOrWhiteSpace(this.HospitalName)) ? "null" : this.HospitalName);
                     // This URL has no Group/Retail segment; OnSubmitButtonCommandTapped builds the
                     // one with it.
                     List<HospitalModel> lstHospitalModel = await this.restClient.GetAsync<List<HospitalModel>>(string.Concat(new string[]
@@ -406,7 +404,7 @@ namespace JalsaVan.ViewModels
                                                                                                     "/",
                                                                                                     this.objStateModelSelectedItem.StateId,
                                                                                                     "/",
-                                                                                                    str,
+                                                                                                    hospitalNameSegment,
                                                                                                     "/null/",
                                                                                                     Settings.CardId,
                                                                                                     "/",
@@ -431,7 +429,6 @@ namespace JalsaVan.ViewModels
         /// </summary>
         public bool IsFormStateIsValid()
         {
-            bool flag = false;
             if (this.objStateModelSelectedItem != null && !string.IsNullOrWhiteSpace(this.objStateModelSelectedItem.StateId))
             {
                 this.IsStateFieldIsValid = false;
@@ -449,8 +446,7 @@ namespace JalsaVan.ViewModels
                 this.IsCityFieldIsValid = true;
             }
             // Both flags false (nothing missing) gives true; either one true gives false.
-            flag = ((this.IsStateFieldIsValid || this.IsCityFieldIsValid) ? false : true);
-            return flag;
+            return !(this.IsStateFieldIsValid || this.IsCityFieldIsValid);
         }
 
         /// <summary>
@@ -496,23 +492,23 @@ namespace JalsaVan.ViewModels
                 {
                     // The plan segment defaults to "Group" and becomes "Retail" for any
                     // Settings.Type other than "G".
-                    string empty = "Group";
+                    string planType = "Group";
                     if (this._objStateModelSelectedItem != null && !string.IsNullOrWhiteSpace(this.objStateModelSelectedItem.StateId) && this.objCityModelSelectedItem != null && !string.IsNullOrWhiteSpace(this.objCityModelSelectedItem.CityId))
                     {
-                        string str = string.Empty;
+                        string hospitalNameSegment;
                         if (this.HospitalName != null && !string.IsNullOrWhiteSpace(this.HospitalName))
                         {
-                            str = HospitalName;
+                            hospitalNameSegment = HospitalName;
                         }
                         else
                         {
-                            str = "null";
+                            hospitalNameSegment = "null";
                         }
                         // Settings.Type must not be null, or Equals throws and the catch ends the
                         // search with a failure message.
                         if (!Settings.Type.Equals("G"))
                         {
-                            empty = "Retail";
+                            planType = "Retail";
                         }
                         // URL segments, in order: city id, state id, name or "null", a literal
                         // "null", plan type, card id, token. For example, city 12, state 3, no
@@ -525,9 +521,9 @@ namespace JalsaVan.ViewModels
                                                                                                     "/",
                                                                                                     this.objStateModelSelectedItem.StateId,
                                                                                                     "/",
-                                                                                                    str,
+                                                                                                    hospitalNameSegment,
                                                                                                     "/null/",
-                                                                                                    empty,
+                                                                                                    planType,
                                                                                                     "/",
                                                                                                     Settings.CardId,
                                                                                                     "/",
@@ -536,7 +532,7 @@ namespace JalsaVan.ViewModels
                         // An empty result keeps the earlier list on screen and only shows a toast.
                         if (lstHospitalModel == null || lstHospitalModel.Count <= 0)
                         {
-                            await Toast.Make("Sorry ! No record found in your search criteria.", ToastDuration.Short, 14.0).Show(default(CancellationToken));
+                            await Toast.Make("Sorry ! No record found in your search criteria.", ToastDuration.Short, 14).Show();
                         }
                         else
                         {
