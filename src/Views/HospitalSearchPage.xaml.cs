@@ -9,7 +9,6 @@ using JalsaVan.Converters;
 using JalsaVan.ViewModels;
 using Prism.AppModel;
 using Microsoft.Maui.Storage;
-using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Net.Sockets;
 
@@ -23,7 +22,7 @@ namespace JalsaVan.Views
         private Label errorstatelabel;
         private Label lblcity;
         private Picker pkrcity;
-        private Label errorcityabel;
+        private Label errorcitylabel;
         private Label lblhospital;
         private Entry txthospital;
         private Label errorhospitallabel;
@@ -147,17 +146,17 @@ namespace JalsaVan.Views
                 }
             };
 
-            errorcityabel = new Label
+            errorcitylabel = new Label
             {
                 Text = "City is required.",
                 Margin = new Thickness(15, 0, 0, 0)
             };
-            errorcityabel.SetBinding(VisualElement.IsVisibleProperty, "IsCityFieldIsValid");
-            errorcityabel.SetValue(Label.TextColorProperty, FindResource("ErrorColor"));
+            errorcitylabel.SetBinding(VisualElement.IsVisibleProperty, "IsCityFieldIsValid");
+            errorcitylabel.SetValue(Label.TextColorProperty, FindResource("ErrorColor"));
 
             var cityLayout = new StackLayout
             {
-                Children = { lblcity, cityFrame, errorcityabel }
+                Children = { lblcity, cityFrame, errorcitylabel }
             };
 
             // Hospital name
