@@ -82,17 +82,17 @@ namespace JalsaVan.ViewModels
             try
             {
                 IsBusy = true;
-                string BranchName = string.Empty;
+                string searchTerm;
                 // An empty or whitespace search box falls back to the fixed term "a" below, which
                 // the page relies on to list every branch.
                 if (SearchField != null && !string.IsNullOrWhiteSpace(SearchField))
                 {
-                    BranchName = this.SearchField;
+                    searchTerm = this.SearchField;
                 }
-                else { BranchName = "a"; }
+                else { searchTerm = "a"; }
                 // The search term, card id and auth token go into the URL path unescaped, so a
                 // term containing "/" changes the route.
-                var lstBranchSearchModelResult = await restClient.GetAsync<List<BranchSearchModel>>(AppConstants.FG_BaseURl + AppConstants.BranchSearchDetails + BranchName + "/" + Settings.CardId + "/" + Settings.AuthToken, isLoadingAllowed: false);
+                var lstBranchSearchModelResult = await restClient.GetAsync<List<BranchSearchModel>>(AppConstants.FG_BaseURl + AppConstants.BranchSearchDetails + searchTerm + "/" + Settings.CardId + "/" + Settings.AuthToken, isLoadingAllowed: false);
 
                 // An empty result shows "Search Result(0)" and an empty list; a null result leaves
                 // the previous list and count on screen.
