@@ -87,8 +87,7 @@ namespace JalsaVan.ViewModels
                 {
                     // With no response, the user sees a short no-record toast at text size 14 and
                     // is taken back a page.
-                    var toast1 = Toast.Make(AppStrings.NO_RECORD_FOUND, ToastDuration.Short, 14);
-                    await toast1.Show();
+                    await Toast.Make(AppStrings.NO_RECORD_FOUND, ToastDuration.Short, 14).Show();
                     await NavigationService.GoBackAsync();
                 }
 
