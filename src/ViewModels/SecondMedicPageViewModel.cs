@@ -92,8 +92,8 @@ namespace JalsaVan.ViewModels
                     if (!IsMobileNumberFieldIsValid)
                     {
                         StringEncryptionDecryption stringEncryptionDecryption = new StringEncryptionDecryption();
-                        string mobilenoencrypt = stringEncryptionDecryption.ConvertStringToHex(MobileNumber);
-                        await Browser.OpenAsync(" https://www.secondmedic.com/webapp/Venappv1/access?pp=" + AppConstants.Sec_unique_id + "&ak=" + AppConstants.Sec_authentication_key + "&token=" + AppConstants.Sec_token_id + "&cc=" + AppConstants.Sec_user_country_code + "&number=" + mobilenoencrypt + "&member_card_id=" + Settings.CardId + "&source=FGHealth", BrowserLaunchMode.External);
+                        string mobileNumberHex = stringEncryptionDecryption.ConvertStringToHex(MobileNumber);
+                        await Browser.OpenAsync(" https://www.secondmedic.com/webapp/Venappv1/access?pp=" + AppConstants.Sec_unique_id + "&ak=" + AppConstants.Sec_authentication_key + "&token=" + AppConstants.Sec_token_id + "&cc=" + AppConstants.Sec_user_country_code + "&number=" + mobileNumberHex + "&member_card_id=" + Settings.CardId + "&source=FGHealth", BrowserLaunchMode.External);
                         
                     }
                 }
