@@ -12,7 +12,7 @@ namespace JalsaVan.CommonUtilit
 
         public static BankName BankDetails { get; set; }
         public static BankBranch BankBranchDetails { get; set; }
-        public static BillingDetails BDetails { get; set; }
+        public static BillingDetails BillingDetails { get; set; }
         public static string ClaimNo { get; set; }
         public static string ClaimType { get; set; }
         public static string TrackClaimNo { get; set; }

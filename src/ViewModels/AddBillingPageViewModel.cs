@@ -17,7 +17,7 @@ using JalsaVan.Views;
 namespace JalsaVan.ViewModels
 {
     /// <summary>
-    /// View model for the add/update bill screen. Utils.BDetails decides the mode: a non-empty
+    /// View model for the add/update bill screen. Utils.BillingDetails decides the mode: a non-empty
     /// intClaimExpenseBreakupId means update, anything else means add.
     /// </summary>
     public class AddBillingPageViewModel : ViewModelBase
@@ -195,16 +195,16 @@ namespace JalsaVan.ViewModels
             GetBillingHeadDetail();
             try
             {
-                if (!string.IsNullOrEmpty(Utils.BDetails.intClaimExpenseBreakupId))
+                if (!string.IsNullOrEmpty(Utils.BillingDetails.intClaimExpenseBreakupId))
                 {
-                    BillNumber = Utils.BDetails.vchBillNo;
-                    BillAmount = Utils.BDetails.mnyBillAmount;
+                    BillNumber = Utils.BillingDetails.vchBillNo;
+                    BillAmount = Utils.BillingDetails.mnyBillAmount;
                     Mode = "Update";
-                    ClaimExpenseBreakupId = Utils.BDetails.intClaimExpenseBreakupId;
+                    ClaimExpenseBreakupId = Utils.BillingDetails.intClaimExpenseBreakupId;
                     // The stored date must be exactly dd/MM/yyyy, e.g. "05/03/2024" is 5 March.
                     // Any other shape throws, and the catch then leaves the title and Submit at
                     // their add-mode values while Mode is already "Update".
-                    BillingDate = DateTime.ParseExact(Utils.BDetails.dtBillDate, "dd/MM/yyyy",
+                    BillingDate = DateTime.ParseExact(Utils.BillingDetails.dtBillDate, "dd/MM/yyyy",
                                        new System.Globalization.CultureInfo("en-US"),
                                        System.Globalization.DateTimeStyles.None);
                     Submit = AppStrings.UPDATE;
@@ -304,9 +304,9 @@ namespace JalsaVan.ViewModels
                     BillingHeadList = Response.BillHead;
                     // Preselection in update mode. If the stored code is not in the list, data is
                     // null, the next line throws, and the catch leaves nothing selected.
-                    if (!string.IsNullOrEmpty(Utils.BDetails.vchExpenseTypeCode))
+                    if (!string.IsNullOrEmpty(Utils.BillingDetails.vchExpenseTypeCode))
                     {
-                        var data = BillingHeadList.FirstOrDefault(x => x.vchExpenseTypeCode == Utils.BDetails.vchExpenseTypeCode);
+                        var data = BillingHeadList.FirstOrDefault(x => x.vchExpenseTypeCode == Utils.BillingDetails.vchExpenseTypeCode);
                         BillSelectedItem = data.vchExpenseTypeDesc;
                         // This is set after BillSelectedItem so that the index setter fills the
                         // model and clears the head warning.

@@ -94,7 +94,7 @@ namespace JalsaVan.ViewModels
 
         public async Task OnButtonAddCommand()
         {
-            Utils.BDetails = new BillingDetails();
+            Utils.BillingDetails = new BillingDetails();
             IsEnabled = false;
             await NavigationService.NavigateAsync("AddBillingPage");
             IsEnabled = true;
@@ -102,7 +102,7 @@ namespace JalsaVan.ViewModels
 
         async void OnButtonEditCommand(BillingDetails data)
         {
-            Utils.BDetails = response.BillList.FirstOrDefault(x => x.intClaimExpenseBreakupId == data.intClaimExpenseBreakupId);
+            Utils.BillingDetails = response.BillList.FirstOrDefault(x => x.intClaimExpenseBreakupId == data.intClaimExpenseBreakupId);
             await NavigationService.NavigateAsync("AddBillingPage");
         }
 
