@@ -25,7 +25,7 @@ namespace JalsaVan.Models
     }
 
     /// <summary>The app version published on the server (AppUpdate).</summary>
-    public class RootObject
+    public class AppUpdateResponse
     {
         public List<MobileVersion> MobileVersion { get; set; }
     }

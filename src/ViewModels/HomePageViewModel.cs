@@ -400,7 +400,7 @@ namespace JalsaVan.ViewModels
         {
             try
             {
-                var Response = await restClient.GetAsync<RootObject>(AppConstants.FG_BaseURl + AppConstants.AppUpdate + DeviceInfo.Platform);
+                var Response = await restClient.GetAsync<AppUpdateResponse>(AppConstants.FG_BaseURl + AppConstants.AppUpdate + DeviceInfo.Platform);
                 // Only the first returned version is compared, as an exact string match against
                 // the installed version; any difference, older or newer, shows the update popup.
                 if (Response.MobileVersion.Count > 0)
