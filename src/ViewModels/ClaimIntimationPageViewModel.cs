@@ -414,9 +414,8 @@ namespace JalsaVan.ViewModels
                     Type = PatientNameList[patientNameSelectedIndex].Type;
                     isVisible = true;
                     PolicyPeriod = "Member Entry & Exit Date : " + PatientNameList[patientNameSelectedIndex].MemberEnrtyDate + " TO " + PatientNameList[patientNameSelectedIndex].MemberExitDate;
-                    // PolicyStartDate and PolicyEndDate hold the policy start and end dates, not the patient's dates.
-                    // IsFormStateIsValid parses them as dd/MM/yyyy, and the admission and
-                    // discharge dates must fall inside that range.
+                    // The member's policy dates. IsFormStateIsValid parses them as dd/MM/yyyy, and
+                    // the admission and discharge dates must fall inside that range.
                     PolicyStartDate = PatientNameList[patientNameSelectedIndex].PolicyStartDate;
                     PolicyEndDate = PatientNameList[patientNameSelectedIndex].PolicyEndDate;
                     // Corporate beneficiaries hide the bank section, so the bank checks in
@@ -1619,8 +1618,8 @@ namespace JalsaVan.ViewModels
             if (!string.IsNullOrEmpty(PolicyStartDate) && !string.IsNullOrEmpty(PolicyEndDate))
             {
                 // Both sides are inclusive bounds taken from the member's policy dates. ParseExact
-                // throws FormatException if PolicyStartDate or PolicyEndDate is not dd/MM/yyyy. The alert is not
-                // awaited, so this method returns before it closes.
+                // throws FormatException if either is not dd/MM/yyyy. The alert is not awaited, so
+                // this method returns before it closes.
                 if (DateOfAdmission < getDatetime(PolicyStartDate) || DateOfDischarge > getDatetime(PolicyEndDate))
                 {
                     isFormValid = false;
